@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ItemElementDragDropItem : UIDragDropItem {
+
+	public int ItemId;
+	
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace AlriLix{
+	public class MapController : MonoBehaviour {
+	}
+}

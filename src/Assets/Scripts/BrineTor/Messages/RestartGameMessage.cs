@@ -1,0 +1,11 @@
+using Cirrious.MvvmCross.Plugins.Messenger;
+
+namespace BrineTor.Messages
+{
+	public class RestartGameMessage : MvxMessage
+	{
+		public RestartGameMessage(object sender) : base(sender)
+		{
+		}
+	}
+}

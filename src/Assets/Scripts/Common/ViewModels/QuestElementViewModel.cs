@@ -1,0 +1,12 @@
+using Newtonsoft.Json;
+using BrineTor.Common;
+using BrineTor.ViewModels;
+using BrineTor.Models;
+using BrineTor.Services;
+
+public class QuestElementViewModel : BaseItemElementViewModel
+{
+    public QuestElementViewModel ()
+    {
+    }
+}

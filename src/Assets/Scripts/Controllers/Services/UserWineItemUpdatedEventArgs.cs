@@ -1,0 +1,6 @@
+using System;
+
+public class UserWineItemUpdatedEventArgs : EventArgs
+{
+	public int UserStructureId { get; set; }
+}

@@ -1,0 +1,90 @@
+using System;
+
+using SQLite;
+using EvdaFen.Data;
+
+
+namespace BrineTor.Models.DB
+{
+	[Table("drop_sequence")]
+	public class DropSequence : IDataAccessObject, IDataSetter
+	{
+		public DropSequence ()
+		{
+		}
+
+		#region Call Column
+		public virtual void SetInt (string columnName, int value)
+		{
+			switch(columnName)
+			{
+			case "DropSequenceId" : DropSequenceId = value; break;
+			case "RareChanceZone" : RareChanceZone = value; break;
+			case "ItemId" : ItemId = value; break;
+			}
+		}
+
+		public virtual void SetFloat (string columnName, float value)
+		{
+		}
+
+		public virtual void SetDouble (string columnName, double value)
+		{
+		}
+		public virtual void SetBool (string columnName, bool value)
+		{
+		}
+
+		public virtual void SetString (string columnName, string value)
+		{
+		}
+
+		public virtual void SetDateTime (string columnName, DateTime value)
+		{
+		}
+
+		public virtual void SetByte (string columnName, byte value)
+		{
+		}
+
+		public virtual void SetSByte (string columnName, sbyte value)
+		{
+		}
+
+		public virtual void SetInt16 (string columnName, Int16 value)
+		{
+		}
+
+		public virtual void SetUInt16 (string columnName, UInt16 value)
+		{
+		}
+
+		public virtual void SetUInt32 (string columnName, UInt32 value)
+		{
+		}
+
+		public virtual void SetLong (string columnName, long value)
+		{
+		}
+
+		public virtual void SetDecimal (string columnName, decimal value)
+		{
+		}
+
+		public virtual void SetByteArray(string columnName, byte[] value)
+		{
+		}
+		#endregion
+
+		#region Columns
+		[Column("drop_sequence_id"), PrimaryKey, AutoIncrement]
+		public int DropSequenceId { get; set; }
+
+		[Column("rare_chance_zone")]
+		public int RareChanceZone { get; set; }
+
+		[Column("item_id"), Indexed]
+		public int ItemId { get; set; }
+		#endregion
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+using BrineTor.Models;
+using System.Linq.Expressions;
+using EvdaFen.Localization;
+using Cirrious.MvvmCross.Binding.Unity;
+using Cirrious.MvvmCross.Binding.BindingContext;
+using EvdaFen.DataServices;
+using GameAnalyticsSDK;
+using Cirrious.CrossCore.Converters;
+
+    public class DecorationInfoView : StructureInfoView
+	{
+		protected override void Awake()
+		{
+			base.Awake();
+
+			this.DelayBind(() => {
+				var set = this.CreateBindingSet<DecorationInfoView, DecorationViewModel>();
+
+				set.Apply();
+			});
+		}
+	}

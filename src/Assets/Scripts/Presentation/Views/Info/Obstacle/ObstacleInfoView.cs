@@ -1,0 +1,34 @@
+using UnityEngine;
+using BrineTor.Models;
+using System.Linq.Expressions;
+using EvdaFen.Localization;
+using Cirrious.MvvmCross.Binding.Unity;
+using Cirrious.MvvmCross.Binding.BindingContext;
+using EvdaFen.DataServices;
+using GameAnalyticsSDK;
+using Cirrious.CrossCore.Converters;
+
+    public class ObstacleInfoView : StructureInfoView
+	{
+		public UIButton RemoveButton;
+		
+		public override void OnSelfHighlighted()
+		{
+			RemoveButton.gameObject.SetActive(true);
+			RemainTimeLabel.gameObject.SetActive(false);
+			RushButton.gameObject.SetActive(false);
+		}
+		
+		protected override void Awake()
+		{
+			base.Awake();
+			
+			this.DelayBind(() => {
+				var set = this.CreateBindingSet<ObstacleInfoView, ObstacleViewModel>();
+				
+				set.Bind(RemoveButton).To(vm => vm.RemoveCommand);
+				
+				set.Apply();
+			});
+		}
+	}

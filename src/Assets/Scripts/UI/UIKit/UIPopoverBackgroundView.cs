@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace UIKit
+{
+    public class UIPopoverBackgroundView : UIView
+    {
+        public UIPopoverArrowDirection ArrowDirection;
+        public float ArrowOffset;
+        public float ArrowBase;
+        public float ArrowHeight;
+
+		public UIPopoverBackgroundView()
+		{
+		}
+    }
+}

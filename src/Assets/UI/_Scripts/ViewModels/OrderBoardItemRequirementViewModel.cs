@@ -1,0 +1,5 @@
+using BrineTor.ViewModels;
+
+public class OrderBoardItemRequirementViewModel : BaseItemElementViewModel
+{
+}

@@ -1,0 +1,9 @@
+namespace BrineTor.Services
+{
+	using System;
+
+    public class CharacterBoughtEventArgs : EventArgs
+    {
+        public int CharacterId { get; set; }
+    }
+}

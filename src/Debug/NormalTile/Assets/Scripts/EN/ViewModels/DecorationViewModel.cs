@@ -1,0 +1,14 @@
+using System.Linq.Expressions;
+using Cirrious.CrossCore.WeakSubscription;
+using FluentLib;
+using BrineTor.Messages;
+using BrineTor.Models;
+using UnityEngine;
+using Vectrosity;
+
+public class DecorationViewModel : UserStructureViewModel
+{
+    public DecorationViewModel() : base()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace BrineTor.Services
+{
+	public class CustomFormat
+	{
+		public string HighlightColor = "ee5500";
+	}
+}

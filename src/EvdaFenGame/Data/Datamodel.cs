@@ -1,0 +1,6 @@
+namespace EvdaFen.Net.Datamodel
+{
+	public class DataMatrix<TDMRow>: DataMatrix {
+
+	}
+}

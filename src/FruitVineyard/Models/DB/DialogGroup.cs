@@ -1,0 +1,84 @@
+using System;
+using SQLite;
+using EvdaFen.Data;
+
+namespace BrineTor.Models.DB
+{
+    [Table("dialog_group")]
+    public class DialogGroup : IDataAccessObject, IDataSetter
+    {
+        public DialogGroup()
+        {
+        }
+
+        #region Set Column
+        public virtual void SetInt(string columnName, int value)
+        {
+            switch(columnName)
+            {
+                case "DialogGroupId":
+                    DialogGroupId = value;
+                    break;
+            }
+        }
+
+        public virtual void SetFloat(string columnName, float value)
+        {
+        }
+
+        public virtual void SetDouble(string columnName, double value)
+        {
+        }
+
+        public virtual void SetBool(string columnName, bool value)
+        {
+        }
+
+        public virtual void SetString(string columnName, string value)
+        {
+        }
+
+        public virtual void SetDateTime(string columnName, DateTime value)
+        {
+        }
+
+        public virtual void SetByte(string columnName, byte value)
+        {
+        }
+
+        public virtual void SetSByte(string columnName, sbyte value)
+        {
+        }
+
+        public virtual void SetInt16(string columnName, Int16 value)
+        {
+        }
+
+        public virtual void SetUInt16(string columnName, UInt16 value)
+        {
+        }
+
+        public virtual void SetUInt32(string columnName, UInt32 value)
+        {
+        }
+
+        public virtual void SetLong(string columnName, long value)
+        {
+        }
+
+        public virtual void SetDecimal(string columnName, decimal value)
+        {
+        }
+
+        public virtual void SetByteArray(string columnName, byte[] value)
+        {
+        }
+        #endregion
+
+        #region Columns
+        [Column("dialog_group_id"), AutoIncrement, PrimaryKey]
+        public int DialogGroupId { get; set; }
+
+        #endregion
+    }
+}

@@ -1,0 +1,139 @@
+using System;
+using EvdaFen.Data;
+
+namespace BrineTor.Models.DB
+{
+    /// <summary>
+    /// Represents data from the quest_structure_task table.
+    /// </summary>
+    [global::SQLite.Table("quest_structure_task")]
+    public class QuestStructureTask : IDataAccessObject
+    {
+	
+	/// <summary>
+	/// Gets or sets the quest_structure_task_id.
+	/// </summary>
+	[global::SQLite.AutoIncrement]
+	[global::SQLite.PrimaryKey]
+	[global::SQLite.Column("quest_structure_task_id")]
+	public int QuestStructureTaskId { get; set; }
+	
+	/// <summary>
+	/// Gets or sets the quest_id.
+	/// </summary>
+	[global::SQLite.Indexed]
+	[global::SQLite.Column("quest_id")]
+	public int QuestId { get; set; }
+	
+	/// <summary>
+	/// Gets or sets the structure_id.
+	/// </summary>
+	[global::SQLite.Column("structure_id")]
+	[global::SQLite.Indexed]
+	public int StructureId { get; set; }
+	
+	/// <summary>
+	/// Gets or sets the rating.
+	/// </summary>
+	[global::SQLite.Indexed]
+	[global::SQLite.Column("rating")]
+	public int Rating { get; set; }
+	
+	/// <summary>
+	/// Gets or sets the task_type.
+	/// </summary>
+	[global::SQLite.Column("task_type")]
+	[global::SQLite.Indexed]
+	public string TaskType { get; set; }
+	
+	/// <summary>
+	/// Gets or sets the quantity.
+	/// </summary>
+	[global::SQLite.Column("quantity")]
+	public int Quantity { get; set; }
+
+	#region IDataSetter
+	public virtual void SetInt (string columnName, int value)
+	{
+	      switch (columnName) {
+	      case "QuestStructureTaskId":
+		QuestStructureTaskId = value;
+		break;
+	      case "QuestId":
+		QuestId = value;
+		break;
+	      case "StructureId":
+		StructureId = value;
+		break;
+	      case "Rating":
+		Rating = value;
+		break;
+	      case "Quantity":
+		Quantity = value;
+		break;
+	      default:
+		break;
+	      }
+	}
+
+	public virtual void SetFloat (string columnName, float value)
+	{
+	}
+
+	public virtual void SetDouble (string columnName, double value)
+	{
+	}
+
+	public virtual void SetBool (string columnName, bool value)
+	{
+	}
+
+	public virtual void SetString (string columnName, string value)
+	{
+	      switch (columnName) {
+	      case "TaskType":
+		TaskType = value;
+		break;
+	      default:
+		break;
+	      }
+	}
+
+	public virtual void SetDateTime (string columnName, DateTime value)
+	{
+	}
+
+	public virtual void SetByte (string columnName, byte value)
+	{
+	}
+
+	public virtual void SetSByte (string columnName, sbyte value)
+	{
+	}
+
+	public virtual void SetInt16 (string columnName, short value)
+	{
+	}
+
+	public virtual void SetUInt16 (string columnName, ushort value)
+	{
+	}
+
+	public virtual void SetUInt32 (string columnName, uint value)
+	{
+	}
+
+	public virtual void SetLong (string columnName, long value)
+	{
+	}
+
+	public virtual void SetDecimal (string columnName, decimal value)
+	{
+	}
+
+	public virtual void SetByteArray (string columnName, byte[] value)
+	{
+	}
+	#endregion
+    }
+}

@@ -1,0 +1,117 @@
+using System;
+using UnityEngine;
+using EvdaFen;
+
+namespace BrineTor.Models.DB
+{
+	public class Facility : Structure, EvdaFen.Data.IDataAccessObject, SQLite.IDataSetter
+	{
+		
+		[SQLite.Column("serve_period")]
+		public int ServePeriod {
+			get;
+			set;
+		}
+		
+		public override void SetInt(string columnName, int value){
+			base.SetInt(columnName, value);
+			switch(columnName){
+			   
+			   case "ServePeriod": this.ServePeriod = value; break;
+			   
+			}
+		}
+		
+		public override void SetFloat(string columnName, float value){
+			base.SetFloat(columnName, value);
+			switch(columnName){
+			   
+			}
+		}
+		
+		public override void SetDouble(string columnName, double value){
+			base.SetDouble(columnName, value);
+			switch(columnName){
+			   
+			}
+		}
+		
+		public override void SetBool(string columnName, bool value){
+			base.SetBool(columnName, value);
+			switch(columnName){
+			   
+			}
+		}
+		
+		public override void SetString(string columnName, string value){
+			base.SetString(columnName, value);
+			switch(columnName){
+			   
+			}
+		}
+		
+		public override void SetDateTime(string columnName, DateTime value){
+			base.SetDateTime(columnName, value);
+			switch(columnName){
+			   
+			}
+		}
+		
+		public override void SetByte(string columnName, byte value){
+			base.SetByte(columnName, value);
+			switch(columnName){
+			   
+			}
+		}
+		
+		public override void SetSByte(string columnName, sbyte value){
+			base.SetSByte(columnName, value);
+			switch(columnName){
+			   
+			}
+		}
+		
+		public override void SetInt16(string columnName, short value){
+			base.SetInt16(columnName, value);
+			switch(columnName){
+			   
+			}
+		}
+		
+		public override void SetUInt16(string columnName, ushort value){
+			base.SetUInt16(columnName, value);
+			switch(columnName){
+			   
+			}
+		}
+		
+		public override void SetUInt32(string columnName, uint value){
+			base.SetUInt32(columnName, value);
+			switch(columnName){
+			   
+			}
+		}
+		
+		public override void SetLong(string columnName, Int64 value){
+			base.SetLong(columnName, value);
+			switch(columnName){
+			   
+			}
+		}
+		
+		public override void SetDecimal(string columnName, decimal value){
+			base.SetDecimal(columnName, value);
+			switch(columnName){
+			   
+			}
+		}
+		
+		public override void SetByteArray(string columnName, byte[] value){
+			base.SetByteArray(columnName, value);
+			switch(columnName){
+			   
+			}
+		}
+
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+using EvdaFen.GamePlay.Actions;
+using Cirrious.MvvmCross.Binding.BindingContext;
+using BrineTor.Popups;
+
+public class VehicleStopInfoView : StructureInfoView
+{
+    #region MonoBehaviour
+
+    protected override void Awake()
+    {
+        base.Awake();
+
+        this.DelayBind(delegate
+        {
+            var set = this.CreateBindingSet<VehicleStopInfoView, VehicleStopViewModel>();
+
+            set.Apply();
+        });
+    }
+
+    #endregion
+}

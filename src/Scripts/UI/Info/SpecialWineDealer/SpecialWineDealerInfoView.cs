@@ -1,0 +1,17 @@
+using System.Linq.Expressions;
+using EvdaFen.MvvmCross.Binding.Bindings.Target.Construction;
+using Cirrious.MvvmCross.Binding.BindingContext;
+using UScript.Executions;
+using EvdaFen.MvvmCross.Binding.Unity.Views;
+using DG.Tweening;
+
+public class SpecialWineDealerInfoView : CharacterInfoView {
+    protected override void Awake() {
+        base.Awake();
+
+        this.DelayBind(delegate {
+            var set = this.CreateBindingSet<SpecialWineDealerInfoView, GuestViewModel>();
+            set.Apply();
+        });
+    }
+}

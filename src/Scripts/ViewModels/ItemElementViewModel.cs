@@ -1,0 +1,8 @@
+namespace BrineTor.ViewModels
+{
+	public class ItemElementViewModel : BaseItemElementViewModel
+	{
+		public ItemElementViewModel()
+		{ }
+	}
+}

@@ -1,0 +1,38 @@
+namespace EvdaFen.Services.Iap
+{
+    using UnityEngine;
+    
+    public class IapIosService : IapService
+    {
+        public override void Init(string apiKey)
+        {
+        }
+		
+        public override void RegisterProducts(string[] skus)
+        {
+			EvdaFenDebugTrace.TaggedTrace(GetType().Name, "Register products");
+			if(!this.Inited) {
+				EvdaFenDebugTrace.TaggedError(GetType().Name, "Register aborted: IAP is NOT inited.");
+				return;
+			}
+        }
+		
+        public override void Purchase(string sku)
+        {
+            EvdaFenDebugTrace.TaggedTrace(GetType().Name, "Start purchase");
+			if(!this.Available) {
+				EvdaFenDebugTrace.TaggedError(GetType().Name, "Purchase aborted: IAP is NOT available.");
+				return;
+			}
+        }
+		
+        public override void Consume(string[] orderIds, params string[] skus)
+        {
+			EvdaFenDebugTrace.TaggedTrace(GetType().Name, "Start consume");
+            if(!this.Available) {
+				EvdaFenDebugTrace.TaggedError(GetType().Name, "Consume aborted: IAP is NOT available.");
+				return;
+			}
+        }
+    }
+}

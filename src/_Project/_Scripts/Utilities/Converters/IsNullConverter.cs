@@ -1,0 +1,11 @@
+using System;
+using System.Globalization;
+using Cirrious.CrossCore.Converters;
+
+public class IsNullConverter : MvxValueConverter
+{
+	public override object Convert (object value, Type targetType, object parameter, CultureInfo culture)
+	{
+		return value == null;
+	}
+}
