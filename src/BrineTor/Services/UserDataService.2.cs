@@ -89,14 +89,6 @@ namespace BrineTor.Services
             public UserOrderBoardRecordObject UserOrderBoardRecordObject { get; set; }
         }
 
-
-        public enum IapFailReason
-        {
-            CanPurchase,
-            NotInited,
-            NotAvailable,
-            NetworkNotAvailable,
-        }
     }
 }
 

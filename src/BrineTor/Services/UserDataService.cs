@@ -24,20 +24,12 @@ namespace BrineTor.Services
         private IEnumerable<StructureBoost> _StructureBoostList;
         private List<UserStructureBoostObject> _UserStructureBoostObjectList;
 
-        protected ObservableCollection<UserFactorySlot> UserFactorySlotList { get; private set; }
-        public ObservableCollection<UserSpecialWineSlot> UserSpecialWineSlotList { get; private set; }
 
-        public IEnumerable<Structure> StructureList { get; private set; }
-        public ObservableCollection<UserStructureObject> UserStructureObjectList { get; private set; }
 
-        protected List<UserStructureBoost> UserStructureBoostList { get; private set; }
 
         // Properties
-        public UserDataObject UserDataObject { get; private set; }
         protected ISQLiteConnection Connection { get; private set; }
-        public System.Random Random;
 
-        public object UpdateLock;
 
 		private void StartSearchAction(UserStructureObject userStructureObject)
 		{

@@ -2,7 +2,7 @@ using System;
 
 namespace BrineTor.Models
 {
-    [AttributeUsage(AttributeTargets.Method)]
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property)]
     public class PreloadAttribute : Attribute
     {
         public PreloadAttribute()

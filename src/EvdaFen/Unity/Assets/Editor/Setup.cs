@@ -31,7 +31,7 @@ public class Setup : BaseSetup
 	public Setup(IMvxApplicationDelegate applicationDelegate)
 		: base(applicationDelegate)
 	{
-		ApplicationSkin = (applicationDelegate as AppDelegate).ApplicationSkin as ApplicationSkin;
+		ApplicationSkin = (applicationDelegate as AppDelegate).ApplicationSkin;
 	}
 
 	ApplicationSkin ApplicationSkin;
