@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace EvdaFen.Data
+{
+	public interface IUnitOfWork
+	{
+		ISQLiteConnection Connection { get; set; }
+	}
+}

@@ -1,0 +1,127 @@
+using System;
+using EvdaFen.Data;
+
+namespace BrineTor.Models.DB
+{
+    /// <summary>
+    /// Represents data from the user_fetcher table.
+    /// </summary>
+    [global::SQLite.Table("user_fetcher")]
+    public class UserFetcher : IDataAccessObject, global::SQLite.IDataSetter
+    {
+	
+	/// <summary>
+	/// Gets or sets the user_fetcher_id.
+	/// </summary>
+	[global::SQLite.AutoIncrement]
+	[global::SQLite.PrimaryKey]
+	[global::SQLite.Column("user_fetcher_id")]
+	public int UserFetcherId { get; set; }
+	
+	/// <summary>
+	/// Gets or sets the structure_id.
+	/// </summary>
+	[global::SQLite.Column("structure_id")]
+	[global::SQLite.Indexed]
+	public int StructureId { get; set; }
+	
+	/// <summary>
+	/// Gets or sets the state.
+	/// </summary>
+	[global::SQLite.Column("state")]
+	public string State { get; set; }
+	
+	/// <summary>
+	/// Gets or sets the remain_action_time.
+	/// </summary>
+	[global::SQLite.Column("remain_action_time")]
+	public int RemainActionTime { get; set; }
+	
+	/// <summary>
+	/// Gets or sets the total_action_time.
+	/// </summary>
+	[global::SQLite.Column("total_action_time")]
+	public int TotalActionTime { get; set; }
+
+	#region IDataSetter
+	public virtual void SetInt (string columnName, int value)
+	{
+	      switch (columnName) {
+	      case "UserFetcherId":
+		UserFetcherId = value;
+		break;
+	      case "StructureId":
+		StructureId = value;
+		break;
+	      case "RemainActionTime":
+		RemainActionTime = value;
+		break;
+	      case "TotalActionTime":
+		TotalActionTime = value;
+		break;
+	      default:
+		break;
+	      }
+	}
+
+	public virtual void SetFloat (string columnName, float value)
+	{
+	}
+
+	public virtual void SetDouble (string columnName, double value)
+	{
+	}
+
+	public virtual void SetBool (string columnName, bool value)
+	{
+	}
+
+	public virtual void SetString (string columnName, string value)
+	{
+	      switch (columnName) {
+	      case "State":
+		State = value;
+		break;
+	      default:
+		break;
+	      }
+	}
+
+	public virtual void SetDateTime (string columnName, DateTime value)
+	{
+	}
+
+	public virtual void SetByte (string columnName, byte value)
+	{
+	}
+
+	public virtual void SetSByte (string columnName, sbyte value)
+	{
+	}
+
+	public virtual void SetInt16 (string columnName, short value)
+	{
+	}
+
+	public virtual void SetUInt16 (string columnName, ushort value)
+	{
+	}
+
+	public virtual void SetUInt32 (string columnName, uint value)
+	{
+	}
+
+	public virtual void SetLong (string columnName, long value)
+	{
+	}
+
+	public virtual void SetDecimal (string columnName, decimal value)
+	{
+	}
+
+	public virtual void SetByteArray (string columnName, byte[] value)
+	{
+	}
+	#endregion
+    }
+}

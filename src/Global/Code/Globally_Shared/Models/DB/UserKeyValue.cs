@@ -1,0 +1,109 @@
+using System;
+using EvdaFen.Data;
+
+namespace BrineTor.Models.DB
+{
+    /// <summary>
+    /// Represents data from the user_key_value table.
+    /// </summary>
+    [global::SQLite.Table("user_key_value")]
+    public class UserKeyValue : IDataAccessObject, global::SQLite.IDataSetter
+    {
+	
+	/// <summary>
+	/// Gets or sets the user_key_value_id.
+	/// </summary>
+	[global::SQLite.AutoIncrement]
+	[global::SQLite.PrimaryKey]
+	[global::SQLite.Column("user_key_value_id")]
+	public int UserKeyValueId { get; set; }
+	
+	/// <summary>
+	/// Gets or sets the key.
+	/// </summary>
+	[global::SQLite.Column("key")]
+	[global::SQLite.Indexed]
+	public string Key { get; set; }
+	
+	/// <summary>
+	/// Gets or sets the value.
+	/// </summary>
+	[global::SQLite.Column("value")]
+	public string Value { get; set; }
+
+	#region IDataSetter
+	public virtual void SetInt (string columnName, int value)
+	{
+	      switch (columnName) {
+	      case "UserKeyValueId":
+		UserKeyValueId = value;
+		break;
+	      default:
+		break;
+	      }
+	}
+
+	public virtual void SetFloat (string columnName, float value)
+	{
+	}
+
+	public virtual void SetDouble (string columnName, double value)
+	{
+	}
+
+	public virtual void SetBool (string columnName, bool value)
+	{
+	}
+
+	public virtual void SetString (string columnName, string value)
+	{
+	      switch (columnName) {
+	      case "Key":
+		Key = value;
+		break;
+	      case "Value":
+		Value = value;
+		break;
+	      default:
+		break;
+	      }
+	}
+
+	public virtual void SetDateTime (string columnName, DateTime value)
+	{
+	}
+
+	public virtual void SetByte (string columnName, byte value)
+	{
+	}
+
+	public virtual void SetSByte (string columnName, sbyte value)
+	{
+	}
+
+	public virtual void SetInt16 (string columnName, short value)
+	{
+	}
+
+	public virtual void SetUInt16 (string columnName, ushort value)
+	{
+	}
+
+	public virtual void SetUInt32 (string columnName, uint value)
+	{
+	}
+
+	public virtual void SetLong (string columnName, long value)
+	{
+	}
+
+	public virtual void SetDecimal (string columnName, decimal value)
+	{
+	}
+
+	public virtual void SetByteArray (string columnName, byte[] value)
+	{
+	}
+	#endregion
+    }
+}

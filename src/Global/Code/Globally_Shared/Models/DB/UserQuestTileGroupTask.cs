@@ -1,0 +1,86 @@
+using System;
+using EvdaFen.Data;
+
+namespace BrineTor.Models.DB
+{
+    /// <summary>
+    /// Represents data from the user_quest_tile_group_task table.
+    /// </summary>
+    [global::SQLite.Table("user_quest_tile_group_task")]
+    public class UserQuestTileGroupTask : IDataAccessObject, global::SQLite.IDataSetter
+    {
+	
+	/// <summary>
+	/// Gets or sets the user_quest_tile_group_task_id.
+	/// </summary>
+	[global::SQLite.AutoIncrement]
+	[global::SQLite.PrimaryKey]
+	[global::SQLite.Column("user_quest_tile_group_task_id")]
+	public int UserQuestTileGroupTaskId { get; set; }
+
+	#region IDataSetter
+	public virtual void SetInt (string columnName, int value)
+	{
+	      switch (columnName) {
+	      case "UserQuestTileGroupTaskId":
+		UserQuestTileGroupTaskId = value;
+		break;
+	      default:
+		break;
+	      }
+	}
+
+	public virtual void SetFloat (string columnName, float value)
+	{
+	}
+
+	public virtual void SetDouble (string columnName, double value)
+	{
+	}
+
+	public virtual void SetBool (string columnName, bool value)
+	{
+	}
+
+	public virtual void SetString (string columnName, string value)
+	{
+	}
+
+	public virtual void SetDateTime (string columnName, DateTime value)
+	{
+	}
+
+	public virtual void SetByte (string columnName, byte value)
+	{
+	}
+
+	public virtual void SetSByte (string columnName, sbyte value)
+	{
+	}
+
+	public virtual void SetInt16 (string columnName, short value)
+	{
+	}
+
+	public virtual void SetUInt16 (string columnName, ushort value)
+	{
+	}
+
+	public virtual void SetUInt32 (string columnName, uint value)
+	{
+	}
+
+	public virtual void SetLong (string columnName, long value)
+	{
+	}
+
+	public virtual void SetDecimal (string columnName, decimal value)
+	{
+	}
+
+	public virtual void SetByteArray (string columnName, byte[] value)
+	{
+	}
+	#endregion
+    }
+}

@@ -1,0 +1,114 @@
+using System;
+using EvdaFen.Data;
+
+namespace BrineTor.Models.DB
+{
+    /// <summary>
+    /// Represents data from the user_tile table.
+    /// </summary>
+    [global::SQLite.Table("user_tile")]
+    public class UserTile : IDataAccessObject, global::SQLite.IDataSetter
+    {
+	
+	/// <summary>
+	/// Gets or sets the user_tile_id.
+	/// </summary>
+	[global::SQLite.AutoIncrement]
+	[global::SQLite.PrimaryKey]
+	[global::SQLite.Column("user_tile_id")]
+	public int UserTileId { get; set; }
+	
+	/// <summary>
+	/// Gets or sets the tile_group_id.
+	/// </summary>
+	[global::SQLite.Column("tile_group_id")]
+	[global::SQLite.Indexed]
+	public int TileGroupId { get; set; }
+	
+	/// <summary>
+	/// Gets or sets the row.
+	/// </summary>
+	[global::SQLite.Column("row")]
+	public int Row { get; set; }
+	
+	/// <summary>
+	/// Gets or sets the column.
+	/// </summary>
+	[global::SQLite.Column("column")]
+	public int Column { get; set; }
+
+	#region IDataSetter
+	public virtual void SetInt (string columnName, int value)
+	{
+	      switch (columnName) {
+	      case "UserTileId":
+		UserTileId = value;
+		break;
+	      case "TileGroupId":
+		TileGroupId = value;
+		break;
+	      case "Row":
+		Row = value;
+		break;
+	      case "Column":
+		Column = value;
+		break;
+	      default:
+		break;
+	      }
+	}
+
+	public virtual void SetFloat (string columnName, float value)
+	{
+	}
+
+	public virtual void SetDouble (string columnName, double value)
+	{
+	}
+
+	public virtual void SetBool (string columnName, bool value)
+	{
+	}
+
+	public virtual void SetString (string columnName, string value)
+	{
+	}
+
+	public virtual void SetDateTime (string columnName, DateTime value)
+	{
+	}
+
+	public virtual void SetByte (string columnName, byte value)
+	{
+	}
+
+	public virtual void SetSByte (string columnName, sbyte value)
+	{
+	}
+
+	public virtual void SetInt16 (string columnName, short value)
+	{
+	}
+
+	public virtual void SetUInt16 (string columnName, ushort value)
+	{
+	}
+
+	public virtual void SetUInt32 (string columnName, uint value)
+	{
+	}
+
+	public virtual void SetLong (string columnName, long value)
+	{
+	}
+
+	public virtual void SetDecimal (string columnName, decimal value)
+	{
+	}
+
+	public virtual void SetByteArray (string columnName, byte[] value)
+	{
+	}
+	#endregion
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using EvdaFen.Data;
+
+namespace BrineTor.Models.DB
+{
+    /// <summary>
+    /// Represents data from the user_vehicle table.
+    /// </summary>
+    [global::SQLite.Table("user_vehicle")]
+    public class UserVehicle : IDataAccessObject, global::SQLite.IDataSetter
+    {
+	
+	/// <summary>
+	/// Gets or sets the user_vehicle_id.
+	/// </summary>
+	[global::SQLite.AutoIncrement]
+	[global::SQLite.PrimaryKey]
+	[global::SQLite.Column("user_vehicle_id")]
+	public int UserVehicleId { get; set; }
+	
+	/// <summary>
+	/// Gets or sets the vehicle_id.
+	/// </summary>
+	[global::SQLite.Column("vehicle_id")]
+	[global::SQLite.Indexed]
+	public int VehicleId { get; set; }
+	
+	/// <summary>
+	/// Gets or sets the remain_cooldown_time.
+	/// </summary>
+	[global::SQLite.Column("remain_cooldown_time")]
+	public int RemainCooldownTime { get; set; }
+
+	#region IDataSetter
+	public virtual void SetInt (string columnName, int value)
+	{
+	      switch (columnName) {
+	      case "UserVehicleId":
+		UserVehicleId = value;
+		break;
+	      case "VehicleId":
+		VehicleId = value;
+		break;
+	      case "RemainCooldownTime":
+		RemainCooldownTime = value;
+		break;
+	      default:
+		break;
+	      }
+	}
+
+	public virtual void SetFloat (string columnName, float value)
+	{
+	}
+
+	public virtual void SetDouble (string columnName, double value)
+	{
+	}
+
+	public virtual void SetBool (string columnName, bool value)
+	{
+	}
+
+	public virtual void SetString (string columnName, string value)
+	{
+	}
+
+	public virtual void SetDateTime (string columnName, DateTime value)
+	{
+	}
+
+	public virtual void SetByte (string columnName, byte value)
+	{
+	}
+
+	public virtual void SetSByte (string columnName, sbyte value)
+	{
+	}
+
+	public virtual void SetInt16 (string columnName, short value)
+	{
+	}
+
+	public virtual void SetUInt16 (string columnName, ushort value)
+	{
+	}
+
+	public virtual void SetUInt32 (string columnName, uint value)
+	{
+	}
+
+	public virtual void SetLong (string columnName, long value)
+	{
+	}
+
+	public virtual void SetDecimal (string columnName, decimal value)
+	{
+	}
+
+	public virtual void SetByteArray (string columnName, byte[] value)
+	{
+	}
+	#endregion
+    }
+}
