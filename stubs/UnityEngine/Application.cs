@@ -22,6 +22,7 @@ namespace UnityEngine
         }
 
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+        public static void Quit() { Engine.QuitRequested = true; }
     }
 
     public static class Screen

@@ -20,10 +20,12 @@ namespace UnityEngine
         static float fixedTime;
 
         public static Action<int> SceneLoader;
+        public static bool QuitRequested { get; internal set; }
 
         public static void Reset(string dataFolder)
         {
             DestroyAll();
+            QuitRequested = false;
             coroutines.Clear();
             pendingDestroy.Clear();
             levelPending = false;

@@ -260,7 +260,7 @@ public class OrderBoardPanelView : BaseCollectionViewController<OrderBoardPanelV
 				DialogCharacterObject = dialogCharacterObject
 			});
 
-			CharacterImage.mainTexture = SystemInfo.supportsRenderTextures ? RenderTextureCameraController.Instance.GetOrCreateRenderTexture () : null;
+			CharacterImage.mainTexture = UnityEngine.SystemInfo.supportsRenderTextures ? RenderTextureCameraController.Instance.GetOrCreateRenderTexture () : null;
 		}
 
 		base.ViewDidAppear (animated);

@@ -10,7 +10,6 @@ using EvdaFen.Data;
 using EvdaFen.Diagnostics;
 using EvdaFen.IO;
 using EvdaFen.IO.Compression.TinyInflater;
-using EvdaFen.Media;
 using EvdaFen.Net;
 using EvdaFen.Services.Iap;
 using EvdaFen.Services.Polljoy;

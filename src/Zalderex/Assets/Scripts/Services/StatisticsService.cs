@@ -1,6 +1,5 @@
 using Cirrious.CrossCore;
 using EvdaFen;
-using EvdaFen.ApplicationControl;
 using EvdaFen.CustomerService;
 using EvdaFen.Diagnostics;
 using BrineTor.Models;

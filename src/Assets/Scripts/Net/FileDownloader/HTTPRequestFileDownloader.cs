@@ -1,0 +1,9 @@
+namespace EvdaFen.Net.FileDownloader
+{
+    /// <summary>
+    /// A FileDownloader over HttpRequest.
+    /// </summary>
+    public class HTTPRequestFileDownloader : FileDownloader
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace EvdaFen.Diagnostics
+{
+	public enum IapState
+	{
+		IapSuccess,
+		IapFail,
+	}
+}

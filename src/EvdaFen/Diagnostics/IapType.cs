@@ -1,0 +1,7 @@
+namespace EvdaFen.Diagnostics
+{
+	public enum IapType
+	{
+		IapNormal,
+	}
+}
