@@ -67,6 +67,7 @@ namespace BrineTor.Services
 
         public void PlayAudio(string audioID)
         {
+            if (this.IMvxSound == null) return;
             switch (audioID)
             {
                 case "sfx_drop_expansion":

@@ -54,6 +54,13 @@ namespace BrineTor.Services
 					// Add to Queue
 					AddToDeliveryQueue(queueObject);
 				}
+
+				userStructureObject.RemainActionTime = (userStructureObject.TotalActionTime = userStructureObject.CooldownPeriod);
+				userStructureObject.ActionType = "cooldown";
+				UserStructure userStructure = GetUserStructure(userStructureObject.UserStructureId);
+				userStructure.RemainActionTime = (userStructure.TotalActionTime = userStructureObject.CooldownPeriod);
+				userStructure.ActionType = "cooldown";
+				userStructure.Save();
 			});
 			
 			if (IsTutorialStarted("SearchResource1"))
@@ -138,7 +145,7 @@ namespace BrineTor.Services
             TryRunInTransaction(delegate()
             {
                 // Change UserCharacterObject(if staying)
-                var userCharacterObject = userStructureObject.GetUserCharacterObject();
+                var userCharacterObject = UserCharacterObjectList.FirstOrDefault(x => x.ActionUserStructureId == userStructureObject.UserStructureId);
                 if (userCharacterObject != null)
                 {
                     lock (userCharacterObject.UpdateLock)

@@ -47,10 +47,10 @@ namespace EvdaFen.Diagnostics
 			LogEvent(eventName, parameters, false);
 		}
 
-		public void LogEvent(string eventName, Dictionary<string, object> parameters, bool addTimestamp)
+		public void LogEvent(string eventName, Dictionary<string, object> parameters, bool addCurrentTimestamp)
 		{
 			var values = parameters.Select(x => x.Key + "=" + x.Value);
-			if (addTimestamp)
+			if (addCurrentTimestamp)
 			{
 				values = values.Concat(new[] { "timestamp=" + DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss") });
 			}

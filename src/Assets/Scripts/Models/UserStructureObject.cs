@@ -269,6 +269,7 @@ namespace BrineTor.Models
 
 		public int SearchPeriod { get; set; }
 		public int CooldownPeriod { get; set; }
+		public System.Guid NotificationId { get; set; }
 		public int SearchXp { get; set; }
 		public int RemovePeriod { get; set; }
 		public int RemoveXp { get; set; }

@@ -377,7 +377,7 @@ namespace BrineTor.Services
 						{
 							foreach (var itemRequirementObject in GetItemRequirementList("craft", itemCraftRecipe.ItemCraftRecipeId))
 							{
-								SpendUserItemObject (itemRequirementObject.UserItemObject.ItemId, itemRequirementObject.RequireQuantity);
+								SpendItem (itemRequirementObject.UserItemObject.ItemId, itemRequirementObject.RequireQuantity);
 							}
 							userFactorySlot.ItemCraftRecipeId = itemCraftRecipe.ItemCraftRecipeId;
 							userFactorySlot.Save();

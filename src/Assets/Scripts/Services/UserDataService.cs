@@ -561,7 +561,7 @@ namespace BrineTor.Services
             var random = (float) Random.NextDouble();
             var total = 0f;
             int itemId = 0;
-            foreach (var petRewardChance in PetRewardChanceList.Where(x => x.StructureLevel == userStructureObject.CurrentLevel))
+            foreach (var petRewardChance in PetRewardChanceList.Where(x => x.CharacterId == userStructureObject.DiscoverCharacterId))
             {
                 if (random <= petRewardChance.RewardChance + total)
                 {
@@ -665,17 +665,11 @@ namespace BrineTor.Services
                     DesireFacilityState = "none"
                 };
 
-                CharacterStatus characterStatus = UserData.GetCharacterStatus(characterStatusObject.CharacterId);
-                characterStatus.SpellToBuy();
-
                 uc.Create();
                 UserCharacterList.Add(uc);
 
-                RequireCoin(characterStatusObject.RequireCoin, AnalyticsConstants.Source.BuyCharacter, "buy_character");
-                RequireGem(characterStatusObject.RequireGem, AnalyticsConstants.Source.BuyCharacter, "buy_character");
-
-                UpgradeAchievementProgress(AchievementTypes.NumOfCharacter, GetUserCharacterCount(), false);
-                UpgradeAchievementProgress(AchievementTypes.CharacterType, characterStatus.Tradable ? 1 : 0, false);
+                SpendCoin(characterStatusObject.RequireCoin);
+                SpendGem(characterStatusObject.RequireGem);
 
                 StatisticsService.LogUserSpendCurrency("coin", false, AnalyticsConstants.Source.BuyCharacter, AnalyticsConstants.Item.Character, AnalyticsConstants.Action.BuyCharacter, characterStatusObject.RequireCoin);
                 StatisticsService.LogUserSpendCurrency("gem", false, AnalyticsConstants.Source.BuyCharacter, AnalyticsConstants.Item.Character, AnalyticsConstants.Action.BuyCharacter, characterStatusObject.RequireGem);

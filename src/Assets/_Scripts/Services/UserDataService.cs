@@ -89,6 +89,7 @@ namespace BrineTor.Services
 
 				CommitUser();
 			});
+			RaiseEvent(UserTileGroupUnlocked, new UserTileGroupUnlockedEventArgs { TileGroupId = userTileGroupObject.TileGroupId, EarnXp = userTileGroupObject.EarnXp });
 
 			var itemId = string.Format("unlock_land");
 			StatisticsService.LogIapActionSequence(ResourceType.coin.ToString(), 0, itemId, userTileGroupObject.UnlockCoin);

@@ -537,7 +537,7 @@ namespace BrineTor.Services
 
                 var randomRawItem = rawItemList[Random.Next(0, rawItemList.Count - 1)];
                 var rawItemQuantity =
-                    (int)Math.Round(rawItemEffortValue / randomRawItem.EffortValue, MidpointRounding.AwayFromZero);
+                    (int)Math.Round((double)rawItemEffortValue / randomRawItem.EffortValue, MidpointRounding.AwayFromZero);
 
                 var quantityPerCart = rawItemQuantity / sendRawItemCart;
 
@@ -573,7 +573,7 @@ namespace BrineTor.Services
                 var randomCraftItem = craftItemList[Random.Next(0, craftItemList.Count - 1)];
 
                 var craftItemQuantity =
-                    (int)Math.Round(craftItemRefortValue / randomCraftItem.EffortValue, MidpointRounding.AwayFromZero);
+                    (int)Math.Round((double)craftItemRefortValue / randomCraftItem.EffortValue, MidpointRounding.AwayFromZero);
 
                 quantityPerCart = craftItemQuantity / sendCraftItemCart;
 

@@ -266,7 +266,7 @@ namespace BrineTor.Services
 
         public void PreBuildStructure(int structureId)
         {
-            var userStructure = this.CreateUserStructure(structureId, 0f, 0f);
+            var userStructure = this.CreateUserStructure(structureId, 0f, 0f, 0);
             userStructure.UserStructureId = this.constructingId;
             --this.constructingId;
             userStructure.ActionType = "prebuild";
@@ -408,6 +408,7 @@ namespace BrineTor.Services
                 this.CheckStartTutorial("OpenFeedMaker1");
             }
             this.UserDataObject.HasPreBuildStructure = false;
+            this.RaiseEvent(this.StructureBuilt, new StructureBuiltEventArgs { StructureId = userStructureObject.StructureId });
             this.GoogleAnalytics.LogEvent("Build", userStructureObject.StructureType, userStructureObject.StructureName);
         }
 

@@ -180,7 +180,7 @@ namespace BrineTor.Services
                     while (index < fetcherItemObjectList.Count)
                     {
                         var fetcherItemObject = fetcherItemObjectList[index];
-                        UpdateFetcherItemSlot(fetcherItemObject);
+                        UpdateUserFetcherSlot(fetcherItemObject);
                         index++;
                     }
                 });

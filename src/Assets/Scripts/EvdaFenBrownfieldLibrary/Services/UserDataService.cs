@@ -638,7 +638,7 @@ namespace BrineTor.Services
             
             if (userOrderBoardRecord.RewardCoin == 0)
             {   
-                var random = UserData.Random.NextDouble();
+                var random = Random.NextDouble();
                 var orderBoardConfig = GetOrderBoardConfig(UserDataObject.UserLevel);
 
                 if (random >= orderBoardConfig.CoinGroupChance)

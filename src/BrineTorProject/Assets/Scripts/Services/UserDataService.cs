@@ -545,7 +545,7 @@ namespace BrineTor.Services
 				userStructure.ActionEndTimestamp = DateTime.UtcNow.AddSeconds(facilityEventObject.Period);
 				userStructure.Save();
 				userStructureObject.ActionType = "event";
-				userStructureObject.ActionEndTime = (userStructure.ActionEndTimestamp - DateTime.UtcNow).TotalSeconds;
+				userStructureObject.RemainActionTime = userStructureObject.TotalActionTime = userStructure.RemainActionTime = userStructure.TotalActionTime = facilityEventObject.Period;
 
 				// Spend items
 				foreach (var itemRequirement in GetItemRequirementList("event", facilityEventObject.FacilityEventId, 0))
@@ -555,7 +555,7 @@ namespace BrineTor.Services
 
 				// Post a Notification
 				Guid notificationId = PostNotification(facilityEventObject.Period, facilityEventObject.IconPath, 
-					"Event", string.Format("{0} has completed with {1}", facilityEventObject.EventName, GetItem(facilityEventObject.EarnItemId)),
+					"Event", string.Format("{0} has completed with {1}", facilityEventObject.EventName, facilityEventObject.EarnType),
 					StructureType.Facility, "sound_alarm");
 				userStructure.NotificationId = notificationId;
 				userStructure.Save();

@@ -69,7 +69,7 @@ namespace BrineTor.ViewModels
         private void DoServe()
         {
             var actionFailReason = ServeAction();
-            if (actionFailReason != Services.ActionFailReason.None)
+            if (actionFailReason != ActionFailReason.None)
             {
                 var itemRequirement = UserDataService.CreateItemRequirementObject(UserCharacterObject.DesireItemId, UserCharacterObject.DesireItemQuantity);
                 this.HUDViewModel.ActionFailReasonHandle(actionFailReason, (isAllItemBought) => { ServeAction(); }, UserDataService.GetStatisticName("guest", "server_guest"), new[] { itemRequirement });

@@ -1,0 +1,7 @@
+namespace BrineTor.Constants
+{
+	public static class DesireServingSpotStateConstants
+	{
+		public const string PRESENT = "present";
+	}
+}

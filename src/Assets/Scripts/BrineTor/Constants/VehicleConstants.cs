@@ -1,0 +1,7 @@
+namespace BrineTor.Constants
+{
+	public static class VehicleConstants
+	{
+		public const string BUS = "bus";
+	}
+}

@@ -1,0 +1,8 @@
+namespace BrineTor.Models
+{
+	public enum DefinedCharacter
+	{
+		Donna,
+		Grandpa,
+	}
+}

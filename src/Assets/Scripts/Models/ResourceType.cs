@@ -1,0 +1,7 @@
+namespace BrineTor.Models
+{
+	public enum ResourceType
+	{
+		coin,
+	}
+}

@@ -1,0 +1,9 @@
+namespace BrineTor.Models
+{
+	public enum ScrollBackgroundMovementType
+	{
+		Idle,
+		Left,
+		Right,
+	}
+}

@@ -1,0 +1,10 @@
+namespace BrineTor.Models
+{
+	public enum StructureType
+	{
+		storage,
+		serving_spot,
+		bus,
+		Facility,
+	}
+}

@@ -1,0 +1,6 @@
+public enum EventDisplayType
+{
+	Normal,
+	Grey,
+	Disable,
+}

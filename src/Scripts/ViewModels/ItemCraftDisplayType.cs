@@ -1,0 +1,9 @@
+namespace BrineTor.ViewModels
+{
+	public enum ItemCraftDisplayType
+	{
+		Normal,
+		Grey,
+		Disable,
+	}
+}

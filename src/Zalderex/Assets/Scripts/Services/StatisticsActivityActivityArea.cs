@@ -1,0 +1,7 @@
+namespace BrineTor.Services
+{
+    public enum StatisticsActivityActivityArea
+    {
+        unlock,
+    }
+}

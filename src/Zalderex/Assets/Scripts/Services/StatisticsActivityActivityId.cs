@@ -1,0 +1,7 @@
+namespace BrineTor.Services
+{
+    public enum StatisticsActivityActivityId
+    {
+        land,
+    }
+}
