@@ -1,0 +1,1 @@
+-- Content database app.db, delivered by the update server stand-in (stubs/UpdateServer); tables and rows come with the jobs that need them.

@@ -1,0 +1,10 @@
+namespace EvdaFen.WebService
+{
+	public enum ProgressState
+	{
+		NotStarted,
+		InProgress,
+		Complete,
+		Failed,
+	}
+}
