@@ -61,7 +61,7 @@ namespace UIKit
 		{
 			cachedTransform = transform;
 
-			var cam = UIKit.UICamera.FindCameraForLayer(gameObject.layer);
+			var cam = UICamera.FindCameraForLayer(gameObject.layer);
 			if (cam != null)
 			{
 				_Camera = cam.camera;

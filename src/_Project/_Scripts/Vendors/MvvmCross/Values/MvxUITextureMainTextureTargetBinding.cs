@@ -8,7 +8,6 @@ using Cirrious.MvvmCross.Binding.Bindings;
 using Cirrious.MvvmCross.Binding.Bindings.Target;
 using Cirrious.MvvmCross.Binding.Bindings.Target.Construction;
 using Cirrious.MvvmCross.Binding.EvdaFen.Target;
-using Cirrious.MvvmCross.Binding.EvdaFen.Target.Construction;
 
 using EvdaFen.Loader;
 

@@ -34,7 +34,7 @@ public class TileGroupView : BaseCollectionViewCell<TileGroupViewModel> {
 	{
 		base.Awake ();
 		
-		this.DelayBind(x => {
+		this.DelayBind(() => {
 			var set = this.CreateBindingSet<TileGroupView, TileGroupViewModel>();
 			set.Bind(Highlight.gameObject).To(vm => vm.UserTileGroupObject.IsSelected);
 			set.Apply();

@@ -1,0 +1,7 @@
+namespace UIKit
+{
+	public enum UIModalPresentationStyle
+	{
+		FullScreen
+	}
+}

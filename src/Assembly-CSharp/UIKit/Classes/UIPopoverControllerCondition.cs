@@ -1,0 +1,4 @@
+namespace UIKit
+{
+	public delegate bool UIPopoverControllerCondition(UIPopoverController popoverController);
+}

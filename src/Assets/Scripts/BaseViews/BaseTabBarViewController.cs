@@ -1,0 +1,92 @@
+using System;
+using Cirrious.MvvmCross.Binding.BindingContext;
+using Cirrious.MvvmCross.Unity.Views;
+using Cirrious.MvvmCross.ViewModels;
+using Cirrious.MvvmCross.Views;
+using EvdaFen.MvvmCross;
+using UIKit;
+
+/// <summary>
+/// A tab bar controller bound to its view model, which it loads from its request before its view loads and disposes when it goes.
+/// </summary>
+public abstract class BaseTabBarViewController<T> : UITabBarController, IMvxUnityView, IMvxBindingContextOwner where T : class, IMvxViewModel
+{
+	private readonly DisposableList _Disposables = new DisposableList();
+	private IMvxBindingContext _BindingContext = new MvxBindingContext();
+
+	public IMvxBindingContext BindingContext
+	{
+		get { return _BindingContext; }
+		set { _BindingContext = value; }
+	}
+
+	public MvxViewModelRequest Request { get; set; }
+
+	public object DataContext
+	{
+		get { return BindingContext.DataContext; }
+		set { BindingContext.DataContext = value; }
+	}
+
+	public T ViewModel
+	{
+		get { return DataContext as T; }
+		set { DataContext = value; }
+	}
+
+	IMvxViewModel IMvxView.ViewModel
+	{
+		get { return ViewModel; }
+		set { ViewModel = (T)value; }
+	}
+
+	protected override void Awake()
+	{
+		base.Awake();
+		TransitioningDelegate = new BaseViewControllerTransitioningDelegate();
+		GetAnimationControllerForTransition = (tabBarController, selectedViewController) =>
+		{
+			if (selectedViewController == null)
+			{
+				return new BaseTabBarControllerDeSelectedTransitioning();
+			}
+			return new BaseTabBarControllerSelectedTransitioning();
+		};
+	}
+
+	protected override void ViewWillLoad()
+	{
+		base.ViewWillLoad();
+		this.OnViewCreate();
+	}
+
+	public void AddDisposable(IDisposable disposable)
+	{
+		_Disposables.Add(disposable);
+	}
+
+	public void RemoveDisposable(IDisposable disposable)
+	{
+		_Disposables.Remove(disposable);
+	}
+
+	public void ClearDisposables()
+	{
+		_Disposables.Clear();
+	}
+
+	protected override void Dispose(bool disposing)
+	{
+		if (disposing)
+		{
+			ClearDisposables();
+			BindingContext.ClearAllBindings();
+			var viewModel = ViewModel as IDisposable;
+			if (viewModel != null)
+			{
+				viewModel.Dispose();
+			}
+		}
+		base.Dispose(disposing);
+	}
+}

@@ -1,0 +1,9 @@
+namespace UIKit
+{
+	public enum UINavigationControllerOperation
+	{
+		None,
+		Push,
+		Pop
+	}
+}

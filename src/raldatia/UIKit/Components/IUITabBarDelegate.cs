@@ -1,0 +1,7 @@
+namespace UIKit
+{
+	public interface IUITabBarDelegate
+	{
+		void ItemSelected(UITabBar tabbar, UITabBarItem item);
+	}
+}

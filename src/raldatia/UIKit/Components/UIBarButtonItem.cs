@@ -1,0 +1,9 @@
+using System;
+
+namespace UIKit
+{
+	[Serializable]
+	public class UIBarButtonItem
+	{
+	}
+}

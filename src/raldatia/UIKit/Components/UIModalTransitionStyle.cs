@@ -1,0 +1,13 @@
+namespace UIKit
+{
+	public enum UIModalTransitionStyle
+	{
+		UIModalTransitionStyleCoverVertical,
+		CoverFromBottom,
+		CoverFromTop,
+		CoverFromRight,
+		CoverFromLeft,
+		Pop,
+		Custom
+	}
+}
