@@ -9,7 +9,6 @@ namespace BrineTor.Services
     using Cirrious.CrossCore;
     using Cirrious.CrossCore.Core;
     using EvdaFen.Data;
-    using BrineTor.Mappers;
     using BrineTor.Models;
     using BrineTor.Models.DB;
     using SQLite;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using Cirrious.MvvmCross.Localization;
 using Cirrious.MvvmCross.Plugins.UserInteraction;
 using Cirrious.MvvmCross.ViewModels;
 using EvdaFen.Services.Iap;

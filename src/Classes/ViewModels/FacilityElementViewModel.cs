@@ -5,7 +5,6 @@ using Cirrious.CrossCore.WeakSubscription;
 using BrineTor.Models;
 using BrineTor.Services;
 using BrineTor.ViewModels;
-using SimpleJson;
 using System.Windows.Input;
 
 public class FacilityElementViewModel : BaseItemElementViewModel

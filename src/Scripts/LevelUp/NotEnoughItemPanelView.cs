@@ -1,4 +1,3 @@
-using Cirrious.MvvmCross.Core.ViewModels;
 using Cirrious.MvvmCross.Unity.Views;
 using Cirrious.MvvmCross;
 using EvdaFen.MvvmCross.ViewModels;

@@ -1,5 +1,4 @@
 using System;
-using Cirrious.MvvmCross.Core.ViewModels;
 using Cirrious.MvvmCross.Unity.Views;
 using Cirrious.MvvmCross;
 using EvdaFen.MvvmCross.ViewModels;

@@ -9,7 +9,6 @@ using System.Linq;
 using BrineTor.Messages;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using BrineTor.Constants;
-using EvdaFen.LiteDB;
 using EvdaFen.Threading;
 
 namespace BrineTor.ViewModels{

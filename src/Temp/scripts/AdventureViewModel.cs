@@ -1,13 +1,10 @@
 using System;
 using System.Linq;
-using Assets.Scripts.EvdaFen.Simulation;
 using Cirrious.CrossCore;
 using Cirrious.CrossCore.Plugins;
-using Cirrious.CrossCore.UI;
 using BrineTor.Messages;
 using BrineTor.Models;
 using BrineTor.Services;  
-using MvxMessenger = Cirrious.CrossCore.Plugins.MessengerPluginLoader;
 using EvdaFen.Simulation;
 using UnityEngine;
 using Time=UnityEngine.Time;

@@ -1,11 +1,9 @@
 using System.Windows.Input;
 using Cirrious.CrossCore;
 using Cirrious.CrossCore.Plugins;
-using Cirrious.CrossCore.UI;
 using Cirrious.MvvmCross.ViewModels;
 using BrineTor.Messages;
 using BrineTor.Models;
-using MvxMessenger = Cirrious.CrossCore.Plugins.MessengerPluginLoader;
 
 public class GuestViewModel : UserCharacterViewModel
 {

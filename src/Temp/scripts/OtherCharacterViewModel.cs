@@ -1,6 +1,5 @@
 using BrineTor.Messages;
 using BrineTor.Models;
-using MvxMessenger = Cirrious.CrossCore.Plugins.MessengerPluginLoader;
 
 public class OtherCharacterViewModel : UserCharacterViewModel
 {

@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using Assets.Scripts.EvdaFen.Simulation;
 using Cirrious.CrossCore;
 using Cirrious.CrossCore.Plugins;
-using Cirrious.CrossCore.UI;
 using Cirrious.MvvmCross.ViewModels;
-using BrineTor.Maps;
 using BrineTor.Messages;
 using BrineTor.Models;
 using UnityEngine;
-using MvxMessenger = Cirrious.CrossCore.Plugins.MessengerPluginLoader;
 using EvdaFen.Simulation;
 
 public class PetViewModel : UserCharacterViewModel

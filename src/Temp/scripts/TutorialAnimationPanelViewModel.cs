@@ -4,7 +4,6 @@ using System.Linq;
 using Cirrious.CrossCore;
 using BrineTor.Messages;
 using BrineTor.Models;
-using MvxMessenger = Cirrious.CrossCore.Plugins.MessengerPluginLoader;
 
 public class TutorialAnimationPanelViewModel : BaseViewModel
 {

@@ -5,7 +5,6 @@ using Cirrious.MvvmCross.ViewModels;
 using BrineTor.Messages;
 using BrineTor.Models;
 using BrineTor.Services;
-using MvxMessenger = Cirrious.CrossCore.Plugins.MessengerPluginLoader;
 
 public class UnlockTileGroupPanelViewModel : BaseViewModel
 {

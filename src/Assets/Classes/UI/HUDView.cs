@@ -9,7 +9,6 @@ using DG.Tweening;
 using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.ViewModels;
-using EvdaFen.Platform.iOS;
 using BrineTor.Models;
 using Cirrious.MvvmCross.Views;
 

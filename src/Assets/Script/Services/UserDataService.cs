@@ -7,7 +7,6 @@ using BrineTor.Constants;
 using BrineTor.Models;
 using BrineTor.Models.DB;
 using RAIN.Core;
-using RAIN.Representation;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using ExpressionBind.View.Specific;
-using ExpressionBind.Extensions;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using BrineTor.ViewModels;
 using Cirrious.CrossCore.WeakSubscription;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using DG.Tweening;
-using ExpressionBind.View.Specific;
 using BrineTor.ViewModels;
 using BrineTor.Models;
 using BrineTor.Models.DB;

@@ -4,16 +4,9 @@ using System;
 using System.Timers;
 using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.Binding;
-using Cirrious.MvvmCross.Binding.Bindings.SourceSteps;
-using Cirrious.MvvmCross.Plugins.Color;
-using Cirrious.MvvmCross.Plugins.Color.Binding;
-using Cirrious.MvvmCross.Plugins.Visibility;
-using Cirrious.MvvmCross.Plugins.Visibility.Binding;
 using Cirrious.MvvmCross.Binding.Bindings.Target.Construction;
 using Cirrious.MvvmCross.Binding.Bindings.Target;
 using PathologicalGames;
-using MyCookingTime.Models;
-using Cirrious.MvvmCross.Binding.Droid.Target;
 using Cirrious.MvvmCross.ViewModels;
 using UnityEngine;
 

@@ -7,10 +7,8 @@ using Cirrious.MvvmCross.Plugins.Messenger;
 using Cirrious.CrossCore.WeakSubscription;
 using EvdaFen;
 using BrineTor.Messages;
-using EvdaFen.Utils;
 using SimTween = BrineTor.Utils.SimTween;
 using EvdaFen.Simulation;
-using EvdaFen.Commands;
 
 
 [MvxUnityView("Views/UI/BuildPanelView")]

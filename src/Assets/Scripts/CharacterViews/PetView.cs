@@ -2,16 +2,9 @@ using UnityEngine;
 using PathologicalGames;
 using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.Binding;
-using Cirrious.MvvmCross.Binding.Bindings.SourceSteps;
-using Cirrious.MvvmCross.Plugins.Visibility;
-using Cirrious.MvvmCross.Plugins.Color;
-using Cirrious.MvvmCross.Plugins.Color.Binding;
-using Cirrious.MvvmCross.Plugins.Visibility.Binding;
 using Cirrious.MvvmCross.Binding.Bindings.Target.Construction;
 using Cirrious.MvvmCross.Binding.Bindings.Target;
-using MyCookingTime.Models;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using Cirrious.MvvmCross.Binding.Droid.Target;
 using BrineTor.Models;
 using BrineTor.Messages;
 

@@ -5,7 +5,6 @@ using BrineTor.Models;
 using BrineTor.Models.DB;
 using EvdaFen.Data;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Cirrious.CrossCore;
 using Cirrious.CrossCore.Core;
 using SQLite;

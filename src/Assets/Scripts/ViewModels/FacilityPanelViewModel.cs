@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cirrious.MvvmCross.Localization;
 using Cirrious.MvvmCross.ViewModels;
 using BrineTor.Services;
 using BrineTor.ViewModels;
 using BrineTor.Models;
-using Polyglot;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 

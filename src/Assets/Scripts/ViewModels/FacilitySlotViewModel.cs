@@ -1,9 +1,7 @@
 using System.Windows.Input;
 using Cirrious.CrossCore.Core;
 using Cirrious.MvvmCross.ViewModels;
-using Cirrious.MvvmCross.Localization;
 using BrineTor.Models;
-using Polyglot;
 
 namespace BrineTor.ViewModels
 {

@@ -4,11 +4,7 @@ using Cirrious.MvvmCross.ViewModels;
 using System.Collections.Generic;
 using BrineTor.ViewModels;
 using System.Windows.Input;
-using BrineTor.Themes;
-using RAIN.Navigation.Graph;
 using Cirrious.CrossCore.Core;
-using RAIN.Navigation.Pathfinding;
-using Code.Engine;
 
 public class StorageElementViewModel : BaseItemElementViewModel
 {

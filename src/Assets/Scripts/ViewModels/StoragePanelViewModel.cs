@@ -5,13 +5,11 @@ using BrineTor.Models;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using BrineTor.Messages;
 using System.Collections.ObjectModel;
-using BrineTor.Localizations;
 using System.Collections.Generic;
 using BrineTor.Services;
 using System.Linq;
 using BrineTor.ViewModels;
 using System.Windows.Input;
-using GoKit;
 using Cirrious.CrossCore.Core;
 using Cirrious.CrossCore.WeakSubscription;
 

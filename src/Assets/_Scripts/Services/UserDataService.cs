@@ -2,12 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Cirrious.CrossCore.Core;
 using EvdaFen.Data;
-using Seven.Utilities;
 using BrineTor.Models;
 using UnityEngine;
 using BrineTor.Models.DB;
-using BrineTor.Services.API;
-using BrineTor.Utilities;
 
 namespace BrineTor.Services
 {

@@ -4,11 +4,8 @@ using System.Linq;
 using Cirrious.CrossCore.Core;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using EvdaFen.Data;
-using BrineTor.Messengers;
 using BrineTor.Models;
 using BrineTor.Models.DB;
-using BrineTor.Models.Excel;
-using BrineTor.Services.Support;
 using SQLite;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Unity.Views;
 using DG.Tweening;
-using BrineTor.Managers;
 using BrineTor.Models;
 using BrineTor.ViewModels;
 using UnityEngine;

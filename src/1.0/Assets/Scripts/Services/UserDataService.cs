@@ -4,13 +4,10 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Cirrious.CrossCore;
 using Cirrious.CrossCore.Core;
-using Cirrious.MvvmCross.Plugins.File;
 using EvdaFen.Data;
 using EvdaFen.Services.Iap;
-using EvdaFen.Services.Sns;
 using BrineTor.Models;
 using BrineTor.Models.DB;
-using BrineTor.Controller;
 using System.Security.Cryptography;
 
 using Debug = UnityEngine.Debug;

@@ -1,20 +1,10 @@
 namespace BrineTor.Services
 {
     using Cirrious.CrossCore.Core;
-    using Cirrious.MvvmCross.Community.Plugins.Couchbase;
-    using GameContent;
-    using GooglePlayGames;
-    using GooglePlayGames.BasicApi;
-    using GooglePlayGames.OurUtils;
-    using JsonFx.Json;
-    using EvdaFen.Core;
     using EvdaFen.Data;
     using BrineTor.Models;
     using BrineTor.Models.DB;
     using BrineTor.ViewModels;
-    using Metrix;
-    using Parameters;
-    using SimpleJSON;
     using SQLite;
     using System;
     using System.Collections;
@@ -23,11 +13,9 @@ namespace BrineTor.Services
     using System.IO;
     using System.Linq;
     using UnityEngine;
-    using UnityEngine.SocialPlatforms;
 #if platform_android
     using UnityEngine.SocialPlatforms.GameCenter;
 #endif
-    using UnityEngine.UI;
     using Random = System.Random;
 
     public partial class UserDataService : MvxMainThreadDispatchingObject

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Cirrious.CrossCore.Core;
 using Cirrious.CrossCore;
 using Cirrious.CrossCore.Platform;
-using Cirrious.CrossCore.Exceptions;
 using SQLite;
 using EvdaFen;
 using System.Linq;
@@ -12,12 +11,8 @@ using System.Collections.ObjectModel;
 using System.Collections;
 using BrineTor.Models;
 using BrineTor.Models.DB;
-using Pathfinding.Serialization.JsonFx;
 using Cirrious.CrossCore.Plugins;
 using BrineTor.Services;
-using Cirrious.CrossCore.UI;
-using Code.Main.Diamond.Tools;
-using BrineTor.Services.Resource;
 
 namespace BrineTor.Services
 {

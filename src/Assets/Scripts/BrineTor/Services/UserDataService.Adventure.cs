@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using EvdaFen.Data;
-using EvdaFen.MessageBoxSystem;
 using BrineTor.Models;
 using BrineTor.Models.DB;
 using Cirrious.CrossCore.Core;

@@ -2,7 +2,6 @@ using Cirrious.MvvmCross.ViewModels;
 using BrineTor.Models;
 using BrineTor.Messages;
 using BrineTor.Services;
-using BrineTor.Views;
 using System;
 using System.Windows.Input;
 using System.Collections.Generic;

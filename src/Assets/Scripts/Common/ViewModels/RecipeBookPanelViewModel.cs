@@ -1,4 +1,3 @@
-using BrineTor.Common;
 using BrineTor.Models;
 using BrineTor.Services;
 using System;
@@ -7,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Cirrious.MvvmCross.ViewModels;
 using BrineTor.Messages;
-using Cirrious.MvvmCross.Community.Plugins.Sqlite;
 
 public class RecipeBookPanelViewModel : BaseViewModel
 {

@@ -1,4 +1,3 @@
-using BrineTor.Common;
 using BrineTor.Models;
 using BrineTor.Services;
 using Vectrosity;

@@ -1,6 +1,5 @@
 using EvdaFen.IO;
 using EvdaFen.Logging;
-using SimpleJSON;
 using UnityEngine;
 
 namespace BrineTor.Services

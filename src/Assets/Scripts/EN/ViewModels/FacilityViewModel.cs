@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using Cirrious.CrossCore.WeakSubscription;
-using FluentLib;
 using BrineTor.Messages;
 using BrineTor.Models;
 using UnityEngine;

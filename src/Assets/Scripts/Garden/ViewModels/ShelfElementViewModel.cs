@@ -1,4 +1,3 @@
-using BrineTor.Common;
 using BrineTor.Messages;
 using BrineTor.Messages.Garden;
 using BrineTor.Models;

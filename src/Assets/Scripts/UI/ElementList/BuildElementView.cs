@@ -1,16 +1,11 @@
 using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using DG.Tweening;
-using BrineTor.Converter;
 using UnityEngine;
 using BrineTor.Models;
 using System;
 using Cirrious.MvvmCross.Binding;
 using Converters;
-using Core;
-using ResourceManager.Constants;
-using ResourceManager.Utils;
-using UIDefinitions;
 
 /// <summary>
 ///   This module provide proporties/functionality bind to BuildElementView

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using Cirrious.FluentBinding;
 using Cirrious.MvvmCross.Binding.BindingContext;
 
 public class SpecialWineFactorySlotView: BaseItemElementView

@@ -1,9 +1,7 @@
 using UnityEngine;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using Cirrious.FluentBinding;
 using Cirrious.MvvmCross.Unity.Views;
 using Cirrious.MvvmCross.Binding.Unity.Views;
-using Cirrious.MvvmCross.Unity.Attributes;
 
 [MvxUnityView("Views/UI/SpecialWineRewardPanelView")]
 public class SpecialWineRewardPanelView: BaseCollectionViewController<SpecialWineRewardPanelViewModel>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cirrious.FluentBinding;
 using Cirrious.MvvmCross.Binding.BindingContext;
 
 public class SpecialWineStorageElementView: BaseItemElementView

@@ -1,16 +1,12 @@
 using System.Linq;
 using Cirrious.MvvmCross.ViewModels;
-using GameEvents;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using BrineTor.Helpers;
 using BrineTor.Models;
 using BrineTor.Services;
-using BrineTor.ViewModels.Elements;
 using UnityEngine;
-using BrineTor.Events;
 using BrineTor.ViewModels;
 using Cirrious.CrossCore.WeakSubscription;
 

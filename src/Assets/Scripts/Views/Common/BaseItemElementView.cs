@@ -1,8 +1,6 @@
 using EvdaFen.MvvmCross.ViewModels;
-using EvdaFen.MvvmCross.Services;
 using Cirrious.MvvmCross.ViewModels;
 using System.Windows.Input;
-using BrineTor.Views;
 using BrineTor.Services;
 using EvdaFen;
 using BrineTor.Models;

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using EvdaFen.MvvmCross.ViewModels;
-using EvdaFen.MvvmCross.Services;
 using Cirrious.CrossCore;
 using BrineTor.Models;
 using BrineTor.Services;
 using EvdaFen;
-using EvdaFen.Monetization;
 using BrineTor.Messages;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using EvdaFen.Net;

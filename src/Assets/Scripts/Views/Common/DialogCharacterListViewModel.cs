@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EvdaFen.MvvmCross.ViewModels;
-using EvdaFen.MvvmCross.Services;
 using System.Collections.ObjectModel;
 using BrineTor.Messages;
 using Cirrious.MvvmCross.Plugins.Messenger;

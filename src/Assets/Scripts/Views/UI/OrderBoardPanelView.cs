@@ -12,7 +12,6 @@ using BrineTor.Models;
 using EvdaFen;
 using DG.Tweening;
 using EvdaFen.Simulation;
-using BrineTor.StaticDataModels;
 
 [MvxUnityView("Views/UI/OrderBoardPanelView")]
 public class OrderBoardPanelView : BaseCollectionViewController<OrderBoardPanelViewModel>

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using BrineTor.Common;
 using BrineTor.ViewModels;
 using BrineTor.Models;
 using BrineTor.Services;

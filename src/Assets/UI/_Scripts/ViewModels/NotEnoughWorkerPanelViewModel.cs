@@ -4,13 +4,10 @@ using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.ViewModels;
 using EvdaFen.Simulation;
 using EvdaFen.Threading;
-using BrineTor.Handlers;
-using BrineTor.Managers;
 using BrineTor.Messages;
 using BrineTor.Models;
 using BrineTor.Models.DB;
 using BrineTor.Services;
-using Procurios.Public;
 using UnityEngine;
 using System.Linq;
 

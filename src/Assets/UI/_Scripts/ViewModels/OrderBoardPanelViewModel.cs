@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Input;
 using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.ViewModels;
-using BrineTor.Handlers;
 using BrineTor.Messages;
 using BrineTor.Models;
 using BrineTor.Services;

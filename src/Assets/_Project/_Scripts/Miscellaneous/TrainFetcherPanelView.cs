@@ -4,8 +4,6 @@ using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Unity.Views;
 using EvdaFen.MvvmCross.ViewModels;
 using BrineTor.Models;
-using EvdaFen.Miscellaneous;
-using EvdaFen.MvvmCross.Views;
 using EvdaFen.Simulation;
 using Gesture = TouchScript.Gestures.Gesture;
 using TapGesture = TouchScript.Gestures.TapGesture;

@@ -3,17 +3,13 @@ using System.Collections.Generic;
 using BrineTor.Models;
 using Cirrious.CrossCore.Core;
 using System.Collections.ObjectModel;
-using AppAdvisory.Utilities;
 using UnityEngine;
 using EvdaFen.Data;
-using BrineTor.Customization;
 using System.IO;
 using System.Linq;
-using UnityEngine.UI;
 using System.Collections;
 using BrineTor.Models.DB;
 using SQLite;
-using AssemblyCSharp;
 using BrineTor.Constants;
 
 namespace BrineTor.Services

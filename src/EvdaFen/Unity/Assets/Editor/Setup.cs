@@ -13,7 +13,6 @@ using EvdaFen.IO.Compression.TinyInflater;
 using EvdaFen.Net;
 using EvdaFen.Services.Iap;
 using EvdaFen.Services.Polljoy;
-using EvdaFen.MvvmCross.Platform;
 using EvdaFen.MvvmCross.Unity.Platform;
 using EvdaFen.Services.ScheduledNotification;
 using EvdaFen.Threading;

@@ -8,7 +8,6 @@ using BrineTor.Services;
 using BrineTor.Models;
 using Cirrious.MvvmCross.ViewModels;
 using Cirrious.CrossCore;
-using EvdaFen.Unity;
 using EvdaFen;
 
 namespace BrineTor.Controllers {

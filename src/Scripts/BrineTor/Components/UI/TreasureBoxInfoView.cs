@@ -1,7 +1,5 @@
 using UnityEngine;
-using EvdaFen.GamePlay.Actions;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using BrineTor.Popups;
 
 public class TreasureBoxInfoView : StructureInfoView
 {

@@ -1,6 +1,5 @@
 using EvdaFen.MvvmCross.Binding.Unity.Views;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using EvdaFen.MvvmCross.Binding.Unity.Managers;
 using UnityEngine;
 
 public class TreasureBoxPopoverView : StructurePopoverView

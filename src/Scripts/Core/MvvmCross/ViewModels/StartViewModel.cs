@@ -9,10 +9,8 @@ using EvdaFen;
 using EvdaFen.Diagnostics;
 using EvdaFen.IO;
 using EvdaFen.Loader;
-using EvdaFen.Messages;
 using EvdaFen.MvvmCross.ViewModels;
 using EvdaFen.Net;
-using EvdaFen.Resources;
 using EvdaFen.Threading;
 using EvdaFen.WebService;
 using System;
@@ -24,11 +22,8 @@ using BrineTor.Messages;
 using BrineTor.Services;
 using BrineTor.Utils;
 using BrineTor.InteractEffect;
-using EvdaFen.ConsoleWriter;
 using Cirrious.CrossCore.Converters;
 using DG.Tweening.Core;
-using EvdaFen.Actions;
-using EvdaFen.BuildInfo;
 using UnityEngine;
 
 public class StartViewModel : BaseViewModel, IBundleUpdateServiceLaunchingHandler, IParallelBundleUpdateServiceLaunchingHandler {

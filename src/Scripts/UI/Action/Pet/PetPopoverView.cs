@@ -1,9 +1,7 @@
 using System;
 using System.Linq.Expressions;
 using UnityEngine;
-using EvdaFen.MvvmCross.Binding.Bindings.Target.Construction;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using UScript.Executions;
 using EvdaFen.MvvmCross.Binding.Unity.Views;
 using EvdaFen.Misc.UI.Popover;
 using Cirrious.CrossCore.WeakSubscription;

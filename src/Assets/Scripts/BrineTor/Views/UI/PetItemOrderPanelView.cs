@@ -2,21 +2,12 @@ using System;
 using UnityEngine;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Unity.Views;
-using Cirrious.MvvmCross.Unity.Converters;
 using Cirrious.CrossCore.WeakSubscription;
-using FullInspector;
 using DG.Tweening;
-using RAIN.BehaviorTrees;
-using RAIN.Serialization;
-using EvdaFen.Common;
 using EvdaFen.Simulation;
-using EvdaFen.Simulation.Characters;
-using BrineTor.Directors;
-using BrineTor.Stages;
 using BrineTor.Models;
 using BrineTor.ViewModels;
 using EvdaFen.MvvmCross.ViewModels;
-using ItemPackage;
 
 [MvxUnityView("Views/UI/PetItemOrderPanelView")]
 public class PetItemOrderPanelView : BaseViewController<PetItemOrderPanelViewModel>

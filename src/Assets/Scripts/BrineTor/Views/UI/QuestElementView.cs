@@ -1,6 +1,5 @@
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.CrossCore.WeakSubscription;
-using EvdaFen.Simulation.Characters;
 
 
 public class QuestElementView : BaseItemElementView

@@ -1,13 +1,7 @@
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Unity.Views;
-using Cirrious.MvvmCross.Unity.Converters;
 using Cirrious.CrossCore.WeakSubscription;
-using FullInspector;
-using RAIN.BehaviorTrees;
-using RAIN.Serialization;
-using EvdaFen.Common;
 using EvdaFen.Simulation;
-using EvdaFen.Simulation.Characters;
 using BrineTor.Models;
 using BrineTor.ViewModels;
 using EvdaFen.MvvmCross.ViewModels;

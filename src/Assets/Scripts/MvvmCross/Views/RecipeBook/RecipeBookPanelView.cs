@@ -2,11 +2,8 @@ using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Binding.Unity.Views;
 using Cirrious.MvvmCross.Unity.Views;
-using EvdaFen.Extensions;
-using EvdaFen.Models;
 using EvdaFen.Simulation;
 using BrineTor.ViewModels;
-using Prime31;
 using UnityEngine;
 
 [MvxUnityView("Views/UI/RecipeBookPanelView")]

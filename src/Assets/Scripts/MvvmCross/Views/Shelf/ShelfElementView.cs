@@ -1,14 +1,9 @@
 using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using DG.Tweening;
-using HedgehogTeam.EasyTouch;
 using EvdaFen;
-using EvdaFen.Constant;
-using EvdaFen.Settings;
-using BrineTor.Constant;
 using BrineTor.ViewModels;
 using EvdaFen.Services;
-using TileSystem;
 using UnityEngine;
 
 public class ShelfElementView : BaseElementView

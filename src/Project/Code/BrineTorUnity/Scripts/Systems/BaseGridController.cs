@@ -3,7 +3,6 @@ using UnityEngine;
 using Pathfinding;
 using EvdaFen;
 using EvdaFen.Simulation;
-using EvdaFen.Unity;
 using PathologicalGames;
 
 [ExecuteInEditMode]

@@ -1,7 +1,6 @@
 using UnityEngine;
 using EvdaFen.Services;
 using EvdaFen.Simulation;
-using EvdaFen.Unity;
 using Cirrious.CrossCore;
 using Rotorz.Tile;
 using Cirrious.MvvmCross.Unity.Platform;

@@ -1,4 +1,3 @@
-using EvdaFen.SelbeTia;
 
 using SQLite;
 

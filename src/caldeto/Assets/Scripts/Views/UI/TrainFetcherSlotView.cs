@@ -1,17 +1,10 @@
 using Cirrious.MvvmCross.Unity.Views;
 
-using BrineTor.Managers;
 using BrineTor.ViewModels;
 using BrineTor.Models;
 using UnityEngine;
 using DG.Tweening;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using BrineTor.Commands;
-using BrineTor.Converters;
-using EvdaFen.Asset;
-using EvdaFen.Audio;
-using EvdaFen.Localization;
-using EvdaFen.MvvmCross.Views;
 
 /// <summary>
 /// Train fetcher slot view.

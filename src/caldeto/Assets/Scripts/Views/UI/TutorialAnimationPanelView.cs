@@ -1,16 +1,13 @@
 using Cirrious.MvvmCross.Views;
 
 using Cirrious.MvvmCross.Unity.Views;
-using BrineTor.Audio;
 using UnityEngine;
 
 using BrineTor.ViewModels;
 
 using Cirrious.MvvmCross.Binding.BindingContext;
 
-using BrineTor.Commands;
 using EvdaFen.MvvmCross.ViewModels;
-using EvdaFen.Audio;
 using DG.Tweening;
 
 /// <summary>

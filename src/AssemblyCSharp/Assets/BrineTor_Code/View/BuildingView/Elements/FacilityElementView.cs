@@ -1,12 +1,10 @@
 using System;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using BrineTor;
-using BrineTor.Controls.Extra;
 using UnityEngine;
 using Cirrious.CrossCore.WeakSubscription;
 using DG.Tweening;
 using Cirrious.CrossCore.Converters;
-using BrineTor.Controls.Mono;
 
 public class FacilityElementView : BaseItemElementView
 {

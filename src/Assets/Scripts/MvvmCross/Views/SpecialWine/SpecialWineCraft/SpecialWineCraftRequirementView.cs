@@ -2,7 +2,6 @@ using System;
 using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using DG.Tweening;
-using HedgehogTeam.EasyTouch;
 using EvdaFen;
 using BrineTor.ViewModels;
 using UnityEngine;

@@ -1,11 +1,8 @@
 using System;
 using UnityEngine;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using GameAnalyticsSDK;
 using DG.Tweening;
-using EvdaFen.DataServices;
 using BrineTor.Models;
-using EvdaFen.Localization;
 using Cirrious.CrossCore.WeakSubscription;
 using System.ComponentModel;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using GameAnalyticsSDK;
-using EvdaFen.Localization;
 using Cirrious.CrossCore.WeakSubscription;
 using System.ComponentModel;
 

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using GameAnalyticsSDK;
 using DG.Tweening;
-using EvdaFen.DataServices;
 using Cirrious.CrossCore.WeakSubscription;
 using System.ComponentModel;
 

@@ -1,11 +1,8 @@
 using UnityEngine;
 using BrineTor.Models;
 using System.Linq.Expressions;
-using EvdaFen.Localization;
 using Cirrious.MvvmCross.Binding.Unity;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using EvdaFen.DataServices;
-using GameAnalyticsSDK;
 using Cirrious.CrossCore.Converters;
 
     public class HouseInfoView : StructureInfoView

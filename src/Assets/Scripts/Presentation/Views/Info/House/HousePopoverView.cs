@@ -1,6 +1,5 @@
 using UnityEngine;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using GameAnalyticsSDK;
 
     public class HousePopoverView : StructurePopoverView
 	{

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using GameAnalyticsSDK;
-using EvdaFen.DataServices;
 
     public class WorkerPopoverView : CharacterPopoverView
     {

@@ -1,6 +1,5 @@
 using System.Linq.Expressions;
 using Cirrious.CrossCore.WeakSubscription;
-using FluentLib;
 using BrineTor.Messages;
 using BrineTor.Models;
 using UnityEngine;

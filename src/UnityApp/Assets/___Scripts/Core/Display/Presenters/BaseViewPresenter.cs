@@ -1,7 +1,6 @@
 using UIKit;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Unity.Platform;
-using Cirrious.MvvmCross.Unity.Presenter;
 using Cirrious.MvvmCross.Unity.Views.Presenters;
 
 public class BaseViewPresenter : MvxModalTabBarNavSupportUnityViewPresenter

@@ -7,7 +7,6 @@ using Cirrious.MvvmCross.Unity.Views;
 using EvdaFen.Simulation;
 using BrineTor.ViewModels;
 using BrineTor.Models;
-using BrineTor.Services.UserService;
 using Cirrious.CrossCore.WeakSubscription;
 using System.ComponentModel;
 

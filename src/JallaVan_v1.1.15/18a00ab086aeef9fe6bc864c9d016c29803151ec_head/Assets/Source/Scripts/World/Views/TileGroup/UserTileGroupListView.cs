@@ -5,7 +5,6 @@ using BrineTor.Services;
 using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
-using BrineTor.ValueConverters;
 using Cirrious.MvvmCross.Binding.Unity.Views;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Unity.Views;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BrineTor.Simulation;
 using BrineTor.Models;
 using System.ComponentModel;
 
