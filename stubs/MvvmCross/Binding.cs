@@ -817,7 +817,13 @@ namespace Cirrious.MvvmCross.Binding.BindingContext
 		void Apply();
 	}
 
-	public class MvxFluentBindingDescriptionSet<TOwningTarget, TSource> where TOwningTarget : class, IMvxBindingContextOwner
+	internal interface IMvxFluentBindingSet<TSource>
+	{
+		MvxFluentBindingDescription<TChildTarget, TSource> Bind<TChildTarget>(TChildTarget childTarget) where TChildTarget : class;
+		void Apply();
+	}
+
+	public class MvxFluentBindingDescriptionSet<TOwningTarget, TSource> : IMvxFluentBindingSet<TSource> where TOwningTarget : class, IMvxBindingContextOwner
 	{
 		private readonly TOwningTarget _bindingContextOwner;
 		private readonly List<IMvxApplicable> _applicables = new List<IMvxApplicable>();
@@ -830,6 +836,7 @@ namespace Cirrious.MvvmCross.Binding.BindingContext
 		public MvxFluentBindingDescription<TChildTarget, TSource> Bind<TChildTarget>(TChildTarget childTarget) where TChildTarget : class
 		{
 			var description = new MvxFluentBindingDescription<TChildTarget, TSource>(_bindingContextOwner, childTarget);
+			description._set = this;
 			_applicables.Add(description);
 			return description;
 		}
@@ -850,11 +857,23 @@ namespace Cirrious.MvvmCross.Binding.BindingContext
 		private readonly MvxBindingDescription _description = new MvxBindingDescription();
 		private string _converterName;
 		private string _unsupportedSource;
+		internal IMvxFluentBindingSet<TSource> _set;
 
 		public MvxFluentBindingDescription(IMvxBindingContextOwner owner, TTarget target)
 		{
 			_owner = owner;
 			_target = target;
+		}
+
+		// Views chain a set through its bindings: Bind goes on with the set, Apply applies the whole set.
+		public MvxFluentBindingDescription<TChildTarget, TSource> Bind<TChildTarget>(TChildTarget childTarget) where TChildTarget : class
+		{
+			return _set.Bind(childTarget);
+		}
+
+		public void Apply()
+		{
+			_set.Apply();
 		}
 
 		public MvxFluentBindingDescription<TTarget, TSource> For(string targetPropertyName)

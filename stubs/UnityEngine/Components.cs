@@ -62,6 +62,7 @@ namespace UnityEngine
         public void Play(string stateName, int layer, float normalizedTime) { state = stateName; }
         public void CrossFade(string stateName, float transitionDuration) { state = stateName; }
         public void SetBool(string name, bool value) { }
+        public void SetFloat(string name, float value) { }
         public void SetTrigger(string name) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = state }; }
         public Transform GetBoneTransform(HumanBodyBones humanBoneId) { return null; }
@@ -82,6 +83,7 @@ namespace UnityEngine
     {
         public float fieldOfView { get; set; } = 60f;
         public float orthographicSize { get; set; } = 5f;
+        public RenderTexture targetTexture { get; set; }
         public float pixelHeight { get { return Screen.height; } }
         public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera"); } }
 
@@ -126,6 +128,7 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
+        public Texture mainTexture { get; set; }
         public void SetColor(string name, Color value) { if (name == "_Color") color = value; }
     }
 
@@ -143,6 +146,12 @@ namespace UnityEngine
     {
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) { }
         public TextureWrapMode wrapMode { get; set; }
+    }
+
+    public class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth) { }
+        public void Release() { }
     }
 
     public class Mesh : Object

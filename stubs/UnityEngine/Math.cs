@@ -235,6 +235,7 @@ namespace UnityEngine
     {
         int mask;
         public static implicit operator int(LayerMask mask) { return mask.mask; }
+        public static implicit operator LayerMask(int intVal) { return new LayerMask { mask = intVal }; }
 
         static readonly System.Collections.Generic.List<string> layers = new System.Collections.Generic.List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
 

@@ -9,6 +9,7 @@ using EvdaFen.Simulation;
 using UIKit;
 using UnityEngine;
 using SkeletonAnimation = Spine.Unity.SkeletonAnimation;
+using Cirrious.CrossCore.WeakSubscription;
 
 [MvxUnityView("Views/UI/BuyCenterPanelView")]
 public class BuyCenterPanelView : BaseCollectionViewController<BuyCenterPanelViewModel>
@@ -34,7 +35,7 @@ public class BuyCenterPanelView : BaseCollectionViewController<BuyCenterPanelVie
     public GameObject BuyContainer;
     public GameObject FinishContainer;
 
-    public SkeletonAnimation Animator;
+    public Spine.Unity.SkeletonAnimation Animator;
 
     protected override void ViewDidLoad()
     {

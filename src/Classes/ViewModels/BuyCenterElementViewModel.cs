@@ -1,6 +1,8 @@
 using System.Windows.Input;
 using Cirrious.MvvmCross.ViewModels;
 
+public delegate void OnBuyProductDelegate(BaseViewModel vm);
+
 public class BuyCenterElementViewModel : BaseViewModel
 {
 	public OnBuyProductDelegate OnBuyProductDelegate;

@@ -1,4 +1,5 @@
 using System;
+using EvdaFen.Data;
 using SQLite;
 
 namespace SelbeTia.Models.DB

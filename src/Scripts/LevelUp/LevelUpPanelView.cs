@@ -10,6 +10,7 @@ using BrineTor.Services;
 using BrineTor.ViewModels;
 using Spine;
 using BrineTor.Models;
+using Cirrious.CrossCore.WeakSubscription;
 
 [MvxUnityView("Views/UI/LevelUpPanelView")]
 public class LevelUpPanelView : BaseCollectionViewController<LevelUpPanelViewModel>

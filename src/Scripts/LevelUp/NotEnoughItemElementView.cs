@@ -2,6 +2,7 @@ using System;
 using BrineTor.ViewModels;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using DG.Tweening;
+using Cirrious.CrossCore.WeakSubscription;
 
 public class NotEnoughItemElementView : BaseItemElementView 
 {

@@ -3,6 +3,8 @@ using Cirrious.MvvmCross;
 using EvdaFen.MvvmCross.ViewModels;
 using Cirrious.MvvmCross.Binding.Unity.Views;
 using Cirrious.MvvmCross.Binding.BindingContext;
+using BrineTor.ViewModels;
+using Cirrious.CrossCore.WeakSubscription;
 
 [MvxUnityView("Views/UI/NotEnoughItemPanelView")]
 public class NotEnoughItemPanelView : BaseCollectionViewController<NotEnoughItemPanelViewModel>, IMvxModalUnityView

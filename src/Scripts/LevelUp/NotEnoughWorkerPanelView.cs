@@ -5,6 +5,7 @@ using EvdaFen.MvvmCross.ViewModels;
 using Cirrious.MvvmCross.Binding.Unity.Views;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using UnityEngine;
+using Cirrious.CrossCore.WeakSubscription;
 
 [MvxUnityView("Views/UI/NotEnoughWorkerPanelView")]
 public class NotEnoughWorkerPanelView : BaseCollectionViewController<NotEnoughWorkerPanelViewModel>, IMvxModalUnityView

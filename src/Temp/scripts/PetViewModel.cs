@@ -98,10 +98,10 @@ public class PetViewModel : UserCharacterViewModel
 							!topdowngrid.GridSystem.IsOccupied(new Vector3(j - 0.5f, 0, i + 0.5f), new Vector3(1, 0, 1)) &&
 							!topdowngrid.GridSystem.IsOccupied(new Vector3(j + 0.5f, 0, i - 0.5f), new Vector3(1, 0, 1)) &&
 							!topdowngrid.GridSystem.IsOccupied(new Vector3(j + 0.5f, 0, i + 0.5f), new Vector3(1, 0, 1)) &&
-							topdowngrid.GridSystem.CanOccupy(new Vector3(j - 0.5f, 0, i - 0.5f), new Vector3(1, 0, 1)) &&
-							topdowngrid.GridSystem.CanOccupy(new Vector3(j - 0.5f, 0, i + 0.5f), new Vector3(1, 0, 1)) &&
-							topdowngrid.GridSystem.CanOccupy(new Vector3(j + 0.5f, 0, i - 0.5f), new Vector3(1, 0, 1)) &&
-							topdowngrid.GridSystem.CanOccupy(new Vector3(j + 0.5f, 0, i + 0.5f), new Vector3(1, 0, 1)))
+							topdowngrid.GridSystem.CanOccupy(new Vector3(j - 0.5f, 0, i - 0.5f), new Vector3(1, 0, 1), topdowngrid.TileTypes) &&
+							topdowngrid.GridSystem.CanOccupy(new Vector3(j - 0.5f, 0, i + 0.5f), new Vector3(1, 0, 1), topdowngrid.TileTypes) &&
+							topdowngrid.GridSystem.CanOccupy(new Vector3(j + 0.5f, 0, i - 0.5f), new Vector3(1, 0, 1), topdowngrid.TileTypes) &&
+							topdowngrid.GridSystem.CanOccupy(new Vector3(j + 0.5f, 0, i + 0.5f), new Vector3(1, 0, 1), topdowngrid.TileTypes))
 					{
 						availablePositions.Add(new Vector3(j, 0, i));
 

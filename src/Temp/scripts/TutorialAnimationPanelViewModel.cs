@@ -34,9 +34,9 @@ public class TutorialAnimationPanelViewModel : BaseViewModel
 		switch(tutorialStep)
 		{
 			case TutorialStep.BuildPanel:
-				StructureStatusObjectList = UserDataService.GetBuildStructureStatusObjectList("factory", IsEventOnly: false)
+				StructureStatusObjectList = UserDataService.GetBuildStructureStatusObjectList("factory", isSpecial: false)
 															.Where(x => !x.IsAnimalType)
-															.Union(UserDataService.GetBuildStructureStatusObjectList("special_wine_factory", IsEventOnly: false))
+															.Union(UserDataService.GetBuildStructureStatusObjectList("special_wine_factory", isSpecial: false))
 															.OrderBy(x => x.UnlockLevel)
 															.ToList();
 				break;

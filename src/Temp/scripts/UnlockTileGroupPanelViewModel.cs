@@ -53,9 +53,9 @@ public class UnlockTileGroupPanelViewModel : BaseViewModel
 
 			default:
 				HUDViewModel.ActionFailReasonHandle(actionFailReason,
-													levelRequirement: UserTileGroupObject.UnlockLevel,
-													coinRequirement: UserTileGroupObject.UnlockCoin,
-													buyItemCallback: isAllItemBought => UnlockAction());
+													requireLevel: UserTileGroupObject.UnlockLevel,
+													requireCoin: UserTileGroupObject.UnlockCoin,
+													callback: isAllItemBought => UnlockAction());
 				break;
 		}
 	}

@@ -211,11 +211,11 @@ public class UpgradePanelViewModel : BaseViewModel
 					HUDViewModel.ActionFailReasonHandle(
 						actionFailReason,
 						itemRequirementObjectList: ItemRequirementObjectList,
-						levelRequirement: StructureStatusObject.UnlockLevel,
-						coinRequirement: StructureStatusObject.RequireCoin,
-						gemRequirement: StructureStatusObject.RequireGem,
-						buyItemCallback: isAllItemBought => UpgradeAction(),
-						funnelName: UserDataService.GetStatisticName("storage", StructureStatusObject.StructureName)
+						requireLevel: StructureStatusObject.UnlockLevel,
+						requireCoin: StructureStatusObject.RequireCoin,
+						requireGem: StructureStatusObject.RequireGem,
+						callback: isAllItemBought => UpgradeAction(),
+						objectName: UserDataService.GetStatisticName("storage", StructureStatusObject.StructureName)
 					);
 				}
 				break;

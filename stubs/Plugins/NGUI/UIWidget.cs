@@ -45,6 +45,7 @@ public class UITexture : UIWidget
 public class UIAtlas : MonoBehaviour
 {
     public List<UISpriteData> spriteList = new List<UISpriteData>();
+    public Material spriteMaterial { get; set; }
 
     public UISpriteData GetSprite(string name) { return spriteList.Find(s => s.name == name); }
     public void MarkAsChanged() { }

@@ -6,7 +6,7 @@ using Cirrious.CrossCore.WeakSubscription;
 using BrineTor.Models;
 using Cirrious.MvvmCross.Binding.Bindings.Target.Construction;
 using Cirrious.CrossCore.Converters;
-using Converters;
+using static Converters;
 using DG.Tweening;
 
 public class ItemCraftRecipeElementView : BaseItemElementView {

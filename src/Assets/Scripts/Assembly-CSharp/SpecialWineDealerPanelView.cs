@@ -7,6 +7,7 @@ using BrineTor.Messages;
 using BrineTor.Models;
 using UnityEngine;
 using Vectrosity;
+using BrineTor.ViewModels;
 
 [MvxUnityView("Views/UI/SpecialWineDealerPanelView")]
 public class SpecialWineDealerPanelView : BaseCollectionViewController<SpecialWineDealerPanelViewModel>

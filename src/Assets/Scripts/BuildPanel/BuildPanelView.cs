@@ -7,7 +7,7 @@ using Cirrious.MvvmCross.Plugins.Messenger;
 using Cirrious.CrossCore.WeakSubscription;
 using EvdaFen;
 using BrineTor.Messages;
-using SimTween = BrineTor.Utils.SimTween;
+using DG.Tweening;
 using EvdaFen.Simulation;
 
 
@@ -333,7 +333,7 @@ public class BuildPanelView : BaseCollectionViewController<BuildPanelViewModel>
 			{
 				Transform child = go.transform.GetChild(i);
 				child.DORewind();
-				child.DOKill(child);
+				child.DOKill();
 				child.DOScaleX(child.localScale.x + 0.1f, 0.2f).SetLoops(4, DG.Tweening.LoopType.Yoyo).SetId(child);
 			}
 		}

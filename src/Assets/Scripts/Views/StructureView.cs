@@ -5,7 +5,6 @@ using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using DG.Tweening;
 using EvdaFen;
-using EvdaFen.Framework;
 using EvdaFen.Services;
 using EvdaFen.Simulation;
 using BrineTor.Messages;
@@ -56,7 +55,7 @@ public abstract class StructureView : BaseCollectionViewCell<UserStructureViewMo
   {
     base.Awake();
     this.mCachedTransform = this.transform;
-    this.GridController = ((Component) this.ContentView).gameObject.AddComponent<BaseGridController>();
+    this.GridController = ((UnityEngine.Component) this.ContentView).gameObject.AddComponent<BaseGridController>();
     this.BindingContext.DelayBind((System.Action) (() =>
     {
       var set = this.CreateBindingSet<StructureView, UserStructureViewModel>();
@@ -277,7 +276,7 @@ public abstract class StructureView : BaseCollectionViewCell<UserStructureViewMo
   {
     if(StructureArtLoader == null)
     {
-      StructureArtLoader = ((Component) this.ContentView).gameObject.AddComponent<ArtLoader>();
+      StructureArtLoader = ((UnityEngine.Component) this.ContentView).gameObject.AddComponent<ArtLoader>();
       StructureArtLoader.LoadCompleted += OnStructureArt_LoadCompleted;
       StructureArtLoader.LoadFailed += OnStructureArt_LoadFailed;
     }
@@ -455,7 +454,7 @@ public abstract class StructureView : BaseCollectionViewCell<UserStructureViewMo
 
     UpdateStructureAppearance();
 
-    _sortOrderModifier = ((Component) this.StructureArt).gameObject.AddComponent<SortOrderModifier>();
+    _sortOrderModifier = ((UnityEngine.Component) this.StructureArt).gameObject.AddComponent<SortOrderModifier>();
     _sortOrderModifier.SetSortingOrder((int) this.GridController.IsoPosition.x * 10);
 
     this.StructureAnimation = GetComponentInChildren<SkeletonAnimation>();

@@ -10,6 +10,11 @@ namespace EvdaFen.Services.Analytics
 			EvdaFenDebugTrace.TaggedTrace(GetType().Name, "Event {0} / {1} / {2} / {3}", eventCategory, eventAction, eventLabel, value);
 		}
 
+		public void LogEvent(EventHitBuilder builder)
+		{
+			LogEvent(builder.GetEventCategory(), builder.GetEventAction(), builder.GetEventLabel(), builder.GetEventValue());
+		}
+
 		public void LogScreen(string title)
 		{
 			EvdaFenDebugTrace.TaggedTrace(GetType().Name, "Screen {0}", title);

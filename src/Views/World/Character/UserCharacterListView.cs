@@ -7,6 +7,7 @@ using PathologicalGames;
 using Cirrious.MvvmCross.Binding.Unity;
 using Cirrious.CrossCore.Core;
 using System.ComponentModel;
+using UIKit;
 
 [MvxUnityView("Views/World/Character/UserCharacterListView")]
 public class UserCharacterListView : BaseCollectionViewController<UserCharacterListViewModel>

@@ -480,7 +480,7 @@ namespace BrineTor.ViewModels
 			ActionFailReason actionFailReason = CraftAction(targetVM);
 			if(actionFailReason !=  ActionFailReason.OK)
 			{
-				HUDViewModel.ActionFailReasonHandle(actionFailReason, targetVM.ItemRequirementObjectList, targetVM.UserItemObject.UnlockLevel, actionData:(isAllItemBought) =>{if(isAllItemBought){CraftAction(targetVM);}},statisticName:UserDataService.GetStatisticName("structure",targetVM.UserItemObject.ItemName));
+				HUDViewModel.ActionFailReasonHandle(actionFailReason, targetVM.ItemRequirementObjectList, targetVM.UserItemObject.UnlockLevel, callback:(isAllItemBought) =>{if(isAllItemBought){CraftAction(targetVM);}},objectName:UserDataService.GetStatisticName("structure",targetVM.UserItemObject.ItemName));
 			}
 			
 		}

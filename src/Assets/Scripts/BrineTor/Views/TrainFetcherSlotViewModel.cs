@@ -4,6 +4,9 @@ using System.Windows.Input;
 using BrineTor.Models;
 using BrineTor.Services;
 
+public delegate void SlotClickedDelegate(TrainFetcherSlotViewModel vm);
+public delegate void SlotLoadDelegate(TrainFetcherSlotViewModel vm);
+
 public class TrainFetcherSlotViewModel : BaseViewModel 
 {
     public SlotClickedDelegate OnClickDelegate;

@@ -1,10 +1,11 @@
 using BrineTor.Messages;
-using BrineTor.Messages.Garden;
 using BrineTor.Models;
 using BrineTor.Services;
 using Cirrious.MvvmCross.ViewModels;
 using Newtonsoft.Json;
 using System.Windows.Input;
+
+public delegate void OnShelfItemClicked();
 
 public class ShelfElementViewModel : BaseViewModel
 {   

@@ -9,6 +9,7 @@ using DG.Tweening;
 using UnityEngine;
 using BrineTor.ViewModels;
 using EvdaFen.Simulation;
+using UIKit;
 
 
 [MvxUnityView("Views/UI/FacilityPanelView")]

@@ -5,7 +5,7 @@ using UnityEngine;
 using BrineTor.Models;
 using System;
 using Cirrious.MvvmCross.Binding;
-using Converters;
+using static Converters;
 
 /// <summary>
 ///   This module provide proporties/functionality bind to BuildElementView

@@ -1,6 +1,8 @@
 using UnityEngine;
 using DG.Tweening;
 using Cirrious.MvvmCross.Binding.BindingContext;
+using BrineTor.ViewModels;
+using Cirrious.CrossCore.WeakSubscription;
 
 public class SpecialWineFactorySlotView: BaseItemElementView
 {

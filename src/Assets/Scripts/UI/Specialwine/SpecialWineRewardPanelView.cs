@@ -2,6 +2,8 @@ using UnityEngine;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Unity.Views;
 using Cirrious.MvvmCross.Binding.Unity.Views;
+using BrineTor.ViewModels;
+using Cirrious.CrossCore.WeakSubscription;
 
 [MvxUnityView("Views/UI/SpecialWineRewardPanelView")]
 public class SpecialWineRewardPanelView: BaseCollectionViewController<SpecialWineRewardPanelViewModel>

@@ -1,5 +1,7 @@
 using UnityEngine;
 using Cirrious.MvvmCross.Binding.BindingContext;
+using BrineTor.ViewModels;
+using Cirrious.CrossCore.WeakSubscription;
 
 public class SpecialWineStorageElementView: BaseItemElementView
 {

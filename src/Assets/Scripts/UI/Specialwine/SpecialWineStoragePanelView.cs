@@ -3,6 +3,8 @@ using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Unity.Views;
 using Cirrious.MvvmCross.Binding.Unity.Views;
 using UIKit;
+using BrineTor.ViewModels;
+using Cirrious.CrossCore.WeakSubscription;
 
 
 

@@ -23,6 +23,7 @@ namespace UIKit
 
 		public GameObject CellTemplate;
 		public UIGrid Grid;
+		public string className;
 		protected List<IndexPath> _indexPathsForSelectedItems = new List<IndexPath>();
 		protected List<IndexPath> _indexPathsForHighlightedItems = new List<IndexPath>();
 		protected IndexPath _touchingIndexPath;
@@ -181,6 +182,25 @@ namespace UIKit
 			_busyCount--;
 			if(ProgressCompleted != null) ProgressCompleted(this, new ProgressChangedEventArgs(
 				100, indexPaths));
+		}
+
+		/// <summary>
+		/// Sets the size of a cell in the grid.
+		/// </summary>
+		public void SetScrollViewItemSize(Vector2 itemSize)
+		{
+			if(Grid != null) {
+				Grid.cellWidth = itemSize.x;
+				Grid.cellHeight = itemSize.y;
+			}
+		}
+
+		/// <summary>
+		/// Fills the list afresh from its data source, once the source and cell template are set.
+		/// </summary>
+		public void Init()
+		{
+			ReloadData();
 		}
 
 		public virtual void RegisterCellTemplateForCell(string templatePath, string reuseIdentifier)

@@ -1,6 +1,7 @@
 using Cirrious.MvvmCross.Binding.BindingContext;
 using System.ComponentModel;
 using UnityEngine;
+using Cirrious.CrossCore.WeakSubscription;
 
 public class OrderBoardItemElementView : BaseItemElementView
 {

@@ -235,7 +235,7 @@ public class OrderBoardPanelView : BaseCollectionViewController<OrderBoardPanelV
 	{
 		if (gesture is TapGesture)
 		{
-			ViewModel.SendCommand.Execute();
+			ViewModel.SendCommand.Execute(null);
 		}
 	}
 
@@ -250,7 +250,7 @@ public class OrderBoardPanelView : BaseCollectionViewController<OrderBoardPanelV
 
 	public override void ViewDidAppear (bool animated)
 	{
-		ViewModel.InitCommand.Execute();
+		ViewModel.InitCommand.Execute(null);
 		OnOrderBoardSpotListChanged ();
 
 		if (ViewModel.UserDataService.IsInitTutorialFinished ()) {

@@ -116,7 +116,7 @@ public class NotEnoughWorkerPanelViewModel : BaseViewModel, IModalViewModel
     public int GetSpeedCost()
     {
         int gems = 0;
-        UserCharacterObject targetUserCharacterObject = UserDataService.GetNearestWorker(UserStructureObject);
+        UserCharacterObject targetUserCharacterObject = UserDataService.GetNearestWorker(UserStructureObject, false);
         if (targetUserCharacterObject != null)
         {
             BuildingStructureObject = UserDataService.GetUserStructureObject(targetUserCharacterObject.ActionUserStructureId);

@@ -5,8 +5,6 @@ using Cirrious.MvvmCross.Unity.Views;
 using EvdaFen.MvvmCross.ViewModels;
 using BrineTor.Models;
 using EvdaFen.Simulation;
-using Gesture = TouchScript.Gestures.Gesture;
-using TapGesture = TouchScript.Gestures.TapGesture;
 using Cirrious.MvvmCross.Binding.Unity.Views;
 using System;
 using System.Collections.Generic;
@@ -14,6 +12,7 @@ using BrineTor.Messages;
 using System.ComponentModel;
 using UnityEngine;
 using DG.Tweening;
+using Cirrious.CrossCore.WeakSubscription;
 
 [MvxUnityView("Views/UI/TrainFetcherPanelView")]
 public class TrainFetcherPanelView : BaseCollectionViewController<TrainFetcherPanelViewModel> {

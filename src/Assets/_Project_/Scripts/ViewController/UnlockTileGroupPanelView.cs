@@ -3,6 +3,7 @@ using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Unity.Views;
 using EvdaFen.Simulation;
 using UnityEngine;
+using Cirrious.CrossCore.WeakSubscription;
 
 [MvxUnityView("Views/UI/UnlockTileGroupPanelView")]
 public class UnlockTileGroupPanelView : BaseCollectionViewController<UnlockTileGroupPanelViewModel>

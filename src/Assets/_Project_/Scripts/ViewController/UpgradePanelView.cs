@@ -126,19 +126,19 @@ public class UpgradePanelView : BaseCollectionViewController<UpgradePanelViewMod
             {
                 ButtonTitle.text = "MASTERED";
                 UpgradeButton.isEnabled = (false);
-                ((Component)itemUI).gameObject.SetActive(false);
-                ((Component)itemUI).gameObject.SetActive(false);
+                ((UnityEngine.Component)itemUI).gameObject.SetActive(false);
+                ((UnityEngine.Component)itemUI).gameObject.SetActive(false);
                 NGUITools.SetActive(UpgradeMaterialGrid.gameObject, false);
                 NGUITools.SetActive(CurrencyContainer.gameObject, false);
                 return;
             }
             if(n > ViewModel.ItemRequirementObjectList.Count - 1)
             {
-                ((Component)itemUI).gameObject.SetActive(false);
+                ((UnityEngine.Component)itemUI).gameObject.SetActive(false);
             }
             else
             {
-                ((Component)itemUI).gameObject.SetActive(true);
+                ((UnityEngine.Component)itemUI).gameObject.SetActive(true);
                 ItemRequirementObject itemReq = ViewModel.ItemRequirementObjectList[n];
 
                 itemUI.ItemIcon.spriteName = itemReq.UserItemObject.IconPath;

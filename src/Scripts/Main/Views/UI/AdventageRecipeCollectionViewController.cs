@@ -123,7 +123,7 @@ public class AdventurePanelView : BaseCollectionViewController<AdventurePanelVie
 
     void OnCurrentStateChanged(object sender = null, PropertyChangedEventArgs e = null)
     {      
-        StartButton.gameObject.SetActive(ViewModel.CurrentState == AdventurePanelViewModel.AdventureState.Offering && ViewModel.SlotList != null && ViewModel.HasSelectedItem);
+        StartButton.gameObject.SetActive(ViewModel.CurrentState == AdventurePanelViewModel.AdventureState.Idle && ViewModel.SlotList != null && ViewModel.HasSelectedItem);
         
         LeftContainer.SetActive(ViewModel.CurrentState != AdventurePanelViewModel.AdventureState.Reward);
         RightContainer.SetActive(ViewModel.CurrentState != AdventurePanelViewModel.AdventureState.Reward);
@@ -142,7 +142,7 @@ public class AdventurePanelView : BaseCollectionViewController<AdventurePanelVie
 
     void OnSlotListChanged(object sender = null, PropertyChangedEventArgs e = null)
     {
-        if (ViewModel.SlotList != null && ViewModel.CurrentState == AdventurePanelViewModel.AdventureState.Offering)
+        if (ViewModel.SlotList != null && ViewModel.CurrentState == AdventurePanelViewModel.AdventureState.Idle)
         {
             StartButton.gameObject.SetActive(ViewModel.HasSelectedItem);
         }

@@ -16,6 +16,7 @@ using BrineTor.Models;
 using BrineTor.Services;
 using BrineTor.Messages;
 using BrineTor.Models.DB;
+using BrineTor.ViewModels;
 using Cirrious.MvvmCross.ViewModels;
 using Cirrious.MvvmCross.Plugins.UserInteraction;
 using DG.Tweening;

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace BrineTor.ViewModels
 {
-    public delegate void OnPressDelegate(SpecialWineStorageElementViewModel vm,bool state);
+    public delegate void OnPressDelegate(BaseItemElementViewModel vm,bool state);
 
     public class SpecialWineStorageElementViewModel : BaseItemElementViewModel
     {

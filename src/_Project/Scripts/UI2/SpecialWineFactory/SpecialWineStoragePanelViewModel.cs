@@ -5,11 +5,9 @@ using System.ComponentModel;
 using System.Linq;
 using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.ViewModels;
-using Cirrious.MvvmCross.Plugins.WeakSubscription;
 using BrineTor.Messages;
 using BrineTor.Models;
 using BrineTor.Services;
-using BrineTor.Core.Messengers;
 using Cirrious.CrossCore.Core;
 
 namespace BrineTor.ViewModels

@@ -126,7 +126,7 @@ public class PetItemOrderPanelView : BaseViewController<PetItemOrderPanelViewMod
 	{
 		if (target.Equals (ItemIcon.gameObject)) 
 		{
-			ViewModel.ServeCommand.Execute ();
+			ViewModel.ServeCommand.Execute (null);
 		}
 	}
 }

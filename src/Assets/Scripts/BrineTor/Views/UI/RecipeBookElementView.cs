@@ -33,7 +33,7 @@ public class RecipeBookElementView : BaseElementView
 			bindSet.Apply ();
 
 			AddDisposable (ViewModel.WeakSubscribe (() => ViewModel.RewardGemEffect, OnRewardGemEffectChanged));
-			ViewModel.GetItemMaterialCommand.Execute ();
+			ViewModel.GetItemMaterialCommand.Execute (null);
 
 			OnSpecialWineObjectChanged ();
 		}); 

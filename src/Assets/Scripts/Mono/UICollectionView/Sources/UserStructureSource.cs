@@ -1,4 +1,3 @@
-using Cirrious.MvvmCross.ExtensionMethods;
 using Cirrious.MvvmCross.Binding.Unity.Views; 
 using Cirrious.CrossCore.Core;
 using PathologicalGames;

@@ -156,7 +156,7 @@ public class BuildElementViewModel : BaseViewModel
         return actionFailReason;
     }
 
-    public void Init(StructureStatusObject structureStatusObject, CharacterStatusObject characterStatusObject)
+    public void Init(StructureStatusObject structureStatusObject = null, CharacterStatusObject characterStatusObject = null)
     {
         StructureStatusObject = structureStatusObject;
         CharacterStatusObject = characterStatusObject;

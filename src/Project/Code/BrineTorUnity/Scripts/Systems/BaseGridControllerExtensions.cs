@@ -17,14 +17,14 @@ public static class BaseGridControllerExtensions
         return boxCollider;
     }
     
-    public static void AddGestureForwardEvents (this IEnumerable<Collider> colliders, GameObject target, bool canTap, bool canDrag) {
+    public static void AddGestureForwardEvents (this IEnumerable<Collider> colliders, GameObject target, bool canTap = true, bool canDrag = true) {
         
         foreach(Collider collider in colliders){
             collider.AddGestureForwardEvents(target, canTap, canDrag);
         }
     }
     
-    public static void AddGestureForwardEvents (this Collider touchCollider, GameObject target, bool canTap, bool canDrag) {
+    public static void AddGestureForwardEvents (this Collider touchCollider, GameObject target, bool canTap = true, bool canDrag = true) {
         GestureForwardEvents gestureForwardEvents = touchCollider.gameObject.AddComponent<GestureForwardEvents>();
         gestureForwardEvents.target = target;
         if (canTap) {

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 
+using EvdaFen.Data;
 using SQLite;
 
 namespace SelbeTia.Models.DB{

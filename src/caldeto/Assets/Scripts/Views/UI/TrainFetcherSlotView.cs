@@ -5,6 +5,7 @@ using BrineTor.Models;
 using UnityEngine;
 using DG.Tweening;
 using Cirrious.MvvmCross.Binding.BindingContext;
+using Cirrious.CrossCore.WeakSubscription;
 
 /// <summary>
 /// Train fetcher slot view.

@@ -56,7 +56,7 @@ public class TutorialAnimationPanelView : BaseCollectionViewController<TutorialA
         Title.text = string.Empty;
         var step = ViewModel.CurrentTutorialStep;
         switch(step) {
-        case TutorialAnimationPanelViewModel.TutorialStep.Build:
+        case TutorialAnimationPanelViewModel.TutorialStep.BuildPanel:
             BuildContainer.SetActive(true);
             NGUITools.SetActive(EditPanelContainer.gameObject, false);
 

@@ -3,6 +3,7 @@ using System.Windows.Input;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using Cirrious.MvvmCross.ViewModels;
+using Cirrious.CrossCore.WeakSubscription;
 using UnityEngine;
 using BrineTor.Services;
 using System.ComponentModel;

@@ -15,6 +15,7 @@ using System.Xml.Serialization;
 
 using Cirrious.MvvmCross.Unity.Views;
 using Cirrious.MvvmCross.Binding.Unity.Views;
+using Cirrious.CrossCore.WeakSubscription;
 
 [SelectionBase]
 public class TileGroupView : BaseCollectionViewCell<TileGroupViewModel> {
@@ -112,7 +113,7 @@ public class TileGroupView : BaseCollectionViewCell<TileGroupViewModel> {
 		TileGroupArt.transform.localScale = Vector3.one;
 		
 		// Gestures
-		List<Collider> touchColliders = TileGroupArt.GetTouchColliders();
+		var touchColliders = TileGroupArt.GetTouchColliders();
 		touchColliders.AddGestureForwardEvents(CollectionView.ViewController.gameObject, true);
 		
 		// show sign

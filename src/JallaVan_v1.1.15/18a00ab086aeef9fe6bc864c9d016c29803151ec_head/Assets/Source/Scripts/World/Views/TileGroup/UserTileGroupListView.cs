@@ -61,7 +61,7 @@ public class UserTileGroupListView : BaseCollectionViewController<UserTileGroupL
 	
 	private void OnCollectionView_ProgressCompleted(object sender, EventArgs e) {
 		PublishProgress(1);
-		ViewModel.OnListCompletedCommand.Execute();
+		ViewModel.OnListCompletedCommand.Execute(null);
 		CollectionView.ProgressChanged -= new ProgressChangedEventHandler(OnCollectionView_ProgressChanged);
 		CollectionView.ProgressCompleted -= new ProgressChangedEventHandler(OnCollectionView_ProgressCompleted);
 	}

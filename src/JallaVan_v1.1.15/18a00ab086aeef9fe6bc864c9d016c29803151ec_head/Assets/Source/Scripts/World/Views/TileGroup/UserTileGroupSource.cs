@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UIKit;
 using Cirrious.MvvmCross.Binding.Unity.Views;
-using Cirrious.MvvmCross.ExtensionMethods;
 using BrineTor.Services;
 using PathologicalGames;
 
@@ -94,6 +93,6 @@ public class UserTileGroupSource : MvxCollectionViewSource {
 	
 	public override void PerformAction (UIKit.UICollectionView collectionView, System.Action action, UIKit.IndexPath indexPath, object sender) {
 		TileGroupView tileGroupView = collectionView.CellForItem<TileGroupView>(indexPath);
-		tileGroupView.ViewModel.PerformActionCommand.Execute();
+		tileGroupView.ViewModel.PerformActionCommand.Execute(null);
 	}
 }

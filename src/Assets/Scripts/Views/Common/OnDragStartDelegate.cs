@@ -1,0 +1,1 @@
+public delegate void OnDragStartDelegate(BrineTor.ViewModels.BaseItemElementViewModel vm);

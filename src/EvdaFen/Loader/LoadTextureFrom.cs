@@ -1,0 +1,10 @@
+namespace EvdaFen.Loader
+{
+	/// <summary>
+	/// Where textures are loaded from.
+	/// </summary>
+	public enum LoadTextureFrom
+	{
+		Resources,
+	}
+}

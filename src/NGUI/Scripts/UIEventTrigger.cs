@@ -1,0 +1,7 @@
+/// <summary>
+/// The UI event on which a UI object's own sound plays.
+/// </summary>
+public enum UIEventTrigger
+{
+	OnClick,
+}

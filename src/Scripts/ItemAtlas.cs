@@ -1,0 +1,4 @@
+public class Item_Atlas
+{
+	public static readonly string None = "none";
+}
