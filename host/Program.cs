@@ -26,9 +26,10 @@ public static class Program
 		return 0;
 	}
 
-	// The start scene's objects: AppDelegate, disabled, with its inspector settings; AppDelegateStartup, which enables it.
-	static void LoadScene()
+	// The start scene's objects: the UI camera; AppDelegate, disabled, with its inspector settings; AppDelegateStartup, which enables it.
+	public static void LoadScene()
 	{
+		new GameObject("UICamera") { tag = "UICamera" }.AddComponent<Camera>();
 		var appDelegateObject = new GameObject("AppDelegate") { tag = "AppDelegate" };
 		appDelegateObject.SetActive(false);
 		var appDelegate = appDelegateObject.AddComponent<AppDelegate>();

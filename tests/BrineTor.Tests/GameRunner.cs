@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using BrineTor.Messages;
+using Cirrious.CrossCore;
+using Cirrious.MvvmCross.Plugins.Messenger;
+using Cirrious.MvvmCross.Plugins.Sound;
+using Cirrious.MvvmCross.Plugins.Sound.Unity;
+using Cirrious.MvvmCross.Unity.Views.Presenters;
+using Cirrious.MvvmCross.ViewModels;
+using SQLite;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BrineTor.Tests
+{
+	/// <summary>
+	/// Starts the game as the host does, in a folder of its own, and plays the views' part by calling the members the views call.
+	/// Disposing it quits the game as the engine does (AppDelegate.OnApplicationQuit clears the singletons for the next start).
+	/// </summary>
+	public sealed class GameRunner : IDisposable
+	{
+		private const float FrameTime = 1f / 30f;
+
+		// The view models the game has loaded, as the views get them from the view-model loader.
+		private readonly List<IMvxViewModel> _Loaded = new List<IMvxViewModel>();
+
+		public GameRunner(string folder = null)
+		{
+			Folder = folder ?? Path.Combine(Path.GetTempPath(), "brinetor-test-" + Guid.NewGuid().ToString("N"));
+			Engine.Reset(Folder);
+			Engine.SceneLoader = level => Program.LoadScene();
+			Program.LoadScene();
+			Mvx.CallbackWhenRegistered<IMvxViewModelLoader>(loader => Mvx.RegisterSingleton<IMvxViewModelLoader>(new RecordingLoader(loader, _Loaded)));
+		}
+
+		public string Folder { get; private set; }
+
+		public string SavePath
+		{
+			get { return Path.Combine(Folder, "Persistent", "user.db"); }
+		}
+
+		public IMvxViewModel Visible
+		{
+			get
+			{
+				IMvxUnityViewPresenter presenter;
+				return Mvx.TryResolve(out presenter) ? presenter.CurrentViewModel : null;
+			}
+		}
+
+		public T Loaded<T>() where T : class, IMvxViewModel
+		{
+			return _Loaded.OfType<T>().LastOrDefault();
+		}
+
+		public bool StepUntil(Func<bool> condition, int maxFrames = 600)
+		{
+			for (var frame = 0; frame < maxFrames && !condition(); frame++)
+			{
+				Engine.Step(FrameTime);
+			}
+			return condition();
+		}
+
+		/// <summary>
+		/// Does what StartView and the world list views do: once StartView has appeared and the world is loaded, the sound
+		/// plug-in is registered; each list view reports its progress and runs OnListCompletedCommand (structure and character
+		/// views hook the loaded events first); StartView runs StartCommand once the progress is full and the three lists are
+		/// loaded. Returns the HUD.
+		/// </summary>
+		public HUDViewModel EnterGame()
+		{
+			Assert.True(StepUntil(() => Visible is StartViewModel), "the start view was not shown");
+			var start = (StartViewModel)Visible;
+			Mvx.RegisterType<IMvxSound, MvxUnitySound>();
+			start.InitSound();
+
+			Assert.True(StepUntil(() => Loaded<UserTileGroupListViewModel>() != null), "the world lists were not shown");
+			start.OnTileGroupLoaded += () => { };
+			start.OnStructureLoaded += () => { };
+
+			CompleteList(Loaded<UserTileGroupListViewModel>().OnListCompletedCommand, "UserTileGroupList", false);
+			CompleteList(Loaded<UserStructureListViewModel>().OnListCompletedCommand, "UserStructureList", false);
+			CompleteList(Loaded<UserCharacterListViewModel>().OnListCompletedCommand, "UserCharacterList", true);
+			Assert.True(StepUntil(() => start.ProgressReport.Progress >= 1 && start.LoadedTileGroup && start.LoadedStructure && start.LoadedCharacter));
+			start.StartCommand.Execute(null);
+
+			Assert.True(StepUntil(() => Visible is HUDViewModel), "the HUD was not shown");
+			return (HUDViewModel)Visible;
+		}
+
+		private void CompleteList(System.Windows.Input.ICommand onListCompleted, string process, bool overAll)
+		{
+			Mvx.Resolve<IMvxMessenger>().Publish(new ProgressMessage(this) { Process = process, Progress = 1f, OverAll = overAll });
+			onListCompleted.Execute(null);
+		}
+
+		/// <summary>
+		/// A value from the save (user.db) as it is on disk.
+		/// </summary>
+		public T Saved<T>(string sql)
+		{
+			using (var connection = new SQLiteConnection(SavePath, SQLiteOpenFlags.ReadOnly))
+			{
+				return connection.ExecuteScalar<T>(sql);
+			}
+		}
+
+		public void Dispose()
+		{
+			Engine.Quit();
+		}
+
+		private class RecordingLoader : IMvxViewModelLoader
+		{
+			private readonly IMvxViewModelLoader _Loader;
+			private readonly List<IMvxViewModel> _Loaded;
+
+			public RecordingLoader(IMvxViewModelLoader loader, List<IMvxViewModel> loaded)
+			{
+				_Loader = loader;
+				_Loaded = loaded;
+			}
+
+			public IMvxViewModel LoadViewModel(MvxViewModelRequest request, IMvxBundle savedState)
+			{
+				var viewModel = _Loader.LoadViewModel(request, savedState);
+				_Loaded.Add(viewModel);
+				return viewModel;
+			}
+		}
+	}
+}
