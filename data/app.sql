@@ -235,28 +235,30 @@ INSERT INTO structure_rating VALUES
   (17, 1, 3, 0, 0, 0, 0, 1, 0, 0, 'special_frame', 'structures', 'Structures/TastingTable'),
   (18, 1, 1, 0, 0, 0, 0, 1, 0, 0, 'old_chest', 'structures', 'Structures/OldChest');
 -- Structures that start broken and what mending them costs.
-INSERT INTO structure_repair VALUES (1, 1, 50, 10, 5), (3, 1, 100, 20, 10), (15, 3, 500, 60, 20);
+INSERT INTO structure_repair VALUES (1, 1, 50, 10, 5), (2, 1, 20, 10, 10), (3, 1, 100, 20, 10), (15, 3, 500, 60, 20);
 -- What building the n-th copy costs, for the structures the build panel offers.
 INSERT INTO structure_build_count VALUES
   (4, 1, 1, 300, 0, 30, 5), (4, 2, 2, 600, 0, 60, 5), (7, 1, 1, 50, 0, 10, 2), (7, 2, 1, 100, 0, 10, 2), (7, 3, 2, 150, 0, 20, 2),
   (8, 1, 2, 150, 0, 20, 3), (9, 1, 1, 400, 0, 60, 5), (9, 2, 3, 800, 0, 120, 8), (11, 1, 1, 100, 0, 0, 2), (11, 2, 2, 200, 0, 0, 2),
   (12, 1, 2, 600, 0, 60, 8), (13, 1, 2, 0, 10, 30, 5), (15, 1, 3, 1500, 0, 120, 20);
 -- Items the actions take: build (param: the copy), repair, upgrade (param: the new rating), remove, craft (a recipe),
--- event (a facility event), adventure (what a dive may take), tile_group (land), character (buying one).
+-- event (a facility event), adventure (what a dive may take), tile_group (land), character (buying one),
+-- boost (param: the boost rating).
 INSERT INTO item_requirement VALUES
   (1, 'build', 9, 2, 6, 1), (2, 'upgrade', 1, 2, 6, 2), (3, 'upgrade', 3, 2, 6, 1), (4, 'remove', 10, 1, 5, 1),
   (5, 'remove', 18, 1, 7, 1), (6, 'craft', 1, 0, 1, 2), (7, 'craft', 2, 0, 2, 1), (8, 'craft', 2, 0, 1, 1),
   (9, 'event', 1, 0, 1, 2), (10, 'event', 2, 0, 3, 1), (11, 'adventure', 14, 0, 1, 2), (12, 'adventure', 14, 0, 2, 2),
-  (13, 'adventure', 14, 0, 3, 1), (14, 'tile_group', 3, 0, 7, 1), (15, 'character', 7, 0, 1, 5);
+  (13, 'adventure', 14, 0, 3, 1), (14, 'tile_group', 3, 0, 7, 1), (15, 'character', 7, 0, 1, 5), (16, 'boost', 0, 1, 6, 1);
 -- Achievements: tiers of one order_id share a line; the login one counts days in a row; order 0 counts finished ones and
--- upgrades the house.
+-- upgrades the house; an upgrade one counts boosts of its level.
 INSERT INTO achievement VALUES
   (1, 1, 'Builder', 1, 'build', 'factory', 'build', 'Build a factory', 1, 1, 0, 2, 0, 0, '', '', '', 'cafe'),
   (2, 1, 'Builder', 2, 'build', 'factory', 'build', 'Build 2 factories', 1, 2, 0, 5, 0, 0, '', '', '', 'cafe'),
   (3, 2, 'Regular', 1, 'login', 'day', 'login', 'Play 2 days in a row', 1, 2, 0, 3, 0, 0, '', '', '', 'time'),
   (4, 3, 'Supplier', 1, 'finish', 'order_board', 'order', 'Fill 3 orders', 1, 3, 0, 3, 0, 0, '', '', '', 'orderboard_icon'),
   (5, 4, 'Trader', 1, 'sell', 'item', 'sell', 'Sell 10 items', 1, 10, 0, 2, 0, 0, '', '', '', 'coin'),
-  (6, 0, 'Owner', 1, 'finish', 'achievement', 'house', 'Finish 3 achievements', 0, 3, 0, 0, 0, 0, '', '', '', 'house_section');
+  (6, 0, 'Owner', 1, 'finish', 'achievement', 'house', 'Finish 3 achievements', 0, 3, 0, 0, 0, 0, '', '', '', 'house_section'),
+  (7, 5, 'Booster', 1, 'upgrade', 'factory', 'upgrade', 'Boost a factory once', 0, 1, 1, 3, 0, 0, '', '', '', 'cafe');
 
 -- Vehicles: the bus serves the bus stop and brings guests, the train serves the train station.
 INSERT INTO vehicle VALUES (1, 'bus', 3, 'bus', 'vehicles', 'Vehicles/Bus'), (2, 'train', 5, 'train_icon', 'vehicles', 'Vehicles/Train');
@@ -272,11 +274,12 @@ INSERT INTO factory_slot VALUES (1, 9, 1, 0), (2, 9, 2, 0), (3, 9, 3, 5), (4, 14
 INSERT INTO structure_boost VALUES (1, 9, 'speed_up', 3, 0.1, 1, 3);
 INSERT INTO serving_spot_type VALUES (1, 4, 'fruit'), (2, 4, 'dessert');
 
--- Facility events and the guests they show; the dive center's adventures and what they may bring back.
-INSERT INTO facility_event VALUES (1, 12, 'Bubble Party', 1, 'jacuzzi_1', 2, 60, 'coin', 50), (2, 12, 'Spa Night', 2, 'jacuzzi_1', 3, 120, 'gem', 2);
+-- Facility events and the guests they show; the dive center's adventures and what they may bring back (a one-item
+-- dive always brings something).
+INSERT INTO facility_event VALUES (1, 12, 'Bubble Party', 1, 'jacuzzi_1', 1, 60, 'coin', 50), (2, 12, 'Spa Night', 2, 'jacuzzi_1', 3, 120, 'gem', 2);
 INSERT INTO facility_event_character VALUES (1, 1, 'characters', 'Characters/Tourist', 1), (2, 2, 'characters', 'Characters/Surfer', 1);
 INSERT INTO adventure_config VALUES (1, 14, 1, 1.0, 1.0, 1.0, 120, 5), (2, 14, 2, 1.0, 1.2, 1.2, 180, 8), (3, 14, 3, 1.0, 1.2, 1.5, 240, 12);
-INSERT INTO adventure_reward_chance VALUES (1, 14, 'all', 1, 5, 1, 3, 0.5), (2, 14, 'all', 1, 7, 1, 3, 0.3),
+INSERT INTO adventure_reward_chance VALUES (1, 14, 'all', 1, 5, 1, 3, 0.5), (2, 14, 'all', 1, 7, 1, 3, 0.5),
   (3, 14, 'all', 2, 5, 1, 3, 0.5), (4, 14, 'all', 2, 7, 1, 3, 0.3), (5, 14, 'all', 3, 5, 2, 3, 0.5), (6, 14, 'all', 3, 7, 1, 3, 0.4);
 
 -- Characters: Donna is the worker the resort starts with; Sam can be bought; guests come by bus (rating of the stop),
@@ -297,12 +300,12 @@ INSERT INTO dialog_group VALUES (1);
 INSERT INTO dialog VALUES (1, 1, 1, 3, 'talk', 'Welcome to the resort!'), (2, 1, 2, 1, 'wave', 'Let''s get to work.');
 
 -- Special wine: the pirate's rum, coconut and ice make Coconut Rum (the name the special-wine tutorial looks for) in the
--- winery's four slots; the dealer haggles over it (up to 3 rounds) and says one of the bubbles.
+-- winery's four slots; the dealer haggles over it (he takes two rounds, a third makes him leave) and says one of the bubbles.
 INSERT INTO special_wine_craft_config VALUES (8, 120);
 INSERT INTO special_wine_item_config VALUES (9, 8, 1, 0.6, 0.0, 0.3, 0.1, 0.1, 0.2);
 INSERT INTO special_wine_item_requirement VALUES (1, 9, 2, 1, 0), (2, 9, 10, 1, 0), (3, 9, 8, 1, 1);
 INSERT INTO special_wine_ingredient VALUES (1, 15, 1, 'unique_guest'), (2, 15, 2, 'raw'), (3, 15, 3, 'raw'), (4, 15, 4, 'crafted');
-INSERT INTO special_wine_haggle VALUES (1, 8, 1, 0.2, 'coin', 0, 0.0, 0), (2, 8, 2, 0.4, 'coin', 0, 0.5, 0), (3, 8, 3, 0.6, 'gem', 0, 0.5, 0);
+INSERT INTO special_wine_haggle VALUES (1, 8, 1, 0.0, 'coin', 0, 0.0, 0), (2, 8, 2, 0.0, 'coin', 0, 0.5, 0), (3, 8, 3, 1.2, 'gem', 0, 0.5, 0);
 INSERT INTO bubble (bubble_id, character_id, bubble_type, text, text_type, animation_type, action_type, haggle) VALUES
   (1, 8, 'special_wine_dealer_bubble', 'Show me what you have.', 'bubble', 'talk', 'idle', 0),
   (2, 8, 'special_wine_dealer_bubble', 'Hmm, let me think...', 'bubble', 'think', 'thinking', 0),
@@ -312,6 +315,19 @@ INSERT INTO bubble (bubble_id, character_id, bubble_type, text, text_type, anima
   (6, 8, 'special_wine_dealer_bubble', 'You drive a hard bargain.', 'bubble', 'talk', 'haggle_success', 2),
   (7, 8, 'special_wine_dealer_bubble', 'My last offer.', 'bubble', 'talk', 'haggle_success', 3),
   (8, 8, 'special_wine_dealer_bubble', 'Take it or leave it.', 'bubble', 'talk', 'haggle_success', 4);
+
+-- The opening (first in the list): the camera follows the first bus (no dialog), Grandpa greets, the house and the storage
+-- are mended; from level 2 the bus stop is mended and the guests' first bus comes. A checkpoint saves the steps before it.
+INSERT INTO tutorial_dialog VALUES
+  ('SpawnInitBus1', '', 1, 0, '', '', 0, 0),
+  ('Greeting1', 'SpawnInitBus1', 1, 3, 'wave', 'Welcome to the resort! The storm left it in a sorry state.', 0, 0),
+  ('RepairHouse1', 'Greeting1', 1, 3, 'talk', 'Tap the <<house>> to repair it.', 0, 0),
+  ('FinishRepairHouse1', 'RepairHouse1', 1, 1, 'happy', 'A roof over our heads again!', 1, 0),
+  ('RepairStorage1', 'FinishRepairHouse1', 1, 3, 'talk', 'Now the <<storage>>: tap it to repair it.', 1, 0),
+  ('RepairBusStop1', 'RepairStorage1', 2, 3, 'talk', 'Guests come by bus. Repair the <<bus stop>>.', 0, 0),
+  ('SpawnGuestBus1', 'RepairBusStop1', 2, 0, '', '', 0, 0),
+  ('BusArrived1', 'SpawnGuestBus1', 2, 1, 'wave', 'Our first guests!', 0, 0),
+  ('PanToServingSpot1', 'BusArrived1', 2, 3, 'talk', 'They will be hungry: the <<Private Dining>> serves them.', 1, 1);
 
 -- The special-wine tutorial (from level 3; group B of the A/B test skips it on its first launch).
 INSERT INTO tutorial_dialog VALUES
@@ -338,4 +354,4 @@ INSERT INTO locked_user_structure VALUES
   (6, 6, 1, 30, 26, 0, 1), (7, 7, 1, 36, 24, 0, 1), (8, 9, 1, 22, 22, 0, 1), (9, 10, 1, 34, 28, 0, 1),
   (10, 8, 1, 50, 18, 0, 2), (11, 10, 1, 52, 24, 90, 2),
   (12, 15, 1, 28, 40, 0, 3), (13, 16, 1, 32, 40, 0, 3), (14, 17, 1, 30, 44, 0, 3), (15, 14, 1, 26, 44, 0, 3),
-  (16, 10, 1, 50, 42, 0, 4);
+  (16, 10, 1, 50, 42, 0, 4), (17, 12, 1, 46, 22, 0, 2);

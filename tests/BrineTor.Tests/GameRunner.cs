@@ -9,6 +9,7 @@ using Cirrious.MvvmCross.Plugins.Sound;
 using Cirrious.MvvmCross.Plugins.Sound.Unity;
 using Cirrious.MvvmCross.Unity.Views.Presenters;
 using Cirrious.MvvmCross.ViewModels;
+using EvdaFen.Simulation;
 using SQLite;
 using UnityEngine;
 using Xunit;
@@ -77,6 +78,7 @@ namespace BrineTor.Tests
 		{
 			Assert.True(StepUntil(() => Visible is StartViewModel), "the start view was not shown");
 			var start = (StartViewModel)Visible;
+			LoadWorldCamera();
 			Mvx.RegisterType<IMvxSound, MvxUnitySound>();
 			start.InitSound();
 
@@ -92,6 +94,20 @@ namespace BrineTor.Tests
 
 			Assert.True(StepUntil(() => Visible is HUDViewModel), "the HUD was not shown");
 			return (HUDViewModel)Visible;
+		}
+
+		/// <summary>
+		/// WorldLoader's part that the HUD relies on: the world's camera controller with its main camera, and the bound it
+		/// may move in (World/CameraMotionBound) handed to it as its MoveArea.
+		/// </summary>
+		private static void LoadWorldCamera()
+		{
+			var world = new GameObject("CameraController");
+			var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			camera.transform.parent = world.transform;
+			var controller = world.AddComponent<CameraController>();
+			controller.Cameras.Add(camera);
+			controller.MoveArea = new GameObject("CameraMotionBound").AddComponent<BoxCollider>();
 		}
 
 		private void CompleteList(System.Windows.Input.ICommand onListCompleted, string process, bool overAll)

@@ -143,6 +143,26 @@ namespace BrineTor.Services
         {
             TryRunInTransaction(delegate()
             {
+                // Get Queue
+                var queueObjectList = GetStructureActionEarnItem(userStructureObject);
+                foreach (var queueObject in queueObjectList)
+                {
+                    // Add to Queue
+                    AddToDeliveryQueue(queueObject);
+                }
+                EarnCoin(userStructureObject.EarnCoin);
+                EarnGem(userStructureObject.EarnGem);
+                EarnXp(userStructureObject.RemoveXp);
+                RaiseEvent(UserStructureActionFinished, new UserStructureActionFinishedEventArgs
+                {
+                    UserStructureId = userStructureObject.UserStructureId,
+                    EarnCoin = userStructureObject.EarnCoin,
+                    EarnGem = userStructureObject.EarnGem,
+                    EarnXp = userStructureObject.RemoveXp,
+                    EarnItemObjectList = queueObjectList,
+                    StructureActionType = "remove",
+                });
+
                 // Change UserCharacterObject(if staying)
                 var userCharacterObject = UserCharacterObjectList.FirstOrDefault(x => x.ActionUserStructureId == userStructureObject.UserStructureId);
                 if (userCharacterObject != null)
@@ -152,6 +172,11 @@ namespace BrineTor.Services
                         userCharacterObject.ForceLeaveStructure = true;
                     }
                 }
+
+                // Remove UserStructure
+                RemoveUserStructureSpotFromList(userStructureObject);
+                GetUserStructure(userStructureObject.UserStructureId).Remove();
+                RemoveUserStructureObjectFromList(userStructureObject);
             });
 
             CommitDatabase(isPassive: false);

@@ -276,6 +276,12 @@ public class AppDelegate : ApplicationDelegate, IMvxApplicationDelegate
         if (userDataService != null) {
             userDataService.GoogleAnalytics.LogScreen("OnPause");
         }
+
+        // Schedule game notifications (cancelled again at the next start)
+        MgrScheduledNotificationService notificationService;
+        if (Mvx.TryResolve<MgrScheduledNotificationService>(out notificationService)) {
+            notificationService.ScheduleNotifications();
+        }
     }
     
     private void OnResume () {

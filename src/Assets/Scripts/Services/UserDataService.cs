@@ -666,6 +666,7 @@ namespace BrineTor.Services
 
                 uc.Create();
                 UserCharacterList.Add(uc);
+                UserCharacterObjectList.Add(GetUserCharacterObject(uc.UserCharacterId));
 
                 SpendCoin(characterStatusObject.RequireCoin);
                 SpendGem(characterStatusObject.RequireGem);
@@ -684,6 +685,10 @@ namespace BrineTor.Services
                 UpdateAvailableWorkerCount();
                 UpdateAvailableActionWorkerCount();
                 UpdateTotalWorkerCount();
+            }
+            else if(characterStatusObject.CharacterType == "pet")
+            {
+                UpdatePetDesire();
             }
 
             RaiseEvent(CharacterBought, new CharacterBoughtEventArgs{CharacterId = characterStatusObject.CharacterId});

@@ -107,6 +107,8 @@ namespace BrineTor.ViewModels
 		#region DoButton
 		private void DoBoost()
 		{
+			HUDViewModel.SelectedItem = HUDViewModel.BoostPanelViewModel;
+			HUDViewModel.BoostPanelViewModel.Init(UserStructureObject);
 		}
 		#endregion
 

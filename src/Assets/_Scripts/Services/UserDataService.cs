@@ -84,6 +84,7 @@ namespace BrineTor.Services
 					SpendItem(it.UserItemObject.ItemId, it.RequireQuantity);
 				}
 
+				EarnXp(userTileGroupObject.EarnXp);
 				CommitUser();
 			});
 			RaiseEvent(UserTileGroupUnlocked, new UserTileGroupUnlockedEventArgs { TileGroupId = userTileGroupObject.TileGroupId, EarnXp = userTileGroupObject.EarnXp });

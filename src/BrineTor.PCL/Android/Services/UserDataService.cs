@@ -46,6 +46,7 @@ namespace BrineTor.Services
 			//	クールタイムを表示用ビューモデルに入れる
 			userStructureObject.ActionType = "adventure";
 			userStructureObject.RemainActionTime = userStructureObject.TotalActionTime = adventureConfig.CooldownPeriod;
+			userStructureObject.RushGem = GetRushGem(userStructureObject.RemainActionTime);
 		}
 
 		/// <summary>

@@ -535,7 +535,7 @@ namespace BrineTor.Services
                                                    && x.UnlockLevel <= UserData.UserLevel
                                                    && x.LoadType == "loadable").ToList();
 
-                var randomRawItem = rawItemList[Random.Next(0, rawItemList.Count - 1)];
+                var randomRawItem = rawItemList[Random.Next(0, rawItemList.Count)];
                 var rawItemQuantity =
                     (int)Math.Round((double)rawItemEffortValue / randomRawItem.EffortValue, MidpointRounding.AwayFromZero);
 
@@ -570,7 +570,7 @@ namespace BrineTor.Services
                                                    && x.EffortValue >= 1
                                                     && x.UnlockLevel <= UserData.UserLevel
                                                    && x.LoadType == "loadable").ToList();
-                var randomCraftItem = craftItemList[Random.Next(0, craftItemList.Count - 1)];
+                var randomCraftItem = craftItemList[Random.Next(0, craftItemList.Count)];
 
                 var craftItemQuantity =
                     (int)Math.Round((double)craftItemRefortValue / randomCraftItem.EffortValue, MidpointRounding.AwayFromZero);

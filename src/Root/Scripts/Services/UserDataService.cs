@@ -359,6 +359,14 @@ namespace BrineTor.Services
         public void BuildUserStructure(UserStructureObject userStructureObject, bool rush = false)
         {
             this.TryRunInTransaction(() => {
+                var preBuildUserStructure = this.GetUserStructure(userStructureObject.UserStructureId);
+                this.UserStructureDictionary.Remove(preBuildUserStructure.UserStructureId);
+                preBuildUserStructure.Create();
+                this.UserStructureDictionary.Add(preBuildUserStructure.UserStructureId, preBuildUserStructure);
+                userStructureObject.UserStructureId = preBuildUserStructure.UserStructureId;
+                this.MoveUserStructure(userStructureObject);
+                this.CreateUserStructureSpotForUserStructure(userStructureObject);
+
                 var structureBuildCount = this.GetStructureBuildCount(userStructureObject.StructureId);
                 var amount = 0;
                 var currencyType = string.Empty;

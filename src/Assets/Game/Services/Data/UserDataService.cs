@@ -553,7 +553,7 @@ namespace BrineTor.Services
 
         public bool CanSpendCoin(int amount)
         {
-            return true;
+            return GetUserCurrency("coin").Amount >= amount;
         }
 
         public void SpendCoin(int amount)
@@ -582,7 +582,7 @@ namespace BrineTor.Services
 
         public bool CanSpendGem(int amount)
         {
-            return true;
+            return GetUserCurrency("gem").Amount >= amount;
         }
 
         public void SpendGem(int amount)

@@ -211,7 +211,8 @@ namespace BrineTor.ViewModels
 
 		void DoBoost()
 		{
-			
+			HUDViewModel.SelectedItem = HUDViewModel.BoostPanelViewModel;
+			HUDViewModel.BoostPanelViewModel.Init(UserStructureObject);
 		}
 
 		void OnPress(BaseViewModel viewModel, bool press)

@@ -139,7 +139,6 @@ public class OrderBoardPanelViewModel : BaseUserDataPanelViewModel
         UserDataService.CancelUserOrderBoard(CurrentOrderBoardSpot);
         RegisterDisposables();
         SelectedOrderBoardSpot = CurrentOrderBoardSpot;
-        UserDataService.SpendItem(1);
     }
 
     ICommand _RushCommand;
@@ -217,7 +216,6 @@ public class OrderBoardPanelViewModel : BaseUserDataPanelViewModel
             record.Removed=!record.Removed; //reset
             OrderBoardSpotList = UserDataService.GetUserOrderBoardRecordObjectList();
             RegisterDisposables();
-            UserDataService.SpendItem(1);
         }
     }
 

@@ -52,6 +52,7 @@ namespace BrineTor.Services
 			UserCharacter userCharacter = GetUserCharacter(userCharacterObject.UserCharacterId);
 			userCharacter.DesireServingSpotState = "served";
 			userCharacter.RemainRefreshTime = character.CooldownTime;
+			userCharacter.Save();
 		}
 		#endregion
 
@@ -541,10 +542,11 @@ namespace BrineTor.Services
 				// Create / Update UserStructure
 				var userStructure = GetUserStructure(userStructureObject.UserStructureId);
 				userStructure.ActionType = "event";
-				userStructure.ActionArgs = facilityEventObject.FacilityEventId.ToString();
+				userStructure.FacilityEventId = facilityEventObject.FacilityEventId;
 				userStructure.ActionEndTimestamp = DateTime.UtcNow.AddSeconds(facilityEventObject.Period);
 				userStructure.Save();
 				userStructureObject.ActionType = "event";
+				userStructureObject.FacilityEventObject = facilityEventObject;
 				userStructureObject.RemainActionTime = userStructureObject.TotalActionTime = userStructure.RemainActionTime = userStructure.TotalActionTime = facilityEventObject.Period;
 
 				// Spend items

@@ -188,7 +188,7 @@ namespace BrineTor.Services
                         {
                             lock (userSpecialWineSlotObject.ActionLock)
                             {
-                                SpendGem(userSpecialWineSlotObject.RushGem);
+                                SpendGem(GetRushGem(userSpecialWineSlotObject.RemainCraftTime));
                                 userSpecialWineSlotObject.RemainCraftTime = 0;
                                 var userSpecialWineSlot = this.GetUserSpecialWineSlot(userSpecialWineSlotObject.UserStructureId);
                                 userSpecialWineSlot.RemainCraftTime = 0;

@@ -1,0 +1,356 @@
+using System.Linq;
+using BrineTor.Models;
+using BrineTor.ViewModels;
+using EvdaFen.Simulation;
+using UnityEngine;
+using Xunit;
+
+namespace BrineTor.Tests
+{
+	public class StructureJobTests
+	{
+		// HUDView.Update's part: the HUD ticks every frame.
+		internal static void Play(GameRunner game, HUDViewModel hud, int seconds)
+		{
+			game.StepUntil(() => { hud.TickCallback(null); return false; }, seconds * 30);
+		}
+
+		internal static UserStructureViewModel Structure(GameRunner game, string name)
+		{
+			return game.Loaded<UserStructureListViewModel>().List.First(x => x.UserStructureObject.StructureName == name);
+		}
+
+		internal static UserCharacterViewModel Donna(GameRunner game)
+		{
+			return game.Loaded<UserCharacterListViewModel>().List.First(x => x.UserCharacterObject.CharacterName == "Donna");
+		}
+
+		// The worker's AI (EnterStructure) on reaching the structure it was sent to.
+		internal static void Arrive(UserCharacterViewModel worker, UserStructureViewModel structure)
+		{
+			var position = new Vector3(structure.UserStructureObject.PositionX, 0f, structure.UserStructureObject.PositionZ - 1f);
+			worker.EnterStructureCommand.Execute(new UserCharacterViewModel.CharacterActionParameters
+			{
+				ActionUserStructureId = structure.UserStructureObject.UserStructureId, Spot = 1, Position = position
+			});
+		}
+
+		// The build panel's drag (PreBuildCommand), then StructureView.EndEdit on the confirm button: the place, then BuildCommand.
+		internal static UserStructureViewModel PlaceAndBuild(GameRunner game, HUDViewModel hud, BuildPanelViewModel.BuildSelectType tab, string name)
+		{
+			hud.BuildButtonCommand.Execute(null);
+			Assert.Same(hud.BuildPanelViewModel, hud.SelectedItem);
+			hud.BuildPanelViewModel.LoadListCommand.Execute(tab);
+			hud.BuildPanelViewModel.List.First(x => x.StructureStatusObject.StructureName == name).PreBuildCommand.Execute(null);
+			var placed = game.Loaded<UserStructureListViewModel>().List.Single(x => x.UserStructureObject.ActionType == "prebuild");
+			placed.UserStructureObject.PositionX = 40f;
+			placed.UserStructureObject.PositionZ = 30f;
+			placed.BuildCommand.Execute(false);
+			return placed;
+		}
+
+		[Fact]
+		public void BuildFromThePanelSpendsCoinsAndSavesTheStructureUnderConstruction()
+		{
+			using (var game = new GameRunner())
+			{
+				var hud = game.EnterGame();
+
+				var bush = PlaceAndBuild(game, hud, BuildPanelViewModel.BuildSelectType.Resource, "Berry Bush");
+
+				Assert.Equal(900, hud.UserDataObject.UserCoin);
+				Assert.False(hud.UserDataObject.HasPreBuildStructure);
+				Assert.Equal("build", bush.UserStructureObject.ActionType);
+				var id = bush.UserStructureObject.UserStructureId;
+				Assert.Equal("build", game.Saved<string>("SELECT action_type FROM user_structure WHERE user_structure_id = " + id));
+				Assert.Equal(10, game.Saved<int>("SELECT remain_action_time FROM user_structure WHERE user_structure_id = " + id));
+				Assert.Equal(40f, game.Saved<float>("SELECT position_x FROM user_structure WHERE user_structure_id = " + id));
+			}
+		}
+
+		[Fact]
+		public void BuildRefusalsRouteToTheirPanelAndCancelTakesThePlacementBack()
+		{
+			using (var game = new GameRunner())
+			{
+				var hud = game.EnterGame();
+				var rows = game.Saved<int>("SELECT count(*) FROM user_structure");
+
+				var tree = PlaceAndBuild(game, hud, BuildPanelViewModel.BuildSelectType.Resource, "Coconut Tree");
+				Assert.Equal("Need Level 2 To Unlock", hud.EffectPopUpText);
+				tree.RemovePreBuildCommand.Execute(null);
+				Assert.DoesNotContain(tree, game.Loaded<UserStructureListViewModel>().List);
+
+				Structure(game, "Storage").RepairCommand.Execute(null);
+				var bush = PlaceAndBuild(game, hud, BuildPanelViewModel.BuildSelectType.Resource, "Berry Bush");
+				Assert.IsType<NotEnoughWorkerPanelViewModel>(game.Visible);
+				bush.RemovePreBuildCommand.Execute(null);
+
+				hud.ResetCurrencyCommand.Execute(null);
+				bush = PlaceAndBuild(game, hud, BuildPanelViewModel.BuildSelectType.Resource, "Berry Bush");
+				Assert.IsType<BuyCenterPanelViewModel>(game.Visible);
+				Assert.Equal("prebuild", bush.UserStructureObject.ActionType);
+				bush.RemovePreBuildCommand.Execute(null);
+
+				Assert.False(hud.UserDataObject.HasPreBuildStructure);
+				Assert.Equal(rows, game.Saved<int>("SELECT count(*) FROM user_structure"));
+			}
+		}
+
+		[Fact]
+		public void FinishedConstructionTappedTurnsIdleEarnsXpAndOpensFactorySlots()
+		{
+			using (var game = new GameRunner())
+			{
+				var hud = game.EnterGame();
+				var cafe = PlaceAndBuild(game, hud, BuildPanelViewModel.BuildSelectType.Structure, "Cafe");
+				var id = cafe.UserStructureObject.UserStructureId;
+
+				Play(game, hud, 30);
+				cafe.PerformActionCommand.Execute(null);
+				Assert.Equal("build", cafe.UserStructureObject.ActionType);
+
+				Play(game, hud, 31);
+				cafe.PerformActionCommand.Execute(null);
+
+				Assert.Equal("idle", game.Saved<string>("SELECT action_type FROM user_structure WHERE user_structure_id = " + id));
+				Assert.Equal(5, hud.UserDataObject.UserXp);
+				Assert.True(cafe.IsFinishRepair);
+				Assert.Equal(3, game.Saved<int>("SELECT count(*) FROM user_factory_slot WHERE user_structure_id = " + id));
+			}
+		}
+
+		[Fact]
+		public void RepairSendsTheWorkerWhoseArrivalStartsItAndTheTickFinishesIt()
+		{
+			using (var game = new GameRunner())
+			{
+				var hud = game.EnterGame();
+				var storage = Structure(game, "Storage");
+				var donna = Donna(game);
+
+				storage.RepairCommand.Execute(null);
+				Assert.Equal(950, hud.UserDataObject.UserCoin);
+				Assert.Equal(donna.UserCharacterObject.UserCharacterId, storage.UserStructureObject.WorkerUserCharacterId);
+				Assert.Equal("pending", donna.UserCharacterObject.ActionType);
+				Assert.Equal("broken", storage.UserStructureObject.ActionType);
+
+				Arrive(donna, storage);
+				Assert.Equal("repair", storage.UserStructureObject.ActionType);
+				Assert.Equal(10, storage.UserStructureObject.RemainActionTime);
+				Assert.Equal(0, hud.UserDataObject.AvailableActionWorkerCount);
+
+				Play(game, hud, 11);
+				Assert.Equal("idle", game.Saved<string>("SELECT action_type FROM user_structure WHERE user_structure_id = " + storage.UserStructureObject.UserStructureId));
+				Assert.Equal(5, hud.UserDataObject.UserXp);
+				Assert.Equal("finish_job", donna.UserCharacterObject.ActionType);
+
+				donna.LeaveStructureCommand.Execute(null);
+				Assert.Equal("idle", donna.UserCharacterObject.ActionType);
+				Assert.Equal(1, hud.UserDataObject.AvailableWorkerCount);
+			}
+		}
+
+		[Fact]
+		public void RepairRefusalsLeaveTheStructureBroken()
+		{
+			using (var game = new GameRunner())
+			{
+				var hud = game.EnterGame();
+				var uds = hud.UserDataService;
+				uds.UnlockUserTileGroup(uds.GetUserTileGroupObject(3));
+				var winery = Structure(game, "Winery");
+
+				winery.PerformActionCommand.Execute(null);
+				Assert.Equal("Unlock at Level 3!", winery.EffectPopUpText);
+				winery.RepairCommand.Execute(null);
+				Assert.Equal("Need Level 3 To Unlock", hud.EffectPopUpText);
+
+				hud.ResetCurrencyCommand.Execute(null);
+				var storage = Structure(game, "Storage");
+				storage.RepairCommand.Execute(null);
+				Assert.IsType<BuyCenterPanelViewModel>(game.Visible);
+
+				Assert.Equal("broken", storage.UserStructureObject.ActionType);
+				Assert.Equal("broken", winery.UserStructureObject.ActionType);
+				Assert.Equal("idle", Donna(game).UserCharacterObject.ActionType);
+			}
+		}
+
+		[Fact]
+		public void RushWithGemsEndsTheRepairAtOnce()
+		{
+			using (var game = new GameRunner())
+			{
+				var hud = game.EnterGame();
+				var storage = Structure(game, "Storage");
+				storage.RushCommand.Execute(null);
+				Assert.Equal(20, hud.UserDataObject.UserGem);
+
+				storage.RepairCommand.Execute(null);
+				Arrive(Donna(game), storage);
+				storage.RushCommand.Execute(null);
+
+				Assert.Equal(19, hud.UserDataObject.UserGem);
+				Assert.Equal("idle", game.Saved<string>("SELECT action_type FROM user_structure WHERE user_structure_id = " + storage.UserStructureObject.UserStructureId));
+				Assert.Equal(5, hud.UserDataObject.UserXp);
+			}
+		}
+
+		[Fact]
+		public void RushWithoutEnoughGemsOpensTheBuyCenter()
+		{
+			using (var game = new GameRunner())
+			{
+				var hud = game.EnterGame();
+				var storage = Structure(game, "Storage");
+				storage.RepairCommand.Execute(null);
+				Arrive(Donna(game), storage);
+				hud.ResetCurrencyCommand.Execute(null);
+
+				storage.RushCommand.Execute(null);
+
+				Assert.IsType<BuyCenterPanelViewModel>(game.Visible);
+				Assert.Equal("repair", storage.UserStructureObject.ActionType);
+				Assert.Equal(10, storage.UserStructureObject.RemainActionTime);
+			}
+		}
+
+		[Fact]
+		public void MovedStructureKeepsItsNewPlace()
+		{
+			var game = new GameRunner();
+			int id;
+			using (game)
+			{
+				game.EnterGame();
+				var bush = Structure(game, "Berry Bush");
+				id = bush.UserStructureObject.UserStructureId;
+				bush.UserStructureObject.PositionX = 12f;
+				bush.UserStructureObject.PositionZ = 8f;
+				bush.UserStructureObject.Rotation = 90;
+				bush.MoveCommand.Execute(null);
+			}
+
+			Assert.Equal(12f, game.Saved<float>("SELECT position_x FROM user_structure WHERE user_structure_id = " + id));
+			Assert.Equal(8f, game.Saved<float>("SELECT position_z FROM user_structure WHERE user_structure_id = " + id));
+			Assert.Equal(90, game.Saved<int>("SELECT rotation FROM user_structure WHERE user_structure_id = " + id));
+		}
+
+		[Fact]
+		public void GridTellsAnOverlappingPlaceFromANeighbouringOne()
+		{
+			using (new GameRunner())
+			{
+				var holder = new GameObject("Grid");
+				holder.SetActive(false);
+				var grid = holder.AddComponent<SimpleGridSystem>();
+				grid.Grid = holder.AddComponent<GFRectGrid>();
+				grid.MaxX = grid.MaxZ = 64;
+				holder.SetActive(true);
+				var bushSize = new Vector3(2f, 1f, 2f);
+
+				grid.SetOccupied(new Vector3(36f, 0f, 24f), bushSize, true);
+
+				Assert.True(grid.IsOccupied(new Vector3(37f, 0f, 25f), bushSize));
+				Assert.False(grid.IsOccupied(new Vector3(38f, 0f, 24f), bushSize));
+				grid.SetOccupied(new Vector3(36f, 0f, 24f), bushSize, false);
+				Assert.False(grid.IsOccupied(new Vector3(37f, 0f, 25f), bushSize));
+			}
+		}
+
+		[Fact]
+		public void BusStopUpgradeWaitsForLevelThenRaisesTheRatingAndTheBusComesSooner()
+		{
+			using (var game = new GameRunner())
+			{
+				var hud = game.EnterGame();
+				hud.RepairAllCommand.Execute(null);
+				var stop = Structure(game, "Bus Stop");
+				stop.PerformActionCommand.Execute(null);
+				var panel = hud.UpgradePanelViewModel;
+				Assert.Same(panel, hud.SelectedItem);
+				Assert.Equal(120, panel.UserVehicleObject.SpawnPeriod);
+				var coins = hud.UserDataObject.UserCoin;
+
+				panel.UpgradeCommand.Execute(null);
+				Assert.Equal(ActionFailReason.NotEnoughLevel, panel.UpgradeReason);
+				Assert.Equal(coins, hud.UserDataObject.UserCoin);
+
+				hud.UserDataService.CheatLevelUp(2);
+				hud.AddItemCommand.Execute(null);
+				coins = hud.UserDataObject.UserCoin;
+				panel.UpgradeCommand.Execute(null);
+				Assert.Equal(coins - 300, hud.UserDataObject.UserCoin);
+				Assert.Equal("upgrade", stop.UserStructureObject.ActionType);
+
+				Play(game, hud, 61);
+				stop.PerformActionCommand.Execute(null);
+				Assert.Equal(2, game.Saved<int>("SELECT rating FROM user_structure WHERE user_structure_id = " + stop.UserStructureObject.UserStructureId));
+				stop.PerformActionCommand.Execute(null);
+				Assert.Equal(90, panel.UserVehicleObject.SpawnPeriod);
+			}
+		}
+
+		[Fact]
+		public void StorageUpgradeBuysTheMissingHammersRetriesAndGrowsTheStorage()
+		{
+			using (var game = new GameRunner())
+			{
+				var hud = game.EnterGame();
+				hud.RepairAllCommand.Execute(null);
+				hud.UserDataService.CheatLevelUp(2);
+				var storage = Structure(game, "Storage");
+				storage.PerformActionCommand.Execute(null);
+				var panel = hud.StoragePanelViewModel;
+				Assert.Same(panel, hud.SelectedItem);
+				var coins = hud.UserDataObject.UserCoin;
+				var gems = hud.UserDataObject.UserGem;
+
+				panel.UpgradeCommand.Execute(null);
+				var missing = Assert.IsType<NotEnoughItemPanelViewModel>(game.Visible);
+				var hammers = missing.NotEnoughItemList.Single();
+				Assert.Equal(2, hammers.Quantity);
+				hammers.ClickCommand.Execute(null);
+				hammers.OnTickAnimationCompleted();
+				game.StepUntil(() => storage.UserStructureObject.ActionType == "upgrade");
+
+				Assert.Equal(gems - 10, hud.UserDataObject.UserGem);
+				Assert.Equal(coins - 200, hud.UserDataObject.UserCoin);
+				Assert.Equal(0, hud.UserDataService.GetUserItemObject(6).Quantity);
+
+				Play(game, hud, 61);
+				storage.PerformActionCommand.Execute(null);
+				Assert.Equal(2, game.Saved<int>("SELECT rating FROM user_structure WHERE user_structure_id = " + storage.UserStructureObject.UserStructureId));
+				Assert.Equal(75, storage.UserStructureObject.StorageCount);
+				Assert.Equal(75, panel.StorageCount);
+			}
+		}
+
+		[Fact]
+		public void WineShelfBoughtWithGemsGetsTwoMoreRacks()
+		{
+			using (var game = new GameRunner())
+			{
+				var hud = game.EnterGame();
+				var uds = hud.UserDataService;
+				uds.CheatLevelUp(3);
+				uds.EarnCoin(1000);
+				uds.UnlockUserTileGroup(uds.GetUserTileGroupObject(3));
+				var shelf = Structure(game, "Wine Shelf");
+				shelf.PerformActionCommand.Execute(null);
+				var panel = hud.SpecialWineStoragePanelViewModel;
+				Assert.Same(panel, hud.SelectedItem);
+				Assert.Equal(2, panel.SpecialWineStorageList.Count);
+				var gems = hud.UserDataObject.UserGem;
+
+				panel.ShelfList.Single(x => x.IsShowSpendGemButton).SpendGemCommand.Execute(null);
+
+				Assert.Equal(gems - 10, hud.UserDataObject.UserGem);
+				Assert.Equal(2, shelf.UserStructureObject.Rating);
+				Assert.Equal(4, panel.SpecialWineStorageList.Count);
+				Assert.Equal(2, game.Saved<int>("SELECT rating FROM user_structure WHERE user_structure_id = " + shelf.UserStructureObject.UserStructureId));
+			}
+		}
+	}
+}
