@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using BrineTor.InteractEffect;
 using BrineTor.Messages;
+using BrineTor.Models;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using Cirrious.MvvmCross.Plugins.Sound;
@@ -10,6 +12,7 @@ using Cirrious.MvvmCross.Plugins.Sound.Unity;
 using Cirrious.MvvmCross.Unity.Views.Presenters;
 using Cirrious.MvvmCross.ViewModels;
 using EvdaFen.Simulation;
+using PathologicalGames;
 using SQLite;
 using UnityEngine;
 using Xunit;
@@ -24,14 +27,25 @@ namespace BrineTor.Tests
 	/// </summary>
 	public sealed class GameRunner : IDisposable
 	{
-		private const float FrameTime = 1f / 30f;
+		public const float FrameTime = 1f / 30f;
 
 		// The view models the game has loaded, as the views get them from the view-model loader.
 		private readonly List<IMvxViewModel> _Loaded = new List<IMvxViewModel>();
 
+		// Every game of a test run keeps its data folder under one folder, which the next run clears.
+		private static readonly string Root = Path.Combine(Path.GetTempPath(), "brinetor-tests");
+
+		static GameRunner()
+		{
+			if (Directory.Exists(Root))
+			{
+				Directory.Delete(Root, true);
+			}
+		}
+
 		public GameRunner(string folder = null)
 		{
-			Folder = folder ?? Path.Combine(Path.GetTempPath(), "brinetor-test-" + Guid.NewGuid().ToString("N"));
+			Folder = folder ?? Path.Combine(Root, Guid.NewGuid().ToString("N"));
 			Engine.Reset(Folder);
 			Engine.SceneLoader = level => Program.LoadScene();
 			Program.LoadScene();
@@ -39,6 +53,8 @@ namespace BrineTor.Tests
 		}
 
 		public string Folder { get; private set; }
+
+		public HUDViewModel Hud { get; private set; }
 
 		public string SavePath
 		{
@@ -68,6 +84,11 @@ namespace BrineTor.Tests
 			return condition();
 		}
 
+		public void Frames(int frames)
+		{
+			StepUntil(() => false, frames);
+		}
+
 		/// <summary>
 		/// Does what StartView and the world list views do: once StartView has appeared and the world is loaded, the sound
 		/// plug-in is registered; each list view reports its progress and runs OnListCompletedCommand (structure and character
@@ -78,7 +99,7 @@ namespace BrineTor.Tests
 		{
 			Assert.True(StepUntil(() => Visible is StartViewModel), "the start view was not shown");
 			var start = (StartViewModel)Visible;
-			LoadWorldCamera();
+			LoadWorld();
 			Mvx.RegisterType<IMvxSound, MvxUnitySound>();
 			start.InitSound();
 
@@ -93,14 +114,16 @@ namespace BrineTor.Tests
 			start.StartCommand.Execute(null);
 
 			Assert.True(StepUntil(() => Visible is HUDViewModel), "the HUD was not shown");
-			return (HUDViewModel)Visible;
+			Hud = (HUDViewModel)Visible;
+			return Hud;
 		}
 
 		/// <summary>
-		/// WorldLoader's part that the HUD relies on: the world's camera controller with its main camera, and the bound it
-		/// may move in (World/CameraMotionBound) handed to it as its MoveArea.
+		/// WorldLoader's part that the game relies on: the world's camera controller with its main camera, and the bound it
+		/// may move in (World/CameraMotionBound) handed to it as its MoveArea; the character and AI pools (character views
+		/// make their art from them) and the effects' pool (the view models play effects).
 		/// </summary>
-		private static void LoadWorldCamera()
+		private static void LoadWorld()
 		{
 			var world = new GameObject("CameraController");
 			var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
@@ -108,6 +131,43 @@ namespace BrineTor.Tests
 			var controller = world.AddComponent<CameraController>();
 			controller.Cameras.Add(camera);
 			controller.MoveArea = new GameObject("CameraMotionBound").AddComponent<BoxCollider>();
+
+			new GameObject("SpawnPool (Character)").AddComponent<SpawnPool>();
+			new GameObject("SpawnPool (AI)").AddComponent<SpawnPool>();
+			var effects = new GameObject("SpawnPool (InteractEffect)");
+			effects.AddComponent<InteractEffectController>();
+			var pool = effects.AddComponent<SpawnPool>();
+			pool.prefabList.Add(new GameObject("EarnItemEffect").transform);
+			pool.prefabList.Add(new GameObject("EarnExpansionItemEffect").transform);
+		}
+
+		// HUDView.Update's part: frames of frameTime seconds, the HUD ticking after each; a tick counts a game second once over a second has gone by.
+		public void Tick(int frames, float frameTime = 1f)
+		{
+			for (var i = 0; i < frames; i++)
+			{
+				Engine.Step(frameTime);
+				Hud.TickCallback(null);
+			}
+		}
+
+		// The first structure of its type that is not on locked land.
+		public T Structure<T>() where T : UserStructureViewModel
+		{
+			return Loaded<UserStructureListViewModel>().List.OfType<T>().First(x => x.UserStructureObject.ActionType != "locked");
+		}
+
+		// A character's AI on reaching the structure it was sent to (EnterStructure); by default the worker sent there, at the structure's place.
+		public UserCharacterViewModel Enter(UserStructureObject structure, UserCharacterViewModel character = null, Vector3? position = null)
+		{
+			character = character ?? Loaded<UserCharacterListViewModel>().List.OfType<WorkerViewModel>()
+				.First(x => x.UserCharacterObject.UserCharacterId == structure.WorkerUserCharacterId);
+			character.EnterStructureCommand.Execute(new UserCharacterViewModel.CharacterActionParameters
+			{
+				ActionUserStructureId = structure.UserStructureId, Spot = 1,
+				Position = position ?? new Vector3(structure.PositionX, 0f, structure.PositionZ)
+			});
+			return character;
 		}
 
 		private void CompleteList(System.Windows.Input.ICommand onListCompleted, string process, bool overAll)

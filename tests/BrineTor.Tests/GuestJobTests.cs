@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using BrineTor.Messages;
-using BrineTor.ViewModels;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using UnityEngine;
@@ -23,19 +22,12 @@ namespace BrineTor.Tests
 		// After the opening's bus: the bus stop mended, then the next bus, with guests.
 		private List<GuestViewModel> Guests()
 		{
-			var stop = Structure<VehicleStopViewModel>();
+			var stop = game.Structure<VehicleStopViewModel>();
 			stop.RepairCommand.Execute(null);
 			Work(stop.UserStructureObject);
-			Tick(hud.UserDataService.GetUserVehicleObject("bus").RemainCooldownTime);
+			game.Tick(hud.UserDataService.GetUserVehicleObject("bus").RemainCooldownTime, LongFrame);
 			BusArrives();
 			return game.Loaded<UserCharacterListViewModel>().List.OfType<GuestViewModel>().ToList();
-		}
-
-		// A character's AI on reaching the structure it wants.
-		private static void Enter(UserCharacterViewModel character, UserStructureViewModel structure)
-		{
-			character.EnterStructureCommand.Execute(new UserCharacterViewModel.CharacterActionParameters
-				{ ActionUserStructureId = structure.UserStructureObject.UserStructureId, Spot = 1, Position = Vector3.one });
 		}
 
 		[Fact]
@@ -45,7 +37,7 @@ namespace BrineTor.Tests
 			{
 				BusArrives();
 				Assert.Empty(game.Loaded<UserCharacterListViewModel>().List.OfType<GuestViewModel>());
-				Tick(120);
+				game.Tick(120, LongFrame);
 				Assert.DoesNotContain(game.Loaded<UserVehicleListViewModel>().List, x => x.UserVehicleObject.VehicleType == "bus");
 
 				var guests = Guests();
@@ -64,7 +56,7 @@ namespace BrineTor.Tests
 				BusArrives();
 				var guest = Guests().First(x => x.UserCharacterObject.DesireItemId == Berries);
 				var wish = guest.UserCharacterObject;
-				Enter(guest, Structure<ServingSpotViewModel>());
+				game.Enter(game.Structure<ServingSpotViewModel>().UserStructureObject, guest, Vector3.one);
 				Assert.Equal("order", wish.ActionType);
 
 				guest.PerformActionCommand.Execute(null);
@@ -92,8 +84,8 @@ namespace BrineTor.Tests
 			{
 				BusArrives();
 				var guest = Guests().First();
-				var spot = Structure<ServingSpotViewModel>();
-				Enter(guest, spot);
+				var spot = game.Structure<ServingSpotViewModel>();
+				game.Enter(spot.UserStructureObject, guest, Vector3.one);
 				spot.PerformActionCommand.Execute(null);
 				Assert.Equal("Unlock at level 5!", spot.EffectPopUpText);
 
@@ -112,7 +104,7 @@ namespace BrineTor.Tests
 			{
 				Land(2).PerformActionCommand.Execute(null);
 				hud.UnlockTileGroupPanelViewModel.UnlockClickCommand.Execute(null);
-				var jacuzzi = Structure<FacilityViewModel>();
+				var jacuzzi = game.Structure<FacilityViewModel>();
 				jacuzzi.PerformActionCommand.Execute(null);
 				var panel = hud.FacilityPanelViewModel;
 				Assert.Same(panel, hud.SelectedItem);
@@ -128,7 +120,7 @@ namespace BrineTor.Tests
 				panel.DropCommand.Execute(party);
 				Assert.Equal("Event is running", hud.EffectPopUpText);
 
-				Tick(60);
+				game.Tick(60, LongFrame);
 				Assert.Equal("idle", jacuzzi.UserStructureObject.ActionType);
 				var coin = hud.UserDataObject.UserCoin;
 				jacuzzi.PerformActionCommand.Execute(null);
@@ -151,14 +143,14 @@ namespace BrineTor.Tests
 				hud.BuildPanelViewModel.List.Single(x => x.StructureStatusObject != null).PreBuildCommand.Execute(null);
 				var house = game.Loaded<UserStructureListViewModel>().List.Single(x => x.UserStructureObject.ActionType == "prebuild");
 				house.BuildCommand.Execute(false);
-				Tick(house.UserStructureObject.RemainActionTime);
+				game.Tick(house.UserStructureObject.RemainActionTime, LongFrame);
 				house.PerformActionCommand.Execute(null);
 				hud.BuildPanelViewModel.List.Single(x => x.CharacterStatusObject != null).BuyCommand.Execute(null);
 				Engine.Step(0.1f);
 
 				var pet = game.Loaded<UserCharacterListViewModel>().List.OfType<PetViewModel>().Single();
 				Assert.Equal("present", pet.UserCharacterObject.DesireServingSpotState);
-				Enter(pet, house);
+				game.Enter(house.UserStructureObject, pet, Vector3.one);
 				Assert.True(pet.UserCharacterObject.HasDesireItem);
 				pet.PerformActionCommand.Execute(null);
 				Assert.Same(hud.PetItemOrderPanelViewModel, hud.SelectedItem);

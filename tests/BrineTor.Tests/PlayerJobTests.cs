@@ -1,5 +1,4 @@
 using System.Linq;
-using BrineTor.Models;
 using BrineTor.Services;
 using BrineTor.ViewModels;
 using Cirrious.CrossCore;
@@ -12,49 +11,26 @@ namespace BrineTor.Tests
 {
 	public class PlayerJobTests
 	{
-		// HUDView.Update's part, one game-second a frame.
-		internal static void Tick(HUDViewModel hud, int seconds)
-		{
-			for (var i = 0; i < seconds; i++)
-			{
-				Engine.Step(1f);
-				hud.TickCallback(null);
-			}
-		}
-
-		internal static T Structure<T>(GameRunner game) where T : UserStructureViewModel
-		{
-			return game.Loaded<UserStructureListViewModel>().List.OfType<T>().First(x => x.UserStructureObject.ActionType != "locked");
-		}
-
-		// The worker's AI part: it walks to the structure and enters it (G6).
-		internal static WorkerViewModel WorkerArrives(GameRunner game, UserStructureObject structure)
-		{
-			var worker = game.Loaded<UserCharacterListViewModel>().List.OfType<WorkerViewModel>()
-				.First(x => x.UserCharacterObject.UserCharacterId == structure.WorkerUserCharacterId);
-			worker.EnterStructureCommand.Execute(new UserCharacterViewModel.CharacterActionParameters { ActionUserStructureId = structure.UserStructureId, Spot = 1 });
-			return worker;
-		}
-
-		internal static void Repair(GameRunner game, HUDViewModel hud, UserStructureViewModel structure)
+		// The worker repairs the structure: he arrives, the repair's time goes by, he leaves.
+		internal static void Repair(GameRunner game, UserStructureViewModel structure)
 		{
 			structure.RepairCommand.Execute(null);
-			var worker = WorkerArrives(game, structure.UserStructureObject);
-			Tick(hud, structure.UserStructureObject.RemainActionTime + 1);
+			var worker = game.Enter(structure.UserStructureObject, position: Vector3.zero);
+			game.Tick(structure.UserStructureObject.RemainActionTime + 1);
 			worker.LeaveStructureCommand.Execute(null);
 		}
 
 		// A player who has played a while: level 3, a key and coins, the third land open and the storage mended.
-		internal static UserDataService OpenThirdLand(GameRunner game, HUDViewModel hud)
+		internal static UserDataService OpenThirdLand(GameRunner game)
 		{
-			var uds = hud.UserDataService;
+			var uds = game.Hud.UserDataService;
 			uds.EarnXp(30);
 			uds.EarnXp(60);
 			uds.EarnItem(7);
 			uds.EarnCoin(1000);
 			uds.UnlockUserTileGroup(uds.GetUserTileGroupObject(3));
-			game.StepUntil(() => false, 2);
-			Repair(game, hud, Structure<StorageViewModel>(game));
+			game.Frames(2);
+			Repair(game, game.Structure<StorageViewModel>());
 			return uds;
 		}
 
@@ -64,9 +40,9 @@ namespace BrineTor.Tests
 			using (var game = new GameRunner())
 			{
 				var hud = game.EnterGame();
-				var uds = OpenThirdLand(game, hud);
+				var uds = OpenThirdLand(game);
 				uds.EarnItem(1, 2);
-				var dive = Structure<AdventureViewModel>(game);
+				var dive = game.Structure<AdventureViewModel>();
 				dive.PerformActionCommand.Execute(null);
 				var panel = Assert.IsType<AdventurePanelViewModel>(hud.SelectedItem);
 				var gems = hud.UserDataObject.UserGem;
@@ -79,7 +55,7 @@ namespace BrineTor.Tests
 				panel.DropCommand.Execute(panel.RecipeList.Single(x => x.UserItemObject.ItemName == "Berries"));
 				panel.StartAdventureCommand.Execute(null);
 				Assert.Equal(0, uds.GetUserItemObject(1).Quantity);
-				WorkerArrives(game, dive.UserStructureObject);
+				game.Enter(dive.UserStructureObject, position: Vector3.zero);
 				Assert.Equal("adventure", dive.UserStructureObject.ActionType);
 				Assert.Equal(120, dive.UserStructureObject.RemainActionTime);
 
@@ -152,7 +128,7 @@ namespace BrineTor.Tests
 				berries.ClickCommand.Execute(null);
 				Assert.Equal(gems - 5, hud.UserDataObject.UserGem);
 				berries.OnTickAnimationCompleted();
-				game.StepUntil(() => false, 2);
+				game.Frames(2);
 
 				Assert.Equal(gems - 15, hud.UserDataObject.UserGem);
 				Assert.Equal(0, uds.GetUserItemObject(1).Quantity);
@@ -166,10 +142,10 @@ namespace BrineTor.Tests
 			using (var game = new GameRunner())
 			{
 				var hud = game.EnterGame();
-				Structure<StorageViewModel>(game).RepairCommand.Execute(null);
+				game.Structure<StorageViewModel>().RepairCommand.Execute(null);
 				hud.BuildPanelViewModel.LoadListCommand.Execute(BuildPanelViewModel.BuildSelectType.Resource);
 				hud.BuildPanelViewModel.List.First(x => x.StructureStatusObject.StructureName == "Berry Bush").PreBuildCommand.Execute(null);
-				game.StepUntil(() => false, 2);
+				game.Frames(2);
 				var bush = game.Loaded<UserStructureListViewModel>().List.Single(x => x.UserStructureObject.ActionType == "prebuild");
 				// StructureEditView's part: when the panel asks to build and rush, it ends the edit with a rushed build.
 				bush.PropertyChanged += (sender, e) => { if (e.PropertyName == "BuildAndRush") bush.BuildCommand.Execute(true); };
@@ -256,11 +232,11 @@ namespace BrineTor.Tests
 				Assert.Equal(2, hud.UserDataObject.UserLevel);
 				Assert.Equal(coins + 1000, hud.UserDataObject.UserCoin);
 				Assert.Equal(2, uds.GetUserItemObject(5).Quantity);
-				Tick(hud, 4);
+				game.Tick(4);
 				Assert.IsNotType<LevelUpPanelViewModel>(hud.SelectedItem);
 
 				hud.IsEditing = false;
-				Tick(hud, 3);
+				game.Tick(3);
 				var panel = Assert.IsType<LevelUpPanelViewModel>(hud.SelectedItem);
 				Assert.Equal(1000, panel.RewardCoin);
 				Assert.Equal(2, panel.MidLevelItemList.Single(x => x.IconName == "Shovel").Quantity);
@@ -276,10 +252,10 @@ namespace BrineTor.Tests
 			using (var game = new GameRunner())
 			{
 				var hud = game.EnterGame();
-				var house = Structure<HouseViewModel>(game);
+				var house = game.Structure<HouseViewModel>();
 				if (house.UserStructureObject.ActionType == "broken")
 				{
-					Repair(game, hud, house);
+					Repair(game, house);
 				}
 				house.PerformActionCommand.Execute(null);
 				var panel = Assert.IsType<AchievementPanelViewModel>(hud.SelectedItem);
@@ -303,7 +279,7 @@ namespace BrineTor.Tests
 			{
 				var hud = game.EnterGame();
 				var uds = hud.UserDataService;
-				Structure<FactoryViewModel>(game).PerformActionCommand.Execute(null);
+				game.Structure<FactoryViewModel>().PerformActionCommand.Execute(null);
 				hud.FactoryPanelViewModel.BoostCommand.Execute(null);
 				var panel = Assert.IsType<BoostPanelViewModel>(hud.SelectedItem);
 				var cafe = panel.UpgradeItemRequirementList.Single();

@@ -1,47 +1,27 @@
 using System.Linq;
-using BrineTor.InteractEffect;
 using BrineTor.Models;
 using BrineTor.ViewModels;
-using PathologicalGames;
 using UnityEngine;
 using Xunit;
 
 namespace BrineTor.Tests
 {
-	// The game for one test, and the parts of views, AI and WorldLoader that its jobs wait for.
+	// The game for one test, and the parts of views and AI that its jobs wait for.
 	public abstract class JobTests
 	{
 		internal const int Berries = 1, Coconut = 2, Parfait = 3, Shovel = 5;
 
+		// Frames a little over a second long advance the game a second each.
+		internal const float LongFrame = 1.05f;
+
 		protected GameRunner game;
 		protected HUDViewModel hud;
 
-		// The game, with the effects' pool that WorldLoader instantiates (the view models play effects).
 		protected GameRunner Start()
 		{
 			game = new GameRunner();
-			var pool = new GameObject("SpawnPool (InteractEffect)");
-			pool.AddComponent<InteractEffectController>();
-			var spawnPool = pool.AddComponent<SpawnPool>();
-			spawnPool.prefabList.Add(new GameObject("EarnItemEffect").transform);
-			spawnPool.prefabList.Add(new GameObject("EarnExpansionItemEffect").transform);
 			hud = game.EnterGame();
 			return game;
-		}
-
-		// HUDView.Update's part; frames a little over a second long advance the game a second each.
-		protected void Tick(int seconds)
-		{
-			for (var i = 0; i < seconds; i++)
-			{
-				Engine.Step(1.05f);
-				hud.TickCallback(null);
-			}
-		}
-
-		protected T Structure<T>() where T : UserStructureViewModel
-		{
-			return game.Loaded<UserStructureListViewModel>().List.OfType<T>().First();
 		}
 
 		protected int Quantity(int itemId)
@@ -54,27 +34,24 @@ namespace BrineTor.Tests
 			return game.Loaded<UserTileGroupListViewModel>().List.Single(x => x.UserTileGroupObject.TileGroupId == tileGroupId);
 		}
 
-		// The worker's AI: it enters the structure it was sent to (EnterStructure), works, and leaves.
+		// The worker's AI: it enters the structure it was sent to, works, and leaves.
 		protected void Work(UserStructureObject structure)
 		{
-			var worker = game.Loaded<UserCharacterListViewModel>().List.OfType<WorkerViewModel>()
-				.First(x => x.UserCharacterObject.UserCharacterId == structure.WorkerUserCharacterId);
-			worker.EnterStructureCommand.Execute(new UserCharacterViewModel.CharacterActionParameters
-				{ ActionUserStructureId = structure.UserStructureId, Spot = 1, Position = new Vector3(structure.PositionX, 0f, structure.PositionZ) });
-			Tick(structure.RemainActionTime);
+			var worker = game.Enter(structure);
+			game.Tick(structure.RemainActionTime, LongFrame);
 			worker.LeaveStructureCommand.Execute(null);
 		}
 
 		protected void RepairStorage()
 		{
-			Structure<StorageViewModel>().RepairCommand.Execute(null);
-			Work(Structure<StorageViewModel>().UserStructureObject);
+			game.Structure<StorageViewModel>().RepairCommand.Execute(null);
+			Work(game.Structure<StorageViewModel>().UserStructureObject);
 		}
 
 		protected void Search()
 		{
-			Structure<ResourceViewModel>().PerformActionCommand.Execute(null);
-			Work(Structure<ResourceViewModel>().UserStructureObject);
+			game.Structure<ResourceViewModel>().PerformActionCommand.Execute(null);
+			Work(game.Structure<ResourceViewModel>().UserStructureObject);
 		}
 
 		// The not-enough-item panel's view: each buy button, then the tick animation's end; the close callback runs next frame.
@@ -100,14 +77,14 @@ namespace BrineTor.Tests
 			{
 				RepairStorage();
 				var tools = Quantity(Shovel);
-				var bush = Structure<ResourceViewModel>();
+				var bush = game.Structure<ResourceViewModel>();
 				bush.PerformActionCommand.Execute(null);
 				Assert.True(bush.UserStructureObject.IsWaitingWorker);
 				Work(bush.UserStructureObject);
 
 				Assert.Equal(2, Quantity(Berries));
 				Assert.Equal("cooldown", bush.UserStructureObject.ActionType);
-				Tick(60);
+				game.Tick(60, LongFrame);
 				Assert.Equal("idle", bush.UserStructureObject.ActionType);
 				Search();
 				Assert.Equal(4, Quantity(Berries));
@@ -123,16 +100,16 @@ namespace BrineTor.Tests
 		{
 			using (Start())
 			{
-				var bush = Structure<ResourceViewModel>();
+				var bush = game.Structure<ResourceViewModel>();
 				bush.PerformActionCommand.Execute(null);
 				Assert.Equal("Repair storage first", bush.EffectPopUpText);
 
-				Structure<StorageViewModel>().RepairCommand.Execute(null);
+				game.Structure<StorageViewModel>().RepairCommand.Execute(null);
 				bush.PerformActionCommand.Execute(null);
 				Assert.IsType<NotEnoughWorkerPanelViewModel>(game.Visible);
 				Assert.False(bush.UserStructureObject.IsWaitingWorker);
 
-				Work(Structure<StorageViewModel>().UserStructureObject);
+				Work(game.Structure<StorageViewModel>().UserStructureObject);
 				hud.AddItemCommand.Execute(null);
 				bush.PerformActionCommand.Execute(null);
 				Assert.Same(hud.StoragePanelViewModel, hud.SelectedItem);
@@ -148,7 +125,7 @@ namespace BrineTor.Tests
 			{
 				RepairStorage();
 				Search();
-				var cafe = Structure<FactoryViewModel>();
+				var cafe = game.Structure<FactoryViewModel>();
 				cafe.PerformActionCommand.Execute(null);
 				var panel = hud.FactoryPanelViewModel;
 				Assert.Same(panel, hud.SelectedItem);
@@ -157,7 +134,7 @@ namespace BrineTor.Tests
 				Assert.Equal(0, Quantity(Berries));
 				Assert.Equal("started", panel.CurrentUserFactorySlotObject.State);
 				Assert.Equal(60, panel.CurrentUserFactorySlotObject.RemainCraftTime);
-				Tick(60);
+				game.Tick(60, LongFrame);
 				Assert.Equal("empty", panel.CurrentUserFactorySlotObject.State);
 				Assert.Equal(1, cafe.UserFactoryItemCount);
 
@@ -176,7 +153,7 @@ namespace BrineTor.Tests
 		{
 			using (Start())
 			{
-				var cafe = Structure<FactoryViewModel>();
+				var cafe = game.Structure<FactoryViewModel>();
 				cafe.PerformActionCommand.Execute(null);
 				var panel = hud.FactoryPanelViewModel;
 				var parfait = panel.RecipeList.First(x => x.UserItemObject.ItemId == Parfait);
@@ -206,7 +183,7 @@ namespace BrineTor.Tests
 		// Tapping the order board; its panel view on appearing runs InitCommand and selects the selected order's spot.
 		private OrderBoardPanelViewModel OpenOrderBoard()
 		{
-			Structure<OrderBoardViewModel>().PerformActionCommand.Execute(null);
+			game.Structure<OrderBoardViewModel>().PerformActionCommand.Execute(null);
 			var panel = hud.OrderBoardPanelViewModel;
 			Assert.Same(panel, hud.SelectedItem);
 			panel.InitCommand.Execute(null);
@@ -259,7 +236,7 @@ namespace BrineTor.Tests
 				hud.ResetCurrencyCommand.Execute(null);
 				panel.RushCommand.Execute(null);
 				Assert.IsType<BuyCenterPanelViewModel>(game.Visible);
-				Tick(60);
+				game.Tick(60, LongFrame);
 				Assert.NotEmpty(hud.UserDataService.GetUserOrderBoardItemObjectList(order));
 			}
 		}
@@ -271,7 +248,7 @@ namespace BrineTor.Tests
 			{
 				RepairStorage();
 				Search();
-				Structure<StorageViewModel>().PerformActionCommand.Execute(null);
+				game.Structure<StorageViewModel>().PerformActionCommand.Execute(null);
 				var panel = hud.StoragePanelViewModel;
 				Assert.Same(panel, hud.SelectedItem);
 				var berries = panel.ItemObjectList.Single(x => x.UserItemObject.ItemId == Berries);
@@ -359,7 +336,7 @@ namespace BrineTor.Tests
 		// Tapping the train station; its panel view on appearing runs InitCommand; each cart's load button (buying what is missing).
 		private TrainFetcherPanelViewModel LoadTrain()
 		{
-			Structure<FetcherViewModel>().PerformActionCommand.Execute(null);
+			game.Structure<FetcherViewModel>().PerformActionCommand.Execute(null);
 			var panel = hud.TrainFetcherPanelViewModel;
 			Assert.Same(panel, hud.SelectedItem);
 			panel.InitCommand.Execute(null);
@@ -385,7 +362,7 @@ namespace BrineTor.Tests
 				Assert.Equal("sent", train.State);
 				Assert.Equal(xp + carts.Sum(x => x.FetcherItemObject.RewardXp), hud.UserDataObject.UserXp);
 
-				Tick(train.RemainActionTime);
+				game.Tick(train.RemainActionTime, LongFrame);
 				Assert.Equal("back", train.State);
 				panel.OnTrainRewardAction();
 				var coin = hud.UserDataObject.UserCoin;
@@ -416,7 +393,7 @@ namespace BrineTor.Tests
 				var gem = hud.UserDataObject.UserGem - panel.UserFetcherObject.RushGem;
 				panel.RushCommand.Execute(null);
 				Assert.Equal(gem, hud.UserDataObject.UserGem);
-				Tick(1);
+				game.Tick(1, LongFrame);
 				Assert.Equal("back", panel.UserFetcherObject.State);
 				panel.OnTrainRewardAction();
 				panel.TrainBackWithRewardEndCommand.Execute(null);

@@ -1,7 +1,7 @@
 using System.Linq;
 using BrineTor.Models;
-using BrineTor.Services;
 using BrineTor.ViewModels;
+using UnityEngine;
 using Xunit;
 using static BrineTor.Tests.PlayerJobTests;
 
@@ -15,11 +15,11 @@ namespace BrineTor.Tests
 		}
 
 		// The third land open, the winery mended and the pirate's rum, a coconut and ice in the storage.
-		private static SpecialWineFactoryViewModel Winery(GameRunner game, HUDViewModel hud)
+		private static SpecialWineFactoryViewModel Winery(GameRunner game)
 		{
-			var uds = OpenThirdLand(game, hud);
-			var winery = Structure<SpecialWineFactoryViewModel>(game);
-			Repair(game, hud, winery);
+			var uds = OpenThirdLand(game);
+			var winery = game.Structure<SpecialWineFactoryViewModel>();
+			Repair(game, winery);
 			uds.EarnItem(8);
 			uds.EarnItem(2);
 			uds.EarnItem(10);
@@ -27,10 +27,10 @@ namespace BrineTor.Tests
 		}
 
 		// SpecialWineCraftRequirementView's part: it drags each ingredient onto a slot; then the blend is rushed and collected.
-		private static UserItemObject CraftAndCollect(GameRunner game, HUDViewModel hud, SpecialWineFactoryViewModel winery)
+		private static UserItemObject CraftAndCollect(GameRunner game, SpecialWineFactoryViewModel winery)
 		{
 			winery.PerformActionCommand.Execute(null);
-			var panel = hud.SpecialWineFactoryPanelViewModel;
+			var panel = game.Hud.SpecialWineFactoryPanelViewModel;
 			var slot = panel.SpecialWineFactorySlotList[2];
 			slot.DropCommand.Execute(Ingredient(panel, "Rum"));
 			slot.DropCommand.Execute(Ingredient(panel, "Coconut"));
@@ -38,25 +38,24 @@ namespace BrineTor.Tests
 			panel.CombineCommand.Execute(null);
 			winery.PerformActionCommand.Execute(null);
 			panel.RushCommand.Execute(null);
-			Tick(hud, 1);
+			game.Tick(1);
 			winery.PerformActionCommand.Execute(null);
-			return hud.SpecialWineRewardPanelViewModel.UserWineItemObject;
+			return game.Hud.SpecialWineRewardPanelViewModel.UserWineItemObject;
 		}
 
-		private static SpecialWineDealerPanelViewModel DealerAtTheTable(GameRunner game, HUDViewModel hud)
+		private static SpecialWineDealerPanelViewModel DealerAtTheTable(GameRunner game)
 		{
-			hud.UserDataService.SpawnSpecialWineDealer();
-			game.StepUntil(() => false, 2);
-			var table = Structure<SpecialWineTableViewModel>(game).UserStructureObject;
-			// The dealer's AI part: he walks to the tasting table and sits down (G6).
-			game.Loaded<UserCharacterListViewModel>().List.OfType<SpecialWineDealerViewModel>().Single().EnterStructureCommand.Execute(
-				new UserCharacterViewModel.CharacterActionParameters { ActionUserStructureId = table.UserStructureId, Spot = 1 });
-			Structure<SpecialWineTableViewModel>(game).PerformActionCommand.Execute(null);
-			var panel = Assert.IsType<SpecialWineDealerPanelViewModel>(hud.SelectedItem);
+			game.Hud.UserDataService.SpawnSpecialWineDealer();
+			game.Frames(2);
+			var table = game.Structure<SpecialWineTableViewModel>().UserStructureObject;
+			// The dealer's AI part: he walks to the tasting table and sits down.
+			game.Enter(table, game.Loaded<UserCharacterListViewModel>().List.OfType<SpecialWineDealerViewModel>().Single(), Vector3.zero);
+			game.Structure<SpecialWineTableViewModel>().PerformActionCommand.Execute(null);
+			var panel = Assert.IsType<SpecialWineDealerPanelViewModel>(game.Hud.SelectedItem);
 			panel.InitCommand.Execute(null);
 			panel.DropCommand.Execute(panel.SpecialWineStorageList[0]);
 			Assert.Equal("thinking", panel.SpecialWineHaggleObject.ActionType);
-			Tick(hud, 4);
+			game.Tick(4);
 			return panel;
 		}
 
@@ -67,7 +66,7 @@ namespace BrineTor.Tests
 			{
 				var hud = game.EnterGame();
 				var uds = hud.UserDataService;
-				var winery = Winery(game, hud);
+				var winery = Winery(game);
 				winery.PerformActionCommand.Execute(null);
 				var panel = Assert.IsType<SpecialWineFactoryPanelViewModel>(hud.SelectedItem);
 				Assert.Equal(new[] { "Rum" }, panel.SpecialWineCraftRequirementList.Select(x => x.UserItemObject.ItemName));
@@ -87,7 +86,7 @@ namespace BrineTor.Tests
 				Assert.Equal(0, new[] { 2, 8, 10 }.Sum(x => uds.GetUserItemObject(x).Quantity));
 
 				var gems = hud.UserDataObject.UserGem;
-				Tick(hud, 30);
+				game.Tick(30);
 				winery.PerformActionCommand.Execute(null);
 				Assert.Equal(2, panel.RushCurrency);
 				uds.SpendGem(gems);
@@ -96,7 +95,7 @@ namespace BrineTor.Tests
 				Assert.Equal(90, wineSlot.RemainCraftTime);
 				uds.EarnGem(gems);
 				panel.RushCommand.Execute(null);
-				Tick(hud, 1);
+				game.Tick(1);
 				Assert.Equal(gems - 2, hud.UserDataObject.UserGem);
 				Assert.Equal("Coconut Rum", winery.UserWineItemObject.ItemName);
 
@@ -113,8 +112,8 @@ namespace BrineTor.Tests
 			using (var game = new GameRunner())
 			{
 				var hud = game.EnterGame();
-				var winery = Winery(game, hud);
-				CraftAndCollect(game, hud, winery);
+				var winery = Winery(game);
+				CraftAndCollect(game, winery);
 				winery.PerformActionCommand.Execute(null);
 				hud.SpecialWineFactoryPanelViewModel.RecipeBookCommand.Execute(null);
 				var book = Assert.IsType<RecipeBookPanelViewModel>(hud.SelectedItem);
@@ -140,13 +139,13 @@ namespace BrineTor.Tests
 			using (var game = new GameRunner())
 			{
 				var hud = game.EnterGame();
-				CraftAndCollect(game, hud, Winery(game, hud));
-				var panel = DealerAtTheTable(game, hud);
+				CraftAndCollect(game, Winery(game));
+				var panel = DealerAtTheTable(game);
 				Assert.Equal("presentable", panel.SpecialWineHaggleObject.ActionType);
 				Assert.Equal(200, panel.SpecialWineHaggleObject.RewardCoin);
 
 				panel.HaggleCommand.Execute(null);
-				Tick(hud, 4);
+				game.Tick(4);
 				Assert.Equal("haggle_success", panel.SpecialWineHaggleObject.ActionType);
 				Assert.Equal(300, panel.SpecialWineHaggleObject.RewardCoin);
 				var coins = hud.UserDataObject.UserCoin;
@@ -164,19 +163,19 @@ namespace BrineTor.Tests
 			using (var game = new GameRunner())
 			{
 				var hud = game.EnterGame();
-				CraftAndCollect(game, hud, Winery(game, hud));
-				var panel = DealerAtTheTable(game, hud);
+				CraftAndCollect(game, Winery(game));
+				var panel = DealerAtTheTable(game);
 				var coins = hud.UserDataObject.UserCoin;
 
 				for (var round = 0; round < 3; round++)
 				{
 					panel.HaggleCommand.Execute(null);
-					Tick(hud, 4);
+					game.Tick(4);
 				}
 
 				Assert.Equal("haggle_fail", panel.SpecialWineHaggleObject.ActionType);
 				Assert.Equal("leave", game.Loaded<UserCharacterListViewModel>().List.OfType<SpecialWineDealerViewModel>().Single().UserCharacterObject.ActionType);
-				Assert.Equal("cooldown", Structure<SpecialWineTableViewModel>(game).UserStructureObject.ActionType);
+				Assert.Equal("cooldown", game.Structure<SpecialWineTableViewModel>().UserStructureObject.ActionType);
 				Assert.Equal(coins, hud.UserDataObject.UserCoin);
 				Assert.Equal(2, hud.UserDataService.GetUserWineItemList().Single().HaggleTime);
 			}

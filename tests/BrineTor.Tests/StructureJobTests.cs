@@ -4,35 +4,22 @@ using BrineTor.ViewModels;
 using EvdaFen.Simulation;
 using UnityEngine;
 using Xunit;
+using static BrineTor.Tests.GameRunner;
 
 namespace BrineTor.Tests
 {
 	public class StructureJobTests
 	{
-		// HUDView.Update's part: the HUD ticks every frame.
-		internal static void Play(GameRunner game, HUDViewModel hud, int seconds)
-		{
-			game.StepUntil(() => { hud.TickCallback(null); return false; }, seconds * 30);
-		}
-
-		internal static UserStructureViewModel Structure(GameRunner game, string name)
-		{
-			return game.Loaded<UserStructureListViewModel>().List.First(x => x.UserStructureObject.StructureName == name);
-		}
-
 		internal static UserCharacterViewModel Donna(GameRunner game)
 		{
 			return game.Loaded<UserCharacterListViewModel>().List.First(x => x.UserCharacterObject.CharacterName == "Donna");
 		}
 
-		// The worker's AI (EnterStructure) on reaching the structure it was sent to.
-		internal static void Arrive(UserCharacterViewModel worker, UserStructureViewModel structure)
+		// The worker's AI on reaching the structure it was sent to, a step in front of it.
+		internal static void Arrive(GameRunner game, UserCharacterViewModel worker, UserStructureViewModel structure)
 		{
-			var position = new Vector3(structure.UserStructureObject.PositionX, 0f, structure.UserStructureObject.PositionZ - 1f);
-			worker.EnterStructureCommand.Execute(new UserCharacterViewModel.CharacterActionParameters
-			{
-				ActionUserStructureId = structure.UserStructureObject.UserStructureId, Spot = 1, Position = position
-			});
+			var place = structure.UserStructureObject;
+			game.Enter(place, worker, new Vector3(place.PositionX, 0f, place.PositionZ - 1f));
 		}
 
 		// The build panel's drag (PreBuildCommand), then StructureView.EndEdit on the confirm button: the place, then BuildCommand.
@@ -81,7 +68,7 @@ namespace BrineTor.Tests
 				tree.RemovePreBuildCommand.Execute(null);
 				Assert.DoesNotContain(tree, game.Loaded<UserStructureListViewModel>().List);
 
-				Structure(game, "Storage").RepairCommand.Execute(null);
+				game.Structure<StorageViewModel>().RepairCommand.Execute(null);
 				var bush = PlaceAndBuild(game, hud, BuildPanelViewModel.BuildSelectType.Resource, "Berry Bush");
 				Assert.IsType<NotEnoughWorkerPanelViewModel>(game.Visible);
 				bush.RemovePreBuildCommand.Execute(null);
@@ -106,11 +93,11 @@ namespace BrineTor.Tests
 				var cafe = PlaceAndBuild(game, hud, BuildPanelViewModel.BuildSelectType.Structure, "Cafe");
 				var id = cafe.UserStructureObject.UserStructureId;
 
-				Play(game, hud, 30);
+				game.Tick(30 * 30, FrameTime);
 				cafe.PerformActionCommand.Execute(null);
 				Assert.Equal("build", cafe.UserStructureObject.ActionType);
 
-				Play(game, hud, 31);
+				game.Tick(31 * 30, FrameTime);
 				cafe.PerformActionCommand.Execute(null);
 
 				Assert.Equal("idle", game.Saved<string>("SELECT action_type FROM user_structure WHERE user_structure_id = " + id));
@@ -126,7 +113,7 @@ namespace BrineTor.Tests
 			using (var game = new GameRunner())
 			{
 				var hud = game.EnterGame();
-				var storage = Structure(game, "Storage");
+				var storage = game.Structure<StorageViewModel>();
 				var donna = Donna(game);
 
 				storage.RepairCommand.Execute(null);
@@ -135,12 +122,12 @@ namespace BrineTor.Tests
 				Assert.Equal("pending", donna.UserCharacterObject.ActionType);
 				Assert.Equal("broken", storage.UserStructureObject.ActionType);
 
-				Arrive(donna, storage);
+				Arrive(game, donna, storage);
 				Assert.Equal("repair", storage.UserStructureObject.ActionType);
 				Assert.Equal(10, storage.UserStructureObject.RemainActionTime);
 				Assert.Equal(0, hud.UserDataObject.AvailableActionWorkerCount);
 
-				Play(game, hud, 11);
+				game.Tick(11 * 30, FrameTime);
 				Assert.Equal("idle", game.Saved<string>("SELECT action_type FROM user_structure WHERE user_structure_id = " + storage.UserStructureObject.UserStructureId));
 				Assert.Equal(5, hud.UserDataObject.UserXp);
 				Assert.Equal("finish_job", donna.UserCharacterObject.ActionType);
@@ -159,7 +146,7 @@ namespace BrineTor.Tests
 				var hud = game.EnterGame();
 				var uds = hud.UserDataService;
 				uds.UnlockUserTileGroup(uds.GetUserTileGroupObject(3));
-				var winery = Structure(game, "Winery");
+				var winery = game.Structure<SpecialWineFactoryViewModel>();
 
 				winery.PerformActionCommand.Execute(null);
 				Assert.Equal("Unlock at Level 3!", winery.EffectPopUpText);
@@ -167,7 +154,7 @@ namespace BrineTor.Tests
 				Assert.Equal("Need Level 3 To Unlock", hud.EffectPopUpText);
 
 				hud.ResetCurrencyCommand.Execute(null);
-				var storage = Structure(game, "Storage");
+				var storage = game.Structure<StorageViewModel>();
 				storage.RepairCommand.Execute(null);
 				Assert.IsType<BuyCenterPanelViewModel>(game.Visible);
 
@@ -183,12 +170,12 @@ namespace BrineTor.Tests
 			using (var game = new GameRunner())
 			{
 				var hud = game.EnterGame();
-				var storage = Structure(game, "Storage");
+				var storage = game.Structure<StorageViewModel>();
 				storage.RushCommand.Execute(null);
 				Assert.Equal(20, hud.UserDataObject.UserGem);
 
 				storage.RepairCommand.Execute(null);
-				Arrive(Donna(game), storage);
+				Arrive(game, Donna(game), storage);
 				storage.RushCommand.Execute(null);
 
 				Assert.Equal(19, hud.UserDataObject.UserGem);
@@ -203,9 +190,9 @@ namespace BrineTor.Tests
 			using (var game = new GameRunner())
 			{
 				var hud = game.EnterGame();
-				var storage = Structure(game, "Storage");
+				var storage = game.Structure<StorageViewModel>();
 				storage.RepairCommand.Execute(null);
-				Arrive(Donna(game), storage);
+				Arrive(game, Donna(game), storage);
 				hud.ResetCurrencyCommand.Execute(null);
 
 				storage.RushCommand.Execute(null);
@@ -224,7 +211,7 @@ namespace BrineTor.Tests
 			using (game)
 			{
 				game.EnterGame();
-				var bush = Structure(game, "Berry Bush");
+				var bush = game.Structure<ResourceViewModel>();
 				id = bush.UserStructureObject.UserStructureId;
 				bush.UserStructureObject.PositionX = 12f;
 				bush.UserStructureObject.PositionZ = 8f;
@@ -266,7 +253,7 @@ namespace BrineTor.Tests
 			{
 				var hud = game.EnterGame();
 				hud.RepairAllCommand.Execute(null);
-				var stop = Structure(game, "Bus Stop");
+				var stop = game.Structure<VehicleStopViewModel>();
 				stop.PerformActionCommand.Execute(null);
 				var panel = hud.UpgradePanelViewModel;
 				Assert.Same(panel, hud.SelectedItem);
@@ -284,7 +271,7 @@ namespace BrineTor.Tests
 				Assert.Equal(coins - 300, hud.UserDataObject.UserCoin);
 				Assert.Equal("upgrade", stop.UserStructureObject.ActionType);
 
-				Play(game, hud, 61);
+				game.Tick(61 * 30, FrameTime);
 				stop.PerformActionCommand.Execute(null);
 				Assert.Equal(2, game.Saved<int>("SELECT rating FROM user_structure WHERE user_structure_id = " + stop.UserStructureObject.UserStructureId));
 				stop.PerformActionCommand.Execute(null);
@@ -300,7 +287,7 @@ namespace BrineTor.Tests
 				var hud = game.EnterGame();
 				hud.RepairAllCommand.Execute(null);
 				hud.UserDataService.CheatLevelUp(2);
-				var storage = Structure(game, "Storage");
+				var storage = game.Structure<StorageViewModel>();
 				storage.PerformActionCommand.Execute(null);
 				var panel = hud.StoragePanelViewModel;
 				Assert.Same(panel, hud.SelectedItem);
@@ -319,7 +306,7 @@ namespace BrineTor.Tests
 				Assert.Equal(coins - 200, hud.UserDataObject.UserCoin);
 				Assert.Equal(0, hud.UserDataService.GetUserItemObject(6).Quantity);
 
-				Play(game, hud, 61);
+				game.Tick(61 * 30, FrameTime);
 				storage.PerformActionCommand.Execute(null);
 				Assert.Equal(2, game.Saved<int>("SELECT rating FROM user_structure WHERE user_structure_id = " + storage.UserStructureObject.UserStructureId));
 				Assert.Equal(75, storage.UserStructureObject.StorageCount);
@@ -337,7 +324,7 @@ namespace BrineTor.Tests
 				uds.CheatLevelUp(3);
 				uds.EarnCoin(1000);
 				uds.UnlockUserTileGroup(uds.GetUserTileGroupObject(3));
-				var shelf = Structure(game, "Wine Shelf");
+				var shelf = game.Structure<SpecialWineStorageViewModel>();
 				shelf.PerformActionCommand.Execute(null);
 				var panel = hud.SpecialWineStoragePanelViewModel;
 				Assert.Same(panel, hud.SelectedItem);

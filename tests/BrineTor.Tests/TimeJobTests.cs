@@ -1,6 +1,7 @@
 using SQLite;
 using UnityEngine;
 using Xunit;
+using static BrineTor.Tests.GameRunner;
 using static BrineTor.Tests.StructureJobTests;
 
 namespace BrineTor.Tests
@@ -15,7 +16,7 @@ namespace BrineTor.Tests
 				var hud = game.EnterGame();
 				var bush = PlaceAndBuild(game, hud, BuildPanelViewModel.BuildSelectType.Resource, "Berry Bush");
 
-				Play(game, hud, 4);
+				game.Tick(4 * 30, FrameTime);
 
 				Assert.InRange(bush.UserStructureObject.RemainActionTime, 5, 7);
 			}
@@ -32,7 +33,7 @@ namespace BrineTor.Tests
 				Assert.Equal(2, hud.UserDataObject.UserLevel);
 				Assert.NotSame(hud.LevelUpPanelViewModel, hud.SelectedItem);
 
-				Play(game, hud, 1);
+				game.Tick(1 * 30, FrameTime);
 				Assert.Same(hud.LevelUpPanelViewModel, hud.SelectedItem);
 			}
 		}
@@ -44,13 +45,13 @@ namespace BrineTor.Tests
 			{
 				var hud = game.EnterGame();
 				var bush = PlaceAndBuild(game, hud, BuildPanelViewModel.BuildSelectType.Resource, "Berry Bush");
-				Play(game, hud, 3);
+				game.Tick(3 * 30, FrameTime);
 				var remain = bush.UserStructureObject.RemainActionTime;
 
 				Engine.Pause(true);
 				Assert.Equal(remain, game.Saved<int>("SELECT remain_action_time FROM user_structure WHERE user_structure_id = " + bush.UserStructureObject.UserStructureId));
 				Engine.Pause(false);
-				Play(game, hud, 3);
+				game.Tick(3 * 30, FrameTime);
 
 				Assert.InRange(bush.UserStructureObject.RemainActionTime, remain - 4, remain - 2);
 			}
@@ -65,8 +66,8 @@ namespace BrineTor.Tests
 			{
 				var hud = first.EnterGame();
 				cafe = PlaceAndBuild(first, hud, BuildPanelViewModel.BuildSelectType.Structure, "Cafe").UserStructureObject.UserStructureId;
-				Structure(first, "Storage").RepairCommand.Execute(null);
-				Arrive(Donna(first), Structure(first, "Storage"));
+				first.Structure<StorageViewModel>().RepairCommand.Execute(null);
+				Arrive(first, Donna(first), first.Structure<StorageViewModel>());
 			}
 			using (var save = new SQLiteConnection(first.SavePath))
 			{
@@ -77,7 +78,7 @@ namespace BrineTor.Tests
 			{
 				var hud = game.EnterGame();
 
-				Assert.Equal("idle", Structure(game, "Storage").UserStructureObject.ActionType);
+				Assert.Equal("idle", game.Structure<StorageViewModel>().UserStructureObject.ActionType);
 				Assert.Equal(5, hud.UserDataObject.UserXp);
 				Assert.Equal("idle", Donna(game).UserCharacterObject.ActionType);
 				Assert.InRange(hud.UserDataService.GetUserStructureObject(cafe).RemainActionTime, 27, 30);

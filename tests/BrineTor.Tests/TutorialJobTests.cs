@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using BrineTor.Models;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Plugins.UserInteraction;
 using EvdaFen.IO;
@@ -15,30 +14,6 @@ namespace BrineTor.Tests
 	public class TutorialJobTests
 	{
 		private static readonly string[] Opening = { "SpawnInitBus1", "Greeting1", "RepairHouse1", "FinishRepairHouse1", "RepairStorage1" };
-
-		// What HUDView.Update does once a game second.
-		internal static void Tick(HUDViewModel hud, int seconds)
-		{
-			for (var i = 0; i < seconds; i++)
-			{
-				Engine.Step(1f);
-				hud.TickCallback(null);
-			}
-		}
-
-		internal static void Frames(GameRunner game, int frames)
-		{
-			game.StepUntil(() => false, frames);
-		}
-
-		// What the worker's AI does on reaching the structure it was sent to.
-		internal static void WorkerArrives(GameRunner game, UserStructureObject structure)
-		{
-			game.Loaded<UserCharacterListViewModel>().List.OfType<WorkerViewModel>()
-				.First(x => x.UserCharacterObject.UserCharacterId == structure.WorkerUserCharacterId)
-				.EnterStructureCommand.Execute(new UserCharacterViewModel.CharacterActionParameters
-					{ ActionUserStructureId = structure.UserStructureId, Spot = 1, Position = new Vector3(structure.PositionX, 0f, structure.PositionZ) });
-		}
 
 		private static string State(GameRunner game, string tutorial)
 		{
@@ -54,7 +29,7 @@ namespace BrineTor.Tests
 				Assert.Equal("SpawnInitBus1", hud.TutorialDialogObject.TutorialName);
 
 				// The camera pans to the bus; the bus's view lets the passengers off on arrival.
-				Frames(game, 3);
+				game.Frames(3);
 				Assert.Equal(35.85f, CameraController.Instance.IdealPosition.x, 2);
 				game.Loaded<UserVehicleListViewModel>().List.First(x => x.UserVehicleObject.VehicleType == "bus").SpawnCharacterCommand.Execute(null);
 				var dialogs = game.Loaded<DialogCharacterListViewModel>().List;
@@ -66,15 +41,15 @@ namespace BrineTor.Tests
 				Assert.True(hud.TutorialDialogObject.DuringTransition);
 				hud.TutorialContinueCommand.Execute(null);
 				Assert.True(hud.UserDataService.IsTutorialStarted("RepairHouse1"));
-				Frames(game, 2);
+				game.Frames(2);
 				Assert.False(hud.TutorialDialogObject.DuringTransition);
 				var house = game.Loaded<UserStructureListViewModel>().List.OfType<HouseViewModel>().Single();
 				Assert.True(house.Highlighted);
 
 				house.RepairCommand.Execute(null);
 				Assert.True(hud.TutorialDialogObject.DuringTransition);
-				WorkerArrives(game, house.UserStructureObject);
-				Tick(hud, house.UserStructureObject.RemainActionTime + 1);
+				game.Enter(house.UserStructureObject);
+				game.Tick(house.UserStructureObject.RemainActionTime + 1);
 				Assert.Equal("FinishRepairHouse1", hud.TutorialDialogObject.TutorialName);
 				Assert.Equal("Donna", dialogs.Single(x => x.IsActive).DialogCharacterObject.CharacterName);
 				Assert.Equal(2, dialogs.Count);

@@ -1,7 +1,6 @@
 using System.Linq;
 using BrineTor.AI.Actions;
 using EvdaFen.Simulation;
-using PathologicalGames;
 using UnityEngine;
 using Xunit;
 using ActionResult = RAIN.Action.RAINAction.ActionResult;
@@ -17,9 +16,7 @@ namespace BrineTor.Tests
 			using (game)
 			{
 				game.EnterGame();
-				// WorldLoader's pools; the worker's view makes its art (a capsule without prefabs), the body of its AI.
-				new GameObject("SpawnPool (AI)").AddComponent<SpawnPool>();
-				new GameObject("SpawnPool (Character)").AddComponent<SpawnPool>();
+				// The worker's view makes its art (a capsule without prefabs), the body of its AI.
 				var worker = game.Loaded<UserCharacterListViewModel>().List.OfType<WorkerViewModel>().Single();
 				var view = new GameObject("Donna").AddComponent<WorkerView>();
 				view.ViewModel = worker;
@@ -114,7 +111,7 @@ namespace BrineTor.Tests
 			using (var game = new GameRunner())
 			{
 				var hud = game.EnterGame();
-				TutorialJobTests.Frames(game, 3);
+				game.Frames(3);
 				var camera = CameraController.Instance;
 				var panned = false;
 				var zoomed = false;
@@ -144,8 +141,8 @@ namespace BrineTor.Tests
 				var uds = hud.UserDataService;
 				var storage = game.Loaded<UserStructureListViewModel>().List.OfType<StorageViewModel>().Single();
 				storage.RepairCommand.Execute(null);
-				TutorialJobTests.WorkerArrives(game, storage.UserStructureObject);
-				TutorialJobTests.Tick(hud, storage.UserStructureObject.RemainActionTime + 1);
+				game.Enter(storage.UserStructureObject);
+				game.Tick(storage.UserStructureObject.RemainActionTime + 1);
 				// What a harvest, a craft, a drop and the pirate bring.
 				uds.EarnItem(1, 3);
 				uds.EarnItem(3, 1);
