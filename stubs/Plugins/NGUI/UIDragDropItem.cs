@@ -17,14 +17,15 @@ public class UIAnchor : MonoBehaviour { }
 
 public class UIButtonScale : MonoBehaviour { }
 
-public class SpringPanel : MonoBehaviour
+// A spring lands on its target on the next frame.
+public abstract class Spring<T> : MonoBehaviour where T : Spring<T>
 {
     public Vector3 target;
 
-    public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
+    public static T Begin(GameObject go, Vector3 pos, float strength)
     {
-        var sp = go.GetComponent<SpringPanel>();
-        if (sp == null) sp = go.AddComponent<SpringPanel>();
+        var sp = go.GetComponent<T>();
+        if (sp == null) sp = go.AddComponent<T>();
         sp.target = pos;
         sp.enabled = true;
         return sp;
@@ -37,25 +38,11 @@ public class SpringPanel : MonoBehaviour
     }
 }
 
-public class SpringPosition : MonoBehaviour
+public class SpringPanel : Spring<SpringPanel> { }
+
+public class SpringPosition : Spring<SpringPosition>
 {
-    public Vector3 target;
     public bool updateScrollView;
-
-    public static SpringPosition Begin(GameObject go, Vector3 pos, float strength)
-    {
-        var sp = go.GetComponent<SpringPosition>();
-        if (sp == null) sp = go.AddComponent<SpringPosition>();
-        sp.target = pos;
-        sp.enabled = true;
-        return sp;
-    }
-
-    void Update()
-    {
-        transform.localPosition = target;
-        enabled = false;
-    }
 }
 
 public class UITweener : MonoBehaviour { }
