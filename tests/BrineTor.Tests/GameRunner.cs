@@ -151,6 +151,14 @@ namespace BrineTor.Tests
 			}
 		}
 
+		// The vehicle list source's part for the bus: a vehicle cell bound to the bus's view model; then only frames.
+		public void BusArrives()
+		{
+			var bus = Loaded<UserVehicleListViewModel>().List.Single(x => x.UserVehicleObject.VehicleType == "bus");
+			new GameObject("VehicleView").AddComponent<VehicleView>().DataContext = bus;
+			Frames(3);
+		}
+
 		// The first structure of its type that is not on locked land.
 		public T Structure<T>() where T : UserStructureViewModel
 		{

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using BrineTor.Messages;
-using Cirrious.CrossCore;
-using Cirrious.MvvmCross.Plugins.Messenger;
 using UnityEngine;
 using Xunit;
 
@@ -10,15 +7,6 @@ namespace BrineTor.Tests
 {
 	public class GuestJobTests : JobTests
 	{
-		// The bus's view: it drives to the stop (SpawnCharacterCommand there) and away (RemoveVehicleMessage).
-		private void BusArrives()
-		{
-			var bus = game.Loaded<UserVehicleListViewModel>().List.Single(x => x.UserVehicleObject.VehicleType == "bus");
-			bus.SpawnCharacterCommand.Execute(null);
-			Mvx.Resolve<IMvxMessenger>().Publish(new RemoveVehicleMessage(bus) { UserVehicleObject = bus.UserVehicleObject });
-			Engine.Step(0.1f);
-		}
-
 		// After the opening's bus: the bus stop mended, then the next bus, with guests.
 		private List<GuestViewModel> Guests()
 		{
@@ -26,7 +14,7 @@ namespace BrineTor.Tests
 			stop.RepairCommand.Execute(null);
 			Work(stop.UserStructureObject);
 			game.Tick(hud.UserDataService.GetUserVehicleObject("bus").RemainCooldownTime, LongFrame);
-			BusArrives();
+			game.BusArrives();
 			return game.Loaded<UserCharacterListViewModel>().List.OfType<GuestViewModel>().ToList();
 		}
 
@@ -35,9 +23,8 @@ namespace BrineTor.Tests
 		{
 			using (Start())
 			{
-				BusArrives();
+				game.BusArrives();
 				Assert.Empty(game.Loaded<UserCharacterListViewModel>().List.OfType<GuestViewModel>());
-				game.Tick(120, LongFrame);
 				Assert.DoesNotContain(game.Loaded<UserVehicleListViewModel>().List, x => x.UserVehicleObject.VehicleType == "bus");
 
 				var guests = Guests();
@@ -53,7 +40,7 @@ namespace BrineTor.Tests
 		{
 			using (Start())
 			{
-				BusArrives();
+				game.BusArrives();
 				var guest = Guests().First(x => x.UserCharacterObject.DesireItemId == Berries);
 				var wish = guest.UserCharacterObject;
 				game.Enter(game.Structure<ServingSpotViewModel>().UserStructureObject, guest, Vector3.one);
@@ -82,7 +69,7 @@ namespace BrineTor.Tests
 		{
 			using (Start())
 			{
-				BusArrives();
+				game.BusArrives();
 				var guest = Guests().First();
 				var spot = game.Structure<ServingSpotViewModel>();
 				game.Enter(spot.UserStructureObject, guest, Vector3.one);

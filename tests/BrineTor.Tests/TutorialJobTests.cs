@@ -31,7 +31,7 @@ namespace BrineTor.Tests
 				// The camera pans to the bus; the bus's view lets the passengers off on arrival.
 				game.Frames(3);
 				Assert.Equal(35.85f, CameraController.Instance.IdealPosition.x, 2);
-				game.Loaded<UserVehicleListViewModel>().List.First(x => x.UserVehicleObject.VehicleType == "bus").SpawnCharacterCommand.Execute(null);
+				game.BusArrives();
 				var dialogs = game.Loaded<DialogCharacterListViewModel>().List;
 				Assert.Equal("Greeting1", hud.TutorialDialogObject.TutorialName);
 				Assert.Equal("Grandpa", dialogs.Single(x => x.IsActive).DialogCharacterObject.CharacterName);
@@ -193,7 +193,7 @@ namespace BrineTor.Tests
 				Console.SetOut(log);
 				try
 				{
-					game.Loaded<UserVehicleListViewModel>().List.First(x => x.UserVehicleObject.VehicleType == "bus").SpawnCharacterCommand.Execute(null);
+					game.BusArrives();
 				}
 				finally
 				{
