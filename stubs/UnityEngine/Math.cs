@@ -103,9 +103,12 @@ namespace UnityEngine
     public struct Quaternion
     {
         public float x, y, z, w;
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        // The Euler angles a rotation was made from, given back as they were (as a Transform keeps them).
+        Vector3? euler;
+        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; euler = null; }
 
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+        bool IsIdentity { get { return x == 0f && y == 0f && z == 0f && w == 1f; } }
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
@@ -116,7 +119,9 @@ namespace UnityEngine
 
         public static Quaternion Euler(float x, float y, float z)
         {
-            return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+            var q = AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+            q.euler = new Vector3(Mathf.Repeat(x, 360f), Mathf.Repeat(y, 360f), Mathf.Repeat(z, 360f));
+            return q;
         }
         public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
@@ -124,6 +129,7 @@ namespace UnityEngine
         {
             get
             {
+                if (euler.HasValue) return euler.Value;
                 float sinX = Mathf.Clamp(2f * (w * x - y * z), -1f, 1f);
                 var e = new Vector3((float)Math.Asin(sinX), (float)Math.Atan2(2f * (w * y + x * z), 1f - 2f * (x * x + y * y)),
                     (float)Math.Atan2(2f * (w * z + x * y), 1f - 2f * (x * x + z * z))) * Mathf.Rad2Deg;
@@ -162,6 +168,8 @@ namespace UnityEngine
 
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
+            if (a.IsIdentity) return b;
+            if (b.IsIdentity) return a;
             return new Quaternion(a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y, a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
                 a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x, a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
         }

@@ -14,6 +14,7 @@ using Cirrious.MvvmCross.ViewModels;
 using EvdaFen.Simulation;
 using PathologicalGames;
 using SQLite;
+using UIKit;
 using UnityEngine;
 using Xunit;
 
@@ -121,7 +122,8 @@ namespace BrineTor.Tests
 		/// <summary>
 		/// WorldLoader's part that the game relies on: the world's camera controller with its main camera, and the bound it
 		/// may move in (World/CameraMotionBound) handed to it as its MoveArea; the character and AI pools (character views
-		/// make their art from them) and the effects' pool (the view models play effects).
+		/// make their art from them) and the effects' pool (the view models play effects); the grid of occupied tiles, the
+		/// path-finding graph and the move planes that structure views work with.
 		/// </summary>
 		private static void LoadWorld()
 		{
@@ -139,6 +141,21 @@ namespace BrineTor.Tests
 			var pool = effects.AddComponent<SpawnPool>();
 			pool.prefabList.Add(new GameObject("EarnItemEffect").transform);
 			pool.prefabList.Add(new GameObject("EarnExpansionItemEffect").transform);
+
+			var gridObject = new GameObject("Grid");
+			gridObject.SetActive(false);
+			var grid = gridObject.AddComponent<BasicGridSystem>();
+			grid.Grid = gridObject.AddComponent<GFRectGrid>();
+			grid.OccupiedMatrix = new GameObject("Occupied").AddComponent<Rotorz.Tile.TileSystem>();
+			grid.OccupiedMatrix.transform.parent = gridObject.transform;
+			grid.OccupiedMatrix.RowCount = grid.OccupiedMatrix.ColumnCount = 64;
+			gridObject.AddComponent<AstarPath>();
+			gridObject.SetActive(true);
+			var planes = new GameObject("SpawnPool (MovePlane)").AddComponent<SpawnPool>();
+			var plane = new GameObject("MovePlane1x1");
+			plane.AddComponent<MeshRenderer>().material = new Material(null);
+			planes.prefabList.Add(plane.transform);
+			planes.prefabList.Add(new GameObject("MoveArrow").transform);
 		}
 
 		// HUDView.Update's part: frames of frameTime seconds, the HUD ticking after each; a tick counts a game second once over a second has gone by.
@@ -157,6 +174,20 @@ namespace BrineTor.Tests
 			var bus = Loaded<UserVehicleListViewModel>().List.Single(x => x.UserVehicleObject.VehicleType == "bus");
 			new GameObject("VehicleView").AddComponent<VehicleView>().DataContext = bus;
 			Frames(3);
+		}
+
+		/// <summary>
+		/// The structure list source's part: a cell bound to the structure, in the structure list's collection view.
+		/// </summary>
+		public T StructureCell<T>(UserStructureViewModel structure) where T : StructureView
+		{
+			var list = new GameObject("UserStructureListView");
+			var collectionView = list.AddComponent<UICollectionView>();
+			collectionView.ViewController = list.AddComponent<UICollectionViewController>();
+			var cell = new GameObject(typeof(T).Name).AddComponent<T>();
+			cell.CollectionView = collectionView;
+			cell.DataContext = structure;
+			return cell;
 		}
 
 		// The first structure of its type that is not on locked land.

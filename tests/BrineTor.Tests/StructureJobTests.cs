@@ -204,24 +204,33 @@ namespace BrineTor.Tests
 		}
 
 		[Fact]
-		public void MovedStructureKeepsItsNewPlace()
+		public void MovedStructureKeepsItsNewPlaceAndTurn()
 		{
 			var game = new GameRunner();
 			int id;
 			using (game)
 			{
-				game.EnterGame();
-				var bush = game.Structure<ResourceViewModel>();
-				id = bush.UserStructureObject.UserStructureId;
-				bush.UserStructureObject.PositionX = 12f;
-				bush.UserStructureObject.PositionZ = 8f;
-				bush.UserStructureObject.Rotation = 90;
-				bush.MoveCommand.Execute(null);
+				game.EnterGame().RepairAllCommand.Execute(null);
+				var board = game.Structure<OrderBoardViewModel>();
+				id = board.UserStructureObject.UserStructureId;
+				var view = game.StructureCell<OrderBoardView>(board);
+
+				// Selecting it begins the edit (the list source); a drag moves it, the edit view's rotate button turns it.
+				view.GridController.ShowOccupied();
+				view.BeginEdit();
+				view.GridController.Position = new Vector3(12f, 0f, 8.5f);
+				view.RotateSelf();
+				view.EndEdit();
+				Assert.Equal(90, game.Saved<int>("SELECT rotation FROM user_structure WHERE user_structure_id = " + id));
+
+				view.BeginEdit();
+				view.RotateSelf();
+				view.EndEdit();
 			}
 
 			Assert.Equal(12f, game.Saved<float>("SELECT position_x FROM user_structure WHERE user_structure_id = " + id));
-			Assert.Equal(8f, game.Saved<float>("SELECT position_z FROM user_structure WHERE user_structure_id = " + id));
-			Assert.Equal(90, game.Saved<int>("SELECT rotation FROM user_structure WHERE user_structure_id = " + id));
+			Assert.Equal(8.5f, game.Saved<float>("SELECT position_z FROM user_structure WHERE user_structure_id = " + id));
+			Assert.Equal(180, game.Saved<int>("SELECT rotation FROM user_structure WHERE user_structure_id = " + id));
 		}
 
 		[Fact]
