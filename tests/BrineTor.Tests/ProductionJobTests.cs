@@ -119,6 +119,38 @@ namespace BrineTor.Tests
 		}
 
 		[Fact]
+		public void WhileTheOnlyWorkerRepairsATappedResourceOpensTheNoFreeWorkerPanelAndARushFreesTheWorker()
+		{
+			using (Start())
+			{
+				RepairStorage();
+				Land(2).PerformActionCommand.Execute(null);
+				hud.UnlockTileGroupPanelViewModel.UnlockClickCommand.Execute(null);
+				var house = game.Structure<HouseViewModel>();
+				house.RepairCommand.Execute(null);
+				var worker = game.Enter(house.UserStructureObject);
+
+				// The tree's next copy has no build count open at level 1.
+				var tree = game.Loaded<UserStructureListViewModel>().List.OfType<ResourceViewModel>().Single(x => x.UserStructureObject.StructureId == 8);
+				tree.PerformActionCommand.Execute(null);
+				var panel = Assert.IsType<NotEnoughWorkerPanelViewModel>(game.Visible);
+				Assert.False(tree.UserStructureObject.IsWaitingWorker);
+
+				// The panel's speed-up takes the player to the busy worker's structure, where a rush with gems frees the worker.
+				var gems = hud.UserDataObject.UserGem - panel.GetSpeedCost();
+				panel.SpeedupCommand.Execute(null);
+				house.RushCommand.Execute(null);
+				Assert.Equal(gems, hud.UserDataObject.UserGem);
+				game.Tick(1, LongFrame);
+				worker.LeaveStructureCommand.Execute(null);
+				tree.PerformActionCommand.Execute(null);
+				Assert.True(tree.UserStructureObject.IsWaitingWorker);
+				Work(tree.UserStructureObject);
+				Assert.Equal(2, Quantity(Coconut));
+			}
+		}
+
+		[Fact]
 		public void TheCafeCraftsAParfaitFromBerriesAndATapCollectsIt()
 		{
 			using (Start())

@@ -94,7 +94,8 @@ public class NotEnoughWorkerPanelViewModel : BaseViewModel, IModalViewModel
         UserStructureObject = userStructureObject;
 
         StructureBuildCount structureBuildCount = UserDataService.GetStructureBuildCount(userStructureObject.StructureId);
-        UserStructureObject.RushGem = UserDataService.GetRushGem(structureBuildCount.BuildPeriod);
+        if (structureBuildCount != null)
+            UserStructureObject.RushGem = UserDataService.GetRushGem(structureBuildCount.BuildPeriod);
     }
 
     protected override bool DoClose()
