@@ -224,23 +224,32 @@ namespace BrineTor.Tests
 		}
 
 		[Fact]
-		public void SendingAnOrderTakesItsItemsPaysItsRewardAndPostsANewOrder()
+		public void EachOfANewPlayersOrdersHasItsOwnSpotAndSendingItTakesItsItemsPaysItsRewardAndPostsANewOrder()
 		{
 			using (Start())
 			{
 				var panel = OpenOrderBoard();
-				var order = panel.CurrentOrderBoardSpot;
-				var items = panel.RequirementItemList.Select(x => x.UserOrderBoardItemObject.ItemRequirementObject.UserItemObject.ItemId).ToList();
-				int coin = hud.UserDataObject.UserCoin + order.RewardCoin, xp = hud.UserDataObject.UserXp + order.RewardXp;
+				var orders = panel.OrderBoardSpotList.ToList();
+				Assert.Equal(3, orders.Select(x => x.Index).Distinct().Count());
+				Assert.Contains(orders, x => x.Index == 4);
+				hud.EnableCheat = true;
+				hud.GemButtonCommand.Execute(null);
 
-				panel.SendCommand.Execute(null);
-				BuyMissingItems();
-				panel.CollectEffectAction();
+				foreach (var order in orders)
+				{
+					panel.UpdateSelectedRequirmentCommand.Execute(order);
+					var items = panel.RequirementItemList.Select(x => x.UserOrderBoardItemObject.ItemRequirementObject.UserItemObject.ItemId).ToList();
+					int coin = hud.UserDataObject.UserCoin + order.RewardCoin, xp = hud.UserDataObject.UserXp + order.RewardXp;
 
-				Assert.Equal(coin, hud.UserDataObject.UserCoin);
-				Assert.Equal(xp, hud.UserDataObject.UserXp);
-				Assert.True(items.All(x => Quantity(x) == 0));
-				Assert.DoesNotContain(order, panel.OrderBoardSpotList);
+					panel.SendCommand.Execute(null);
+					BuyMissingItems();
+					panel.CollectEffectAction();
+
+					Assert.Equal(coin, hud.UserDataObject.UserCoin);
+					Assert.Equal(xp, hud.UserDataObject.UserXp);
+					Assert.True(items.All(x => Quantity(x) == 0));
+					Assert.DoesNotContain(order, panel.OrderBoardSpotList);
+				}
 				Assert.Equal(3, panel.OrderBoardSpotList.Count);
 			}
 			Assert.Equal(3, game.Saved<int>("SELECT count(*) FROM user_order_board_record"));

@@ -141,7 +141,7 @@ namespace BrineTor.Services
             int orderBordEffortValue = 0;
 
             //為新用戶設定初始的單子ID
-            if (!IsTutorialStarted("Greeting1") && !IsTutorialFinished("Greeting1"))
+            if (!IsTutorialStarted("Greeting1") && !IsTutorialFinished("Greeting1") && UserOrderBoardRecordList.Count == 0)
             {
                 index = 4;
             }
