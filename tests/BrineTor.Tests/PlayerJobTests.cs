@@ -3,6 +3,7 @@ using BrineTor.Services;
 using BrineTor.ViewModels;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Plugins.UserInteraction;
+using EvdaFen.Net;
 using EvdaFen.Services.Iap;
 using UnityEngine;
 using Xunit;
@@ -170,8 +171,14 @@ namespace BrineTor.Tests
 			}
 		}
 
+		// A player's phone is online; this machine has no network, so the test says so itself (the next start tests again).
+		private static void Online()
+		{
+			typeof(HttpRequest).GetProperty("IsInternetConnectionAvailable").SetValue(null, true);
+		}
+
 		[Fact]
-		public void TheStoreAnswersUnpaidAndNothingIsCredited()
+		public void TheStoreAnswersUnpaidAndNothingIsCreditedOrThanked()
 		{
 			using (var game = new GameRunner())
 			{
@@ -184,35 +191,38 @@ namespace BrineTor.Tests
 				panel.IAPProductList[0].ClickCommand.Execute(null);
 				Assert.True(Mvx.Resolve<IMvxUserInteraction>().IsAlertExist);
 
-				// Without the network check in the way, the store itself is asked: it refuses to charge.
-				bool? paid = null;
-				hud.UserDataService.Purchase(panel.IAPProductList[0].IapProductObject, x => paid = x);
-				Assert.False(paid);
+				// Online, the store itself is asked: it refuses to charge, and the panel plays no purchase.
+				Online();
+				panel.IAPProductList[0].ClickCommand.Execute(null);
+				Assert.Null(panel.PurchaseAnimationCallBack);
+				Assert.Same(panel, game.Visible);
 				Assert.Equal(gems, hud.UserDataObject.UserGem);
 				Assert.Equal(0, game.Saved<int>("SELECT count(*) FROM user_iap_record"));
 			}
 		}
 
 		[Fact]
-		public void APaidPurchaseCreditsTheGems()
+		public void APaidPurchaseCreditsTheGemsAndThanksThePlayer()
 		{
 			using (var game = new GameRunner())
 			{
 				var hud = game.EnterGame();
 				var gems = hud.UserDataObject.UserGem;
 				hud.GemButtonCommand.Execute(null);
-				var product = ((BuyCenterPanelViewModel)game.Visible).IAPProductList[1].IapProductObject;
+				var panel = (BuyCenterPanelViewModel)game.Visible;
+				Online();
 				IapMockService.PurchaseWillSuccess = true;
 				try
 				{
-					bool? paid = null;
-					hud.UserDataService.Purchase(product, x => paid = x);
-					Assert.True(paid);
+					panel.IAPProductList[1].ClickCommand.Execute(null);
 				}
 				finally
 				{
 					IapMockService.PurchaseWillSuccess = false;
 				}
+				// The panel's view plays the purchase animation, then runs its callback.
+				panel.PurchaseAnimationCallBack();
+				Assert.True(Mvx.Resolve<IMvxUserInteraction>().IsAlertExist);
 				Assert.Equal(gems + 300, game.Saved<int>("SELECT amount FROM user_currency WHERE currency_type = 'gem'"));
 				Assert.Equal(1, game.Saved<int>("SELECT count(*) FROM user_iap_record"));
 			}

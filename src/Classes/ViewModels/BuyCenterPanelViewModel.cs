@@ -134,6 +134,7 @@ public class BuyCenterPanelViewModel : BaseUserDataPanelViewModel, IModalViewMod
 				UserDataService.Purchase (bvm.IapProductObject, Succeeded => 
 				{
 					UserDataService.GoogleAnalytics.LogEvent("IAP",bvm.IapProductObject.Sku, !Succeeded?"Failed":"Succeeded", 1);
+					if (!Succeeded) return;
 					ShowPurchaseAnimation(()=>
 					{
       				  HUDViewModel.ShowThankYouIAPPanel(
