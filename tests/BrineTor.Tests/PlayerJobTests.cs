@@ -86,7 +86,7 @@ namespace BrineTor.Tests
 				hud.WorkerButtonCommand.Execute(null);
 				var sam = hud.BuildPanelViewModel.List.Single(x => x.CharacterStatusObject.CharacterName == "Sam");
 				sam.BuyCommand.Execute(null);
-				Assert.StartsWith("Need Level", hud.EffectPopUpText);
+				Assert.Equal("Need Level 2 To Unlock", hud.EffectPopUpText);
 
 				hud.UserDataService.EarnXp(30);
 				hud.UserDataService.SpendCoin(hud.UserDataObject.UserCoin - 600);
@@ -99,6 +99,7 @@ namespace BrineTor.Tests
 
 				Assert.Equal(0, hud.UserDataObject.UserCoin);
 				Assert.Equal(2, hud.UserDataObject.TotalWorkerCount);
+				Assert.True(sam.CharacterStatusObject.Purchased);
 				Assert.Contains(game.Loaded<UserCharacterListViewModel>().List, x => x is WorkerViewModel && x.UserCharacterObject.CharacterName == "Sam");
 				Assert.Equal(1, game.Saved<int>("SELECT count(*) FROM user_character WHERE character_id = 2"));
 			}

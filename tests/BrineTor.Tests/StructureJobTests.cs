@@ -289,17 +289,20 @@ namespace BrineTor.Tests
 		}
 
 		[Fact]
-		public void StorageUpgradeBuysTheMissingHammersRetriesAndGrowsTheStorage()
+		public void StorageUpgradeWaitsForLevelThenBuysTheMissingHammersRetriesAndGrowsTheStorage()
 		{
 			using (var game = new GameRunner())
 			{
 				var hud = game.EnterGame();
 				hud.RepairAllCommand.Execute(null);
-				hud.UserDataService.CheatLevelUp(2);
 				var storage = game.Structure<StorageViewModel>();
 				storage.PerformActionCommand.Execute(null);
 				var panel = hud.StoragePanelViewModel;
 				Assert.Same(panel, hud.SelectedItem);
+				panel.UpgradeCommand.Execute(null);
+				Assert.Equal("Need Level 2 To Unlock", hud.EffectPopUpText);
+
+				hud.UserDataService.CheatLevelUp(2);
 				var coins = hud.UserDataObject.UserCoin;
 				var gems = hud.UserDataObject.UserGem;
 

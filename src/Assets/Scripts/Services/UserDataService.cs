@@ -664,6 +664,8 @@ namespace BrineTor.Services
                     DesireFacilityState = "none"
                 };
 
+                characterStatusObject.Purchased = true;
+
                 uc.Create();
                 UserCharacterList.Add(uc);
                 UserCharacterObjectList.Add(GetUserCharacterObject(uc.UserCharacterId));

@@ -309,7 +309,7 @@ public class StoragePanelViewModel : BaseUserDataPanelViewModel
 			HUDViewModel.ActionFailReasonHandle (
 				reason, 
 				UpgradeItemRequirementList,
-				0,
+				UserDataService.GetUpgradeStructureStatusObject (UserStructureObject).UnlockLevel,
 				0,
 				0,
 				(isAllItemBought) => {

@@ -131,7 +131,7 @@ public class BuildElementViewModel : BaseViewModel
         {
             HUDViewModel.ActionFailReasonHandle(failReason,
                                                 ItemRequirementList,
-                                                0,
+                                                CharacterStatusObject.UnlockLevel,
                                                 RequireCoin,
                                                 RequireGem,
                                                 delegate(bool isAllItemBought)
