@@ -328,7 +328,7 @@ namespace BrineTor.Tests
 		}
 
 		[Fact]
-		public void LandNotAvailableAboveTheLevelOrTooDearStaysLockedAndItsRocksOfferIt()
+		public void LandNotAvailableAboveTheLevelOrTooDearStaysLockedItsRocksOfferItAndItsMissingKeyIsOffered()
 		{
 			using (Start())
 			{
@@ -345,6 +345,16 @@ namespace BrineTor.Tests
 				hud.UnlockTileGroupPanelViewModel.UnlockClickCommand.Execute(null);
 				Assert.IsType<BuyCenterPanelViewModel>(game.Visible);
 				Assert.False(Land(2).UserTileGroupObject.IsUnlocked);
+
+				// At its level, with its coins but not its key: the key is offered, and once bought the land unlocks.
+				hud.UserDataService.CheatLevelUp(3);
+				hud.UserDataService.EarnCoin(2000);
+				hud.UserDataService.EarnGem(20);
+				Land(3).PerformActionCommand.Execute(null);
+				hud.UnlockTileGroupPanelViewModel.UnlockClickCommand.Execute(null);
+				Assert.False(Land(3).UserTileGroupObject.IsUnlocked);
+				BuyMissingItems();
+				Assert.True(Land(3).UserTileGroupObject.IsUnlocked);
 			}
 		}
 

@@ -53,6 +53,7 @@ public class UnlockTileGroupPanelViewModel : BaseViewModel
 
 			default:
 				HUDViewModel.ActionFailReasonHandle(actionFailReason,
+													itemRequirementObjectList: UserDataService.GetItemRequirementList("tile_group", UserTileGroupObject.TileGroupId),
 													requireLevel: UserTileGroupObject.UnlockLevel,
 													requireCoin: UserTileGroupObject.UnlockCoin,
 													callback: isAllItemBought => UnlockAction());
