@@ -171,7 +171,9 @@ INSERT INTO item VALUES
   (7, 'expansion', 1, 'Key', 'Opens chests and land', 'none', 'not_servable', 0, 0, 5, 10, 1, 'key'),
   (8, 'unique_guest', 2, 'Rum', 'The old pirate''s rum', 'none', 'not_servable', 0, 0, 10, 50, 5, 'message_in_a_bottle'),
   (9, 'special_wine', 3, 'Coconut Rum', 'The house special', 'none', 'not_servable', 0, 0, 20, 200, 20, 'coconut_cocktail'),
-  (10, 'raw', 3, 'Ice', 'Comes by train', 'none', 'not_servable', 0, 3, 2, 10, 1, 'ice');
+  (10, 'raw', 3, 'Ice', 'Comes by train', 'none', 'not_servable', 0, 3, 2, 10, 1, 'ice'),
+  (11, 'raw', 2, 'Barley', 'Grows on the barley plot', 'loadable', 'not_servable', 0, 2, 1, 5, 1, 'barley'),
+  (12, 'crafted', 2, 'Flour', 'Ground in the windmill', 'loadable', 'not_servable', 1, 6, 3, 20, 3, 'flour');
 -- Tools drop while searching resources: the zones pace the drops, the sequence fixes the first ones.
 INSERT INTO drop_chance_zone VALUES (1, 5, 2, 3, 2);
 INSERT INTO drop_sequence VALUES (1, 0, 5), (2, 0, 6);
@@ -196,9 +198,12 @@ INSERT INTO structure (structure_id, structure_type, structure_name, description
 INSERT INTO structure (structure_id, structure_type, structure_name, description, size_x, size_z, can_move, need_worker, is_special,
   search_period, cooldown_period, search_xp, earn_gem) VALUES
   (7, 'resource', 'Berry Bush', 'Grows berries', 2, 2, 1, 1, 0, 30, 60, 2, 0),
-  (8, 'resource', 'Coconut Tree', 'Grows coconuts', 2, 2, 1, 1, 0, 60, 120, 3, 0);
+  (8, 'resource', 'Coconut Tree', 'Grows coconuts', 2, 2, 1, 1, 0, 60, 120, 3, 0),
+  (19, 'resource', 'Barley Plot', 'Grows barley', 2, 2, 1, 1, 0, 30, 60, 2, 0);
 INSERT INTO structure (structure_id, structure_type, structure_name, description, size_x, size_z, can_move, need_worker, is_special,
-  is_animal_type) VALUES (9, 'factory', 'Cafe', 'Makes desserts', 3, 3, 1, 1, 0, 0);
+  is_animal_type) VALUES (9, 'factory', 'Cafe', 'Makes desserts', 3, 3, 1, 1, 0, 0),
+  (20, 'factory', 'Windmill', 'Grinds flour', 3, 3, 1, 1, 0, 0), (21, 'factory', 'Feed Maker', 'Makes animal feed', 3, 3, 1, 1, 0, 0),
+  (22, 'factory', 'Chicken', 'Lays eggs', 1, 1, 1, 0, 0, 1);
 INSERT INTO structure (structure_id, structure_type, structure_name, description, size_x, size_z, can_move, need_worker, is_special,
   remove_period, remove_xp, earn_coin, earn_gem) VALUES
   (10, 'obstacle', 'Weird Shaped Rock', 'Clear it with a shovel', 2, 2, 0, 1, 0, 30, 5, 0, 0),
@@ -233,14 +238,20 @@ INSERT INTO structure_rating VALUES
   (16, 1, 3, 0, 0, 0, 0, 0, 2, 0, 'shelf', 'structures', 'Structures/WineShelf'),
   (16, 2, 3, 0, 10, 0, 10, 0, 4, 0, 'shelf', 'structures', 'Structures/WineShelf'),
   (17, 1, 3, 0, 0, 0, 0, 1, 0, 0, 'special_frame', 'structures', 'Structures/TastingTable'),
-  (18, 1, 1, 0, 0, 0, 0, 1, 0, 0, 'old_chest', 'structures', 'Structures/OldChest');
+  (18, 1, 1, 0, 0, 0, 0, 1, 0, 0, 'old_chest', 'structures', 'Structures/OldChest'),
+  (19, 1, 1, 0, 0, 0, 2, 1, 0, 0, 'barley_plot', 'structures', 'Structures/BarleyPlot'),
+  (20, 1, 1, 0, 0, 0, 5, 1, 0, 0, 'windmill', 'structures', 'Structures/Windmill'),
+  (21, 1, 1, 0, 0, 0, 5, 1, 0, 0, 'feed_maker', 'structures', 'Structures/FeedMaker'),
+  (22, 1, 2, 0, 0, 0, 3, 1, 0, 0, 'chicken', 'structures', 'Structures/Chicken');
 -- Structures that start broken and what mending them costs.
 INSERT INTO structure_repair VALUES (1, 1, 50, 10, 5), (2, 1, 20, 10, 10), (3, 1, 100, 20, 10), (15, 3, 500, 60, 20);
 -- What building the n-th copy costs, for the structures the build panel offers.
 INSERT INTO structure_build_count VALUES
   (4, 1, 1, 300, 0, 30, 5), (4, 2, 2, 600, 0, 60, 5), (7, 1, 1, 50, 0, 10, 2), (7, 2, 1, 100, 0, 10, 2), (7, 3, 2, 150, 0, 20, 2),
   (8, 1, 2, 150, 0, 20, 3), (9, 1, 1, 400, 0, 60, 5), (9, 2, 3, 800, 0, 120, 8), (11, 1, 1, 100, 0, 0, 2), (11, 2, 2, 200, 0, 0, 2),
-  (12, 1, 2, 600, 0, 60, 8), (13, 1, 2, 0, 10, 30, 5), (15, 1, 3, 1500, 0, 120, 20);
+  (12, 1, 2, 600, 0, 60, 8), (13, 1, 2, 0, 10, 30, 5), (15, 1, 3, 1500, 0, 120, 20), (19, 1, 1, 50, 0, 10, 2),
+  (20, 1, 1, 400, 0, 60, 5), (20, 2, 2, 400, 0, 60, 5),
+  (21, 1, 1, 400, 0, 60, 5), (22, 1, 2, 100, 0, 0, 3);
 -- Items the actions take: build (param: the copy), repair, upgrade (param: the new rating), remove, craft (a recipe),
 -- event (a facility event), adventure (what a dive may take), tile_group (land), character (buying one),
 -- boost (param: the boost rating).
@@ -248,7 +259,8 @@ INSERT INTO item_requirement VALUES
   (1, 'build', 9, 2, 6, 1), (2, 'upgrade', 1, 2, 6, 2), (3, 'upgrade', 3, 2, 6, 1), (4, 'remove', 10, 1, 5, 1),
   (5, 'remove', 18, 1, 7, 1), (6, 'craft', 1, 0, 1, 2), (7, 'craft', 2, 0, 2, 1), (8, 'craft', 2, 0, 1, 1),
   (9, 'event', 1, 0, 1, 2), (10, 'event', 2, 0, 3, 1), (11, 'adventure', 14, 0, 1, 2), (12, 'adventure', 14, 0, 2, 2),
-  (13, 'adventure', 14, 0, 3, 1), (14, 'tile_group', 3, 0, 7, 1), (15, 'character', 7, 0, 1, 5), (16, 'boost', 0, 1, 6, 1);
+  (13, 'adventure', 14, 0, 3, 1), (14, 'tile_group', 3, 0, 7, 1), (15, 'character', 7, 0, 1, 5), (16, 'boost', 0, 1, 6, 1),
+  (17, 'craft', 3, 0, 11, 1);
 -- Achievements: tiers of one order_id share a line; the login one counts days in a row; order 0 counts finished ones and
 -- upgrades the house; an upgrade one counts boosts of its level.
 INSERT INTO achievement VALUES
@@ -267,10 +279,11 @@ INSERT INTO vehicle_rating VALUES (1, 1, 1, 120), (2, 1, 2, 90), (3, 2, 1, 0);
 INSERT INTO fetcher_reward_chance VALUES (1, 5, 3, 1, 1, 5, 1, 1.0), (2, 5, 3, 2, 1, 6, 1, 1.0), (3, 5, 3, 3, 1, 7, 1, 1.0),
   (4, 5, 3, 3, 3, 10, 1, 0.5);
 
--- Resources, factory and its recipes and slots (the third slot is bought with gems; the dive center's slots too).
-INSERT INTO resource_item VALUES (1, 7, 1, 2), (2, 8, 2, 2);
-INSERT INTO item_craft_recipe VALUES (1, 3, 9, 60, 1, 3), (2, 4, 9, 120, 1, 5);
-INSERT INTO factory_slot VALUES (1, 9, 1, 0), (2, 9, 2, 0), (3, 9, 3, 5), (4, 14, 1, 0), (5, 14, 2, 0), (6, 14, 3, 5);
+-- Resources, factories and their recipes and slots (the cafe's third slot is bought with gems; the dive center's too).
+INSERT INTO resource_item VALUES (1, 7, 1, 2), (2, 8, 2, 2), (3, 19, 11, 2);
+INSERT INTO item_craft_recipe VALUES (1, 3, 9, 60, 1, 3), (2, 4, 9, 120, 1, 5), (3, 12, 20, 60, 1, 3);
+INSERT INTO factory_slot VALUES (1, 9, 1, 0), (2, 9, 2, 0), (3, 9, 3, 5), (4, 14, 1, 0), (5, 14, 2, 0), (6, 14, 3, 5),
+  (7, 20, 1, 0), (8, 20, 2, 0), (9, 21, 1, 0), (10, 22, 1, 0);
 INSERT INTO structure_boost VALUES (1, 9, 'speed_up', 3, 0.1, 1, 3);
 INSERT INTO serving_spot_type VALUES (1, 4, 'fruit'), (2, 4, 'dessert');
 
@@ -317,7 +330,9 @@ INSERT INTO bubble (bubble_id, character_id, bubble_type, text, text_type, anima
   (8, 8, 'special_wine_dealer_bubble', 'Take it or leave it.', 'bubble', 'talk', 'haggle_success', 4);
 
 -- The opening (first in the list): the camera follows the first bus (no dialog), Grandpa greets, the house and the storage
--- are mended; from level 2 the bus stop is mended and the guests' first bus comes. A checkpoint saves the steps before it.
+-- are mended; from level 2 the bus stop is mended and the guests' first bus comes, the first guest is served, barley is
+-- harvested and sold, something is built, the windmill grinds flour that is sold, a chicken is kept and a second dining
+-- spot is built. A checkpoint saves the steps before it.
 INSERT INTO tutorial_dialog VALUES
   ('SpawnInitBus1', '', 1, 0, '', '', 0, 0),
   ('Greeting1', 'SpawnInitBus1', 1, 3, 'wave', 'Welcome to the resort! The storm left it in a sorry state.', 0, 0),
@@ -327,7 +342,28 @@ INSERT INTO tutorial_dialog VALUES
   ('RepairBusStop1', 'RepairStorage1', 2, 3, 'talk', 'Guests come by bus. Repair the <<bus stop>>.', 0, 0),
   ('SpawnGuestBus1', 'RepairBusStop1', 2, 0, '', '', 0, 0),
   ('BusArrived1', 'SpawnGuestBus1', 2, 1, 'wave', 'Our first guests!', 0, 0),
-  ('PanToServingSpot1', 'BusArrived1', 2, 3, 'talk', 'They will be hungry: the <<Private Dining>> serves them.', 1, 1);
+  ('PanToServingSpot1', 'BusArrived1', 2, 3, 'talk', 'They will be hungry: the <<Private Dining>> serves them.', 0, 1),
+  ('OpenServingSpot1', 'PanToServingSpot1', 2, 3, 'talk', 'Tap the <<Private Dining>> to see what the guest wants.', 0, 0),
+  ('Serve1', 'OpenServingSpot1', 2, 3, 'talk', 'Serve the guest what she asks for.', 0, 0),
+  ('GuestServed1', 'Serve1', 2, 1, 'happy', 'A happy guest pays well!', 0, 0),
+  ('SearchResource1', 'GuestServed1', 2, 3, 'talk', 'Tap the <<Barley Plot>> to harvest it.', 0, 0),
+  ('OpenSellResource1', 'SearchResource1', 2, 3, 'talk', 'The <<order board>> buys what we grow.', 0, 0),
+  ('SellResource1', 'OpenSellResource1', 2, 1, 'talk', 'Fill an order and send it off.', 0, 0),
+  ('BuildButton1', 'SellResource1', 2, 3, 'talk', 'Let''s build! Tap the <<build>> button.', 0, 0),
+  ('BuildPanel1', 'BuildButton1', 2, 3, 'talk', 'Drag a building onto your land.', 0, 0),
+  ('ConfirmBuild1', 'BuildPanel1', 2, 1, 'talk', 'Confirm the place and it goes up.', 0, 0),
+  ('FinishBuild1', 'ConfirmBuild1', 2, 1, 'happy', 'Built! Tap it to finish.', 0, 0),
+  ('OpenFactory1', 'FinishBuild1', 2, 3, 'talk', 'Now open the <<Windmill>>.', 0, 0),
+  ('Craft1', 'OpenFactory1', 2, 3, 'talk', 'Drag the <<flour>> into a slot.', 0, 0),
+  ('RushCraft1', 'Craft1', 2, 3, 'talk', 'No need to wait this time: rush it.', 0, 0),
+  ('CollectCrafted1', 'RushCraft1', 2, 1, 'happy', 'Tap the <<Windmill>> to collect the flour.', 0, 0),
+  ('OpenSellCrafted1', 'CollectCrafted1', 2, 3, 'talk', 'Crafted goods fetch more at the <<order board>>.', 1, 1),
+  ('BuildChickenButton1', 'OpenSellCrafted1', 2, 3, 'talk', 'Let''s keep chickens. Tap the <<build>> button.', 0, 0),
+  ('BuildChickenPanel1', 'BuildChickenButton1', 2, 3, 'talk', 'Drag the <<Chicken>> onto your land.', 0, 0),
+  ('OpenFeedMaker1', 'BuildChickenPanel1', 2, 1, 'talk', 'Chickens eat what the <<Feed Maker>> makes.', 1, 1),
+  ('BuildServingSpotButton1', 'OpenFeedMaker1', 2, 3, 'talk', 'More guests need more tables. Tap the <<build>> button.', 0, 0),
+  ('BuildServingSpotTab1', 'BuildServingSpotButton1', 2, 3, 'talk', 'Open the <<dining>> tab.', 0, 0),
+  ('BuildServingSpotPanel1', 'BuildServingSpotTab1', 2, 3, 'talk', 'Drag a <<Private Dining>> onto your land.', 1, 1);
 
 -- The special-wine tutorial (from level 3; group B of the A/B test skips it on its first launch).
 INSERT INTO tutorial_dialog VALUES
@@ -348,10 +384,12 @@ INSERT INTO iap_product VALUES (1, 'coin', 'Bag of Coins', 1000, '', '1000 coins
   (3, 'gem', 'Handful of Gems', 50, '', '50 gems', 'brinetor.gem.50', 0.99, 'gem'),
   (4, 'gem', 'Pile of Gems', 300, '+20%', '300 gems', 'brinetor.gem.300', 4.99, 'buygems');
 
--- Structures placed on land not yet unlocked; land 1's are the start: storage and bus stop broken (they have repair rows).
+-- Structures placed on land not yet unlocked; land 1's are the start: storage and bus stop broken (they have repair rows),
+-- and the barley plot, windmill and feed maker that the tutorial names.
 INSERT INTO locked_user_structure VALUES
   (1, 1, 1, 28, 18, 0, 1), (2, 2, 1, 32, 22, 0, 1), (3, 3, 1, 36, 16, 0, 1), (4, 4, 1, 26, 24, 0, 1), (5, 5, 1, 22, 14, 0, 1),
   (6, 6, 1, 30, 26, 0, 1), (7, 7, 1, 36, 24, 0, 1), (8, 9, 1, 22, 22, 0, 1), (9, 10, 1, 34, 28, 0, 1),
   (10, 8, 1, 50, 18, 0, 2), (11, 10, 1, 52, 24, 90, 2),
   (12, 15, 1, 28, 40, 0, 3), (13, 16, 1, 32, 40, 0, 3), (14, 17, 1, 30, 44, 0, 3), (15, 14, 1, 26, 44, 0, 3),
-  (16, 10, 1, 50, 42, 0, 4), (17, 12, 1, 46, 22, 0, 2);
+  (16, 10, 1, 50, 42, 0, 4), (17, 12, 1, 46, 22, 0, 2),
+  (18, 19, 1, 40, 22, 0, 1), (19, 20, 1, 26, 30, 0, 1), (20, 21, 1, 20, 28, 0, 1);

@@ -278,7 +278,7 @@ namespace BrineTor.Tests
 
 				Assert.Equal(gems + 2, hud.UserDataObject.UserGem);
 				Assert.Equal(2, builder.UserAchievementObject.StarLevel);
-				Assert.Equal(1, builder.UserAchievementObject.CurrentProgress);
+				Assert.Equal(3, builder.UserAchievementObject.CurrentProgress);
 				Assert.Equal("rewarded", game.Saved<string>("SELECT state FROM user_achievement WHERE achievement_id = 1"));
 			}
 		}

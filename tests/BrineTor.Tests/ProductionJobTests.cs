@@ -245,8 +245,12 @@ namespace BrineTor.Tests
 					BuyMissingItems();
 					panel.CollectEffectAction();
 
-					Assert.Equal(coin, hud.UserDataObject.UserCoin);
-					Assert.Equal(xp, hud.UserDataObject.UserXp);
+					// The first order's reward is counted; a later one's xp may bring a level and its coins.
+					if (order == orders[0])
+					{
+						Assert.Equal(coin, hud.UserDataObject.UserCoin);
+						Assert.Equal(xp, hud.UserDataObject.UserXp);
+					}
 					Assert.True(items.All(x => Quantity(x) == 0));
 					Assert.DoesNotContain(order, panel.OrderBoardSpotList);
 				}

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using BrineTor.ViewModels;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Plugins.UserInteraction;
 using EvdaFen.IO;
@@ -11,7 +12,7 @@ using Xunit;
 
 namespace BrineTor.Tests
 {
-	public class TutorialJobTests
+	public class TutorialJobTests : JobTests
 	{
 		private static readonly string[] Opening = { "SpawnInitBus1", "Greeting1", "RepairHouse1", "FinishRepairHouse1", "RepairStorage1" };
 
@@ -58,6 +59,158 @@ namespace BrineTor.Tests
 				Assert.Equal("RepairStorage1", hud.TutorialDialogObject.TutorialName);
 				Assert.Equal(new[] { "finish", "finish", "finish", "finish", "start" }, Opening.Select(x => State(game, x)));
 			}
+		}
+
+		private void At(string tutorial)
+		{
+			game.Frames(2);
+			Assert.Equal(tutorial, hud.TutorialDialogObject.TutorialName);
+		}
+
+		// The build panel element's drag: it ends the panel's tutorial step, prebuilds, closes; then the edit is confirmed.
+		private UserStructureViewModel DragAndBuild(string tutorial, BuildElementViewModel element)
+		{
+			hud.UserDataService.FinishTutorial(tutorial);
+			element.PreBuildCommand.Execute(null);
+			element.CloseCommand.Execute(null);
+			var built = game.Loaded<UserStructureListViewModel>().List.Single(x => x.UserStructureObject.ActionType == "prebuild");
+			built.BuildCommand.Execute(false);
+			return built;
+		}
+
+		[Fact]
+		public void TheTutorialGoesOnFromTheFirstGuestsThroughSellingBuildingCraftingAndAChickenToASecondDiningSpot()
+		{
+			var first = Start();
+			using (first)
+			{
+				var uds = hud.UserDataService;
+				game.Frames(3);
+				game.BusArrives();
+				hud.TutorialContinueCommand.Execute(null);
+				game.Frames(2);
+				PlayerJobTests.Repair(game, game.Structure<HouseViewModel>());
+				hud.TutorialContinueCommand.Execute(null);
+				game.Frames(2);
+				PlayerJobTests.Repair(game, game.Structure<StorageViewModel>());
+				// At level 2, closing the level-up panel (LevelUpPanelView) looks for the next step: the bus stop, then the guests' bus.
+				uds.CheatLevelUp(2);
+				game.Tick(3);
+				Assert.IsType<LevelUpPanelViewModel>(hud.SelectedItem).OkayClickCommand.Execute(null);
+				uds.CheckStartTutorial();
+				At("RepairBusStop1");
+				PlayerJobTests.Repair(game, game.Structure<VehicleStopViewModel>());
+				game.BusArrives();
+				game.Frames(120);
+				At("PanToServingSpot1");
+
+				// The first guest is served through the order panel (its view ends OpenServingSpot1 on appearing).
+				var guest = game.Loaded<UserCharacterListViewModel>().List.OfType<GuestViewModel>().First();
+				game.Enter(game.Structure<ServingSpotViewModel>().UserStructureObject, guest, Vector3.one);
+				At("OpenServingSpot1");
+				hud.TutorialContinueCommand.Execute(null);
+				Assert.Same(hud.GuestItemOrderPanelViewModel, hud.SelectedItem);
+				uds.FinishTutorial("OpenServingSpot1");
+				At("Serve1");
+				hud.GuestItemOrderPanelViewModel.ServeCommand.Execute(null);
+				BuyMissingItems();
+				guest.ServeCommand.Execute(null);
+				At("GuestServed1");
+				hud.TutorialContinueCommand.Execute(null);
+
+				// Barley is harvested and sold at the order board (its view runs InitCommand on appearing).
+				At("SearchResource1");
+				var barley = game.Loaded<UserStructureListViewModel>().List.OfType<ResourceViewModel>().Single(x => x.UserStructureObject.StructureName == "Barley Plot");
+				barley.PerformActionCommand.Execute(null);
+				Work(barley.UserStructureObject);
+				At("OpenSellResource1");
+				hud.TutorialContinueCommand.Execute(null);
+				var board = hud.OrderBoardPanelViewModel;
+				Assert.Same(board, hud.SelectedItem);
+				board.InitCommand.Execute(null);
+				At("SellResource1");
+				board.UpdateSelectedRequirmentCommand.Execute(board.SelectedOrderBoardSpot);
+				board.SendCommand.Execute(null);
+				BuyMissingItems();
+				board.CollectEffectAction();
+
+				// The build button shows the factories, then the panel; the second windmill goes up and is finished with a tap.
+				At("BuildButton1");
+				hud.BuildButtonCommand.Execute(null);
+				hud.TutorialAnimationPanelViewModel.CloseCommand.Execute(null);
+				var panel = hud.BuildPanelViewModel;
+				Assert.Same(panel, hud.SelectedItem);
+				At("BuildPanel1");
+				panel.LoadListCommand.Execute(BuildPanelViewModel.BuildSelectType.Structure);
+				var windmill = DragAndBuild("BuildPanel1", panel.List.Single(x => x.StructureStatusObject.StructureName == "Windmill"));
+				At("ConfirmBuild1");
+				game.Tick(windmill.UserStructureObject.RemainActionTime, LongFrame);
+				At("FinishBuild1");
+				windmill.PerformActionCommand.Execute(null);
+
+				// The windmill grinds flour (the factory panel's view ends OpenFactory1), rushed for free, collected and sold.
+				At("OpenFactory1");
+				hud.TutorialContinueCommand.Execute(null);
+				var factory = hud.FactoryPanelViewModel;
+				Assert.Equal("Windmill", factory.UserStructureObject.StructureName);
+				uds.FinishTutorial("OpenFactory1");
+				At("Craft1");
+				factory.DropCommand.Execute(factory.RecipeList.Single());
+				At("RushCraft1");
+				var gems = hud.UserDataObject.UserGem;
+				factory.FactorySlotRushCommand.Execute(null);
+				Assert.Equal(gems, hud.UserDataObject.UserGem);
+				At("CollectCrafted1");
+				game.Loaded<UserStructureListViewModel>().List.Single(x => x.UserStructureObject == factory.UserStructureObject).PerformActionCommand.Execute(null);
+				Assert.Equal(1, Quantity(12));
+				At("OpenSellCrafted1");
+				hud.TutorialContinueCommand.Execute(null);
+				board.InitCommand.Execute(null);
+				Assert.True(uds.IsInitTutorialFinished());
+
+				// A chicken (HUDView ends the button step once the panel is shown), then a look at the feed maker.
+				At("BuildChickenButton1");
+				hud.BuildButtonCommand.Execute(null);
+				Assert.Same(panel, hud.SelectedItem);
+				uds.FinishTutorial("BuildChickenButton1");
+				At("BuildChickenPanel1");
+				DragAndBuild("BuildChickenPanel1", panel.List.Single(x => x.StructureStatusObject.StructureName == "Chicken"));
+				At("OpenFeedMaker1");
+				hud.TutorialContinueCommand.Execute(null);
+				Assert.Equal("Feed Maker", factory.UserStructureObject.StructureName);
+				uds.FinishTutorial("OpenFeedMaker1");
+				factory.CloseCommand.Execute(null);
+
+				// A second dining spot: BuildPanelView ends the tab step when the dining list is already shown.
+				At("BuildServingSpotButton1");
+				hud.BuildButtonCommand.Execute(null);
+				Assert.Equal(BuildPanelViewModel.BuildSelectType.ServingSpot, panel.SelectedType);
+				uds.FinishTutorial("BuildServingSpotButton1");
+				At("BuildServingSpotTab1");
+				uds.FinishTutorial("BuildServingSpotTab1");
+				At("BuildServingSpotPanel1");
+				uds.EarnCoin(600);
+				DragAndBuild("BuildServingSpotPanel1", panel.List.First(x => x.StructureStatusObject.StructureType == "serving_spot"));
+				Assert.True(uds.IsServingSpotTutorialFinished());
+			}
+
+			// The next start, with two dining spots, finds the serving-spot steps finished and logs no error.
+			var log = new StringWriter();
+			var console = Console.Out;
+			Console.SetOut(log);
+			using (var game = new GameRunner(first.Folder))
+			{
+				try
+				{
+					Assert.Null(game.EnterGame().TutorialDialogObject);
+				}
+				finally
+				{
+					Console.SetOut(console);
+				}
+				Assert.Equal("finish", State(game, "BuildServingSpotPanel1"));
+			}
+			Assert.DoesNotContain("Exception", log.ToString());
 		}
 
 		[Fact]

@@ -65,7 +65,7 @@ namespace BrineTor.Tests
 				structures.OfType<OrderBoardViewModel>().Single().PerformActionCommand.Execute(null);
 				Assert.Same(hud.OrderBoardPanelViewModel, hud.SelectedItem);
 
-				var cafe = structures.OfType<FactoryViewModel>().Single();
+				var cafe = structures.OfType<FactoryViewModel>().Single(x => x.UserStructureObject.StructureName == "Cafe");
 				cafe.PerformActionCommand.Execute(null);
 				Assert.Same(hud.FactoryPanelViewModel, hud.SelectedItem);
 				Assert.Same(cafe.UserStructureObject, hud.FactoryPanelViewModel.UserStructureObject);
