@@ -139,6 +139,7 @@ namespace UIKit
 
 				_popoverView.transform.SetAsLastSibling();
 				_popoverView.Hidden = false;
+				_contentViewController.View.Hidden = false;
 
 				_uiCamera.AdjustPanelDepths();
 
@@ -206,9 +207,9 @@ namespace UIKit
 		{
 			if (viewController != _contentViewController)
 			{
-				if (IsPopoverVisible)
+				if (_popoverView != null)
 				{
-					_popoverView.SetContentView(viewController.View, animated);
+					_popoverView.SetContentView(viewController.View, animated && IsPopoverVisible);
 				}
 				else
 				{
