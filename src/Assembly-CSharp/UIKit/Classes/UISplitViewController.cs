@@ -33,7 +33,7 @@ namespace UIKit
 			
 			foreach (var controller in _viewControllers)
 			{
-				controller.ViewDidDisappear(false);
+				controller.ViewWillDisappear(false);
 				controller.View.RemoveFromParentView();
 				controller.ViewDidDisappear(false);
 				controller.RemoveFromParentViewController();
