@@ -78,6 +78,9 @@ public class FacilityElementView : BaseItemElementView
                     {
                         IsOverrideInfoBehavior = true;
                     }
+                    UIEventListener.Get(ItemButton.gameObject).onDragStart -= OnDragStart;
+                    UIEventListener.Get(ItemButton.gameObject).onDragEnd -= OnDragEnd;
+                    UIEventListener.Get(ItemButton.gameObject).onDrag -= OnDrag;
                     UIEventListener.Get(ItemButton.gameObject).onDragStart += OnDragStart;
                     UIEventListener.Get(ItemButton.gameObject).onDragEnd += OnDragEnd;
                     UIEventListener.Get(ItemButton.gameObject).onDrag += OnDrag;
