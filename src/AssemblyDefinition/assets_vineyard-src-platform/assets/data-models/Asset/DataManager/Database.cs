@@ -145,11 +145,11 @@ public class Database : EvdaFen.Data.SQLiteDatabaseManager
 					{
 						for (var i = 0; i < list.Count; i++)
 						{
-							if (duplicateOrders.Count - 1 >= i)
+							if (duplicateOrders.Count > 0)
 							{
-								duplicateOrders[i].Index = list[i];
-								duplicateOrders[i].Save();
-								duplicateOrders.Remove(duplicateOrders[i]);
+								duplicateOrders[0].Index = list[i];
+								duplicateOrders[0].Save();
+								duplicateOrders.Remove(duplicateOrders[0]);
 							}
 						}
 
