@@ -254,6 +254,11 @@ namespace BrineTor.Tests
 				panel.OkayClickCommand.Execute(null);
 				Assert.Null(hud.SelectedItem);
 				Assert.Equal(2, game.Saved<int>("SELECT user_level FROM user_data"));
+
+				// Xp for two levels at once: each level takes its own (60 to leave level 2, then 120 to leave level 3).
+				uds.EarnXp(190);
+				Assert.Equal(4, hud.UserDataObject.UserLevel);
+				Assert.Equal(10, hud.UserDataObject.UserXp);
 			}
 		}
 

@@ -238,6 +238,19 @@ namespace BrineTor.Tests
 		}
 
 		[Fact]
+		public void SkipFinishesTheFirstLevelsTutorialsAndHandsTheCameraBack()
+		{
+			using (var game = new GameRunner())
+			{
+				var hud = game.EnterGame();
+				hud.SkipTutorialCommand.Execute(null);
+				Assert.Null(hud.TutorialDialogObject);
+				Assert.True(CameraController.Instance.AllowUserInput);
+				Assert.All(Opening.Concat(new[] { "OpenSellCrafted1", "BuildServingSpotPanel1" }), x => Assert.True(hud.UserDataService.IsTutorialFinished(x), x));
+			}
+		}
+
+		[Fact]
 		public void OptionsKeepTheChosenVolumesAndMailNeedsAnAccount()
 		{
 			var first = new GameRunner();

@@ -157,7 +157,7 @@ namespace BrineTor.Services
                         {
                             var userAchievement = CreateUserAchievement(achievement.AchievementId);
                             UserAchievementList.Add(userAchievement);
-                            UserAchievementObjectList.Add(CreateUserAchievementObject(userAchievement));
+                            _UserAchievementObjectList?.Add(CreateUserAchievementObject(userAchievement));
                         }
                     }
                 }
