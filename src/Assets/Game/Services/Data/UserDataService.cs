@@ -463,7 +463,7 @@ namespace BrineTor.Services
                         levelConfig = GetLevelConfig(UserData.UserLevel);
                         if (UserData.UserLevel < LevelConfigList.Count())
                         {
-                            levelConfig = GetLevelConfig(UserData.UserLevel + 1);
+                            levelConfig = GetLevelConfig(UserData.UserLevel);
                         }
 
                         updated = true;
