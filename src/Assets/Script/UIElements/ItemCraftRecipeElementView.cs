@@ -80,6 +80,9 @@ public class ItemCraftRecipeElementView : BaseItemElementView {
 				IsOverrideInfoBehavior = true;
 			}
 
+			UIEventListener.Get(Item.gameObject).onDragStart -= OnDragStart;
+			UIEventListener.Get(Item.gameObject).onDragEnd -= OnDragEnd;
+			UIEventListener.Get(Item.gameObject).onDrag -= OnDrag;
 			UIEventListener.Get(Item.gameObject).onDragStart += OnDragStart;
 			UIEventListener.Get(Item.gameObject).onDragEnd += OnDragEnd;
 			UIEventListener.Get(Item.gameObject).onDrag += OnDrag;
@@ -99,7 +102,10 @@ public class ItemCraftRecipeElementView : BaseItemElementView {
 
 	void OnItemObjectChanged() {
 		if(ViewModel.UserItemObject == null) {
-			ClearDisposables();
+			if(_Disposable != null) {
+				RemoveDisposable(_Disposable);
+				_Disposable = null;
+			}
 			return;
 		}
 		ItemQuantityLabel.text = ViewModel.UserItemObject.Quantity.ToString();
