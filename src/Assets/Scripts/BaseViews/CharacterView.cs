@@ -17,6 +17,7 @@ public abstract class CharacterView : BaseCollectionViewCell<UserCharacterViewMo
     
     private Transform _CachedTransform;
     private CapsuleCollider _fingerCollider;
+    private StartViewModel _structureLoadedSource;
     public RuntimeAnimatorController DefaultAnimatorController;
     public BrineTor.Controllers.AttachmentController AttachmentController;
 
@@ -186,6 +187,7 @@ public abstract class CharacterView : BaseCollectionViewCell<UserCharacterViewMo
         if(startViewModel != null && !startViewModel.LoadedStructure)
         {
             startViewModel.OnStructureLoaded += AddAI;
+            _structureLoadedSource = startViewModel;
         }
         else
         {
@@ -244,6 +246,12 @@ public abstract class CharacterView : BaseCollectionViewCell<UserCharacterViewMo
             CharacterArtLoader.LoadCompleted -= OnCharacterArt_LoadCompleted;
             CharacterArtLoader.LoadFailed -= OnCharacterArt_LoadFailed;
             CharacterArtLoader = null;
+        }
+
+        if (_structureLoadedSource != null)
+        {
+            _structureLoadedSource.OnStructureLoaded -= AddAI;
+            _structureLoadedSource = null;
         }
 
         if(_aiSpawnPool && AITransform)
