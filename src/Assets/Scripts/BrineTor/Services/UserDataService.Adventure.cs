@@ -253,7 +253,7 @@ namespace BrineTor.Services
 			foreach (var item in UserAdventureSlotObjectList.Where(x => x.UserStructureId == userStructureObject.UserStructureId && x.UserItemObject != null)) {
 				var userAdventureSlotObject = item;
 				var itemRequirement = list.First(x => x.UserItemObject.ItemId == userAdventureSlotObject.UserItemObject.ItemId);
-				if (!CanSpendItem(itemRequirement.UserItemObject.ItemId, itemRequirement.RequireQuantity)) {
+				if (!CanSpendItem(itemRequirement.UserItemObject.ItemId, itemRequirement.RequireQuantity * UserAdventureSlotObjectList.Count(x => x.UserStructureId == userStructureObject.UserStructureId && x.UserItemObject != null && x.UserItemObject.ItemId == userAdventureSlotObject.UserItemObject.ItemId))) {
 					reason |= ActionFailReason.NotEnoughItem;
 					return false;
 				}
@@ -263,7 +263,7 @@ namespace BrineTor.Services
 
 		public void StartAdventure(UserStructureObject userStructureObject) {
 			var totalItemCount = UserAdventureSlotObjectList.Where(x => x.UserItemObject != null).Where(x => x.UserStructureId == userStructureObject.UserStructureId).Count();
-			var adventureConfig = AdventureConfigList.FirstOrDefault(x => x.StructureId == userStructureObject.StructureId && x.TotalItemCount == totalItemCount);
+			var adventureConfig = AdventureConfigList.FirstOrDefault(x => x.StructureId == userStructureObject.StructureId && x.TotalItemCount == (totalItemCount == 0 ? 1 : totalItemCount));
 			userStructureObject.RemainActionTime = userStructureObject.TotalActionTime = adventureConfig.CooldownPeriod;
 
 			var userAdventureSlotList = UserAdventureSlotList.Where(x => x.UserStructureId == userStructureObject.UserStructureId);
