@@ -114,6 +114,9 @@ namespace BrineTor.Services
             foreach (UserStructureBoostObject userStructureBoostObject in userStructureBoostObjectListForUserStructureObject)
             {
                 totalRating = totalRating + userStructureBoostObject.BoostRating;
+            }
+            foreach (UserStructureBoostObject userStructureBoostObject in userStructureBoostObjectListForUserStructureObject)
+            {
                 userStructureBoostObject.TotalRating = totalRating;
             }
             return totalRating;
