@@ -203,6 +203,8 @@ namespace BrineTor.Tests
 				panel.FactorySlotRushCommand.Execute(null);
 				Assert.Equal(10, hud.UserDataObject.UserGem);
 				Assert.Equal(1, cafe.UserFactoryItemCount);
+				// The other craft goes on, and the cafe shows that it is still at work.
+				Assert.True(cafe.UserStructureObject.IsCrafting);
 
 				panel.DropCommand.Execute(parfait);
 				BuyMissingItems();

@@ -453,7 +453,7 @@ namespace BrineTor.Services
 									AddUserFactoryItem(userFactorySlot.UserStructureId, itemCraftRecipeObject.UserItemObject.ItemId, itemCraftRecipeObject.Quantity);
 								}
 								UpdateUserFactorySlotObject(userFactorySlot);
-								userStructureObject.IsCrafting = false;
+								userStructureObject.IsCrafting = IsStructureCrafting(userFactorySlotObject.UserStructureId);
 							}
 						}
 					});
