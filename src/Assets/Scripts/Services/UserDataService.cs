@@ -495,9 +495,9 @@ namespace BrineTor.Services
                         EarnXp = userCharacterObject.ItemOrderXp, EarnItemObjectList = earnItemObjectList });
                 EarnCoin(userCharacterObject.ItemOrderCoin);
                 EarnXp(userCharacterObject.ItemOrderXp);
-                if(earnItemObject != null)
+                foreach(var earnedItemObject in earnItemObjectList)
                 {
-                    EarnItem(earnItemObject.UserItemObject.ItemId, earnItemObject.EarnQuantity);
+                    EarnItem(earnedItemObject.UserItemObject.ItemId, earnedItemObject.EarnQuantity);
                 }
 
                 var userItemObject = GetUserItemObject(userCharacterObject.DesireItemId);
