@@ -27,7 +27,7 @@ namespace UnityEngine
     public static class Resources
     {
         public static Object Load(string path) { return null; }
-        public static T LoadAsset<T>(string path) where T : Object { return null; }
+        public static T Load<T>(string path) where T : Object { return null; }
         public static void UnloadAsset(Object assetToUnload) { }
     }
 }

@@ -51,7 +51,7 @@ public class FacilityPanelView : BaseViewController<FacilityPanelViewModel> {
         FacilityEventList.ViewController = this;
         FacilityEventList.Source = source;
 
-        FacilityEventList.CellTemplate = Resources.LoadAsset<GameObject>("Prefabs/UI/FacilityEventElementView");
+        FacilityEventList.CellTemplate = Resources.Load<GameObject>("Prefabs/UI/FacilityEventElementView");
         FacilityEventList.SetScrollViewItemSize(new Vector2(176, 176));
         FacilityEventList.className = "FacilityEventList";
         FacilityEventList.Init();
