@@ -7,7 +7,7 @@ public class UIController : MonoSingleton<UIController>
 {
 	public void SetBoundObjectRotation(Transform boundObject, Transform rotateObject)
 	{
-		SetBoundObjectRotation(boundObject, boundObject, rotateObject, Vector2.zero);
+		SetBoundObjectRotation(boundObject, rotateObject, rotateObject, Vector2.zero);
 	}
 
 	public void SetBoundObjectRotation(Transform boundObject, Transform rotateObject, Transform otherRotateObject, Vector2 margin)
