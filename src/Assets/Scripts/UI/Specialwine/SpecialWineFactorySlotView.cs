@@ -9,6 +9,7 @@ public class SpecialWineFactorySlotView: BaseItemElementView
     public GameObject SelectContainer;
     public GameObject TagIcon;
     public GameObject CloseIcon;
+    private Vector3 _baseScale;
     #region Getters/Setters
     new public SpecialWineFactorySlotViewModel ViewModel {
 		get {
@@ -22,6 +23,7 @@ public class SpecialWineFactorySlotView: BaseItemElementView
     protected override void Awake ()
     {
         base.Awake ();
+        _baseScale = transform.localScale;
         this.DelayBind (() =>
         {
             this.CreateBindingSet<SpecialWineFactorySlotView, SpecialWineFactorySlotViewModel> ().Apply ();
@@ -49,10 +51,7 @@ public class SpecialWineFactorySlotView: BaseItemElementView
     private void OnShowTagChanged()
     {
         TagIcon.SetActive(ViewModel.ShowTag);
-        if (ViewModel.ShowTag)
-        {
-            transform.localScale *=1.2f;
-        }
+        transform.localScale = ViewModel.ShowTag ? _baseScale * 1.2f : _baseScale;
     }
 
     private void OnVisiableChanged()
