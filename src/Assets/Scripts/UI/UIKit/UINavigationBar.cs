@@ -6,7 +6,7 @@ namespace UIKit
 
     public class UINavigationBar : UIView
 	{
-        private List<UINavigationItem> _items;
+        private List<UINavigationItem> _items = new List<UINavigationItem>();
 		private UINavigationItem _backItem;
 		private UINavigationItem _topItem;
 
@@ -110,10 +110,10 @@ namespace UIKit
 			}
 			_items.RemoveAt(_items.Count - 1);
 			if (animated) {
-				ReplaceVisibleNavigationItemPushingFromLeft(_topItem);
+				ReplaceVisibleNavigationItemPushingFromLeft(_items[_items.Count - 1]);
 			}
 			else {
-				ReplaceVisibleNavigationItemWith(_topItem);
+				ReplaceVisibleNavigationItemWith(_items[_items.Count - 1]);
 			}
 		}
 		
@@ -137,7 +137,7 @@ namespace UIKit
 			if (_items.Count == 1) {
 				return;
 			}
-			UINavigationItem oldItem = _topItem;
+			UINavigationItem oldItem = _items[0];
 			_items.RemoveRange(1, _items.Count - 1);
 			if (animated) {
 				ReplaceVisibleNavigationItemPushingFromLeft(oldItem);
