@@ -168,10 +168,17 @@ namespace UIKit
         public void PopToViewController(UIViewController viewController, bool animated)
 		{
             int index = ViewControllers.IndexOf(viewController);
+            if (index < 0) {
+				return;
+			}
 			
 			UIViewController previous = null;
             lock (_viewControllers) {
                 previous = VisibleViewController;
+                for (int i = index + 1; i < _viewControllers.Count - 1; ++i) {
+                   _viewControllers[i].RemoveFromParentViewController();
+                   GameObject.Destroy(_viewControllers[i].gameObject);
+               }
                 _viewControllers.RemoveRange(index + 1, _viewControllers.Count - (index + 1));
 			}
             TransitionWithSourceController(previous, VisibleViewController, UINavigationControllerOperation.Pop, animated, null);
