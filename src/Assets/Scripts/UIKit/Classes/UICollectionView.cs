@@ -129,7 +129,7 @@ namespace UIKit
 			if(Grid != null)
 			{
 				Transform t = cell.transform;
-				if (NGUITools.GetActive(t.gameObject) && Grid.hideInactive)
+				if (NGUITools.GetActive(t.gameObject) || !Grid.hideInactive)
 				{
 					float depth = t.localPosition.z;
 					Vector3 pos = (Grid.arrangement != UIGrid.Arrangement.Horizontal) ?
@@ -285,6 +285,7 @@ namespace UIKit
 			_indexPathsForSelectedItems.Clear();
 			_indexPathsForHighlightedItems.Clear();
 			StopAllCoroutines();
+			_busyCount = 0;
 		    x = 0;
 		    y = 0;
 			foreach(GameObject go in _childList) {
