@@ -291,7 +291,12 @@ public abstract class StructureView : BaseCollectionViewCell<UserStructureViewMo
     string structureType = this.ViewModel.UserStructureObject.StructureType;
     string actionType = this.ViewModel.UserStructureObject.ActionType;
 
-    GameObject go = this.StructureArt.Find("WorkerHarness").gameObject;
+    if (this.StructureArt == null)
+    {
+      return;
+    }
+    Transform harnessTrans = this.StructureArt.Find("WorkerHarness");
+    GameObject go = harnessTrans != null ? harnessTrans.gameObject : null;
     if (go != null)
     {
       Transform trans = this.StructureArt.FindChild("Object/WorkerSpot1");
