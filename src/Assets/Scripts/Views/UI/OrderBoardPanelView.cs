@@ -518,7 +518,7 @@ public class OrderBoardPanelView : BaseCollectionViewController<OrderBoardPanelV
 			if (e.UserOrderBoardRecordObject.UserOrderBoardRecordId == extra.UserOrderBoardRecordId) {
 				if (e.UserOrderBoardRecordObject.RemainCooldownTime <= 0) {
 
-					if (ViewModel.SelectedOrderBoardSpot.UserOrderBoardRecordId == extra.UserOrderBoardRecordId)
+					if (ViewModel.SelectedOrderBoardSpot != null && ViewModel.SelectedOrderBoardSpot.UserOrderBoardRecordId == extra.UserOrderBoardRecordId)
 						SelectSpot (ViewModel.SelectedOrderBoardSpot.Index);
 					else
 						UpdateSpot (extra);
