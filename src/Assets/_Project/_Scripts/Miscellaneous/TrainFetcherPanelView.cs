@@ -272,6 +272,7 @@ public class TrainFetcherPanelView : BaseCollectionViewController<TrainFetcherPa
         OnRewardChanged();
         OnRemainTimeChanged();
         OnScrollBackgroundMovementTypeChanged();
+        OnRushCurrencyChanged();
 
         CharacterImage.alpha = 0;
     }
