@@ -569,7 +569,7 @@ namespace BrineTor.Services
 		{
 			TryRunInTransaction(() =>
 			{
-				foreach (var item in TutorialDialogObjectList)
+				foreach (var item in TutorialDialogObjectList.ToList())
 				{
 					if (item.State != "finish" && item.UnlockLevel <= 2)
 					{
