@@ -136,7 +136,7 @@ namespace BrineTor.Services
 		{
 			get
 			{
-				return _BubbleList ?? (_BubbleList = Connection.Table<Bubble>().Where(x => x.BubbleType == "fetcher_bubble")
+				return _BubbleList ?? (_BubbleList = Connection.Table<FetcherBubble>().Where(x => x.BubbleType == "fetcher_bubble")
 				 .Cast<Bubble>().Union(Connection.Table<OrderBoardBubble>().Where(x => x.BubbleType == "order_board_bubble")
 				 .Cast<Bubble>()).Union(Connection.Table<SpecialWineDealerBubble>().Where(x => x.BubbleType == "special_wine_dealer_bubble").Cast<Bubble>()).ToList());
 			}
