@@ -471,7 +471,7 @@ namespace BrineTor.Services
             _loadedCart = 0;
             _rewardCollectedCart = 0;
 
-            if (IsAllFetcherSlotLocked())
+            if (UserFetcherSlotList.Where(x => x.UserFetcherId == userFetcherId).All(x => x.State == "locked"))
             {
                 return CreateFetcherRequestItemObjectList(structureId);
             }
@@ -735,7 +735,7 @@ namespace BrineTor.Services
         #region UserFetcherSlot
         public void UpdateUserFetcherSlot(FetcherItemObject fetcherItemObject)
         {
-            var slot = UserFetcherSlotList.FirstOrDefault(x => x.Slot == fetcherItemObject.Slot);
+            var slot = UserFetcherSlotList.FirstOrDefault(x => x.Slot == fetcherItemObject.Slot && x.UserFetcherId == fetcherItemObject.UserFetcherId);
 
             slot.UserFetcherId = fetcherItemObject.UserFetcherId;
             slot.RequestItemId = fetcherItemObject.RequestItemRequirementObject.UserItemObject.ItemId;
