@@ -147,6 +147,9 @@ namespace BrineTor.Models
         {
             get 
             {
+                if(string.IsNullOrEmpty(StructureIconPath)){
+                    return UI_Atlas.None;
+                }
                 string[] paths = StructureIconPath.Split('/');
                 string fileName = paths.Last();
                 string[] fileParts = fileName.Split('.');
