@@ -297,6 +297,7 @@ namespace BrineTor.Services
 			if (UserData.DropSequenceCount <= DropSequenceList.Count())
 			{
 				UserData.DropSequenceCount++;
+				UserData.Save();
 				var dropSequence = GetDropSequence(UserData.DropSequenceCount);
 				if (dropSequence != null)
 				{
