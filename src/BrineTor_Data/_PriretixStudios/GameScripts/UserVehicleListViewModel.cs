@@ -32,7 +32,7 @@ public class UserVehicleListViewModel : BaseViewModel
 	{
 		get
 		{
-			return _SelectionChangedCommand ?? (_SelectionChangedCommand = new MvxCommand<UserStructureViewModel>(delegate(UserStructureViewModel item)
+			return _SelectionChangedCommand ?? (_SelectionChangedCommand = new MvxCommand<UserVehicleViewModel>(delegate(UserVehicleViewModel item)
 			{
 				Debug.Log(item);
 			}));
