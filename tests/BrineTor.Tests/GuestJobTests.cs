@@ -23,6 +23,8 @@ namespace BrineTor.Tests
 		{
 			using (Start())
 			{
+				// What a tap on the bus asks first (UserVehicleSource.CanPerformAction): the bus has no train's fetcher.
+				Assert.True(game.Loaded<UserVehicleListViewModel>().List.Single(x => x.UserVehicleObject.VehicleType == "bus").CanPerformAction);
 				game.BusArrives();
 				Assert.Empty(game.Loaded<UserCharacterListViewModel>().List.OfType<GuestViewModel>());
 				Assert.DoesNotContain(game.Loaded<UserVehicleListViewModel>().List, x => x.UserVehicleObject.VehicleType == "bus");

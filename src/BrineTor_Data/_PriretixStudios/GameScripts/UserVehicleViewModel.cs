@@ -14,7 +14,7 @@ public class UserVehicleViewModel : BaseViewModel
 	{
 		get
 		{
-			if (UserFetcherObject.State == "sent" || UserFetcherObject.State == "reward_collected")
+			if (UserFetcherObject != null && (UserFetcherObject.State == "sent" || UserFetcherObject.State == "reward_collected"))
 			{
 				return false;
 			}
