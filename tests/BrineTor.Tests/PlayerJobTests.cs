@@ -74,6 +74,14 @@ namespace BrineTor.Tests
 				panel.RewardList.Single().CollectCommand.Execute(null);
 				Assert.Equal(before + reward.RewardItemQuantity, treasure.Quantity);
 				Assert.All(uds.GetUserAdventureSlotObjectList(dive.UserStructureObject), x => Assert.Null(x.RewardItemObject));
+
+				// One berry of the two a slot takes: the drop offers the missing berries instead of filling the slot.
+				uds.EarnItem(1, 1);
+				dive.PerformActionCommand.Execute(null);
+				panel = Assert.IsType<AdventurePanelViewModel>(hud.SelectedItem);
+				panel.DropCommand.Execute(panel.RecipeList.Single(x => x.UserItemObject.ItemName == "Berries"));
+				Assert.IsType<NotEnoughItemPanelViewModel>(game.Visible);
+				Assert.False(panel.HasSelectedItem);
 			}
 		}
 

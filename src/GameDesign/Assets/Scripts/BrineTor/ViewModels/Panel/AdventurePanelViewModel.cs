@@ -308,9 +308,9 @@ public class AdventurePanelViewModel : BaseViewModel
         foreach (AdventureSlotViewModel slot in SlotList)
         {
             AdventureSlotViewModel temp = slot;
-            if (slot.IsSelected != true && slot.IsDisplayed == true)
+            if (slot.IsSelected != true && slot.IsDisplayed == true && slot.UserAdventureSlotObject.State != "lock")
             {
-                if(obj.Quantity <= 0)
+                if(obj.Quantity < obj.ItemRequirementObject.RequireQuantity)
                 {
                     HUDViewModel.ShowNotEnoughPanel(obj.ItemRequirementObject.UserItemObject, obj.ItemRequirementObject.RequireQuantity, delegate(bool bought)
                     {
