@@ -32,7 +32,7 @@ namespace BrineTor.Services {
             int structureId
             , string sessionType) {
             var userSession = UserSessionList.FirstOrDefault(
-                x => x.StructureId == structureId);
+                x => x.StructureId == structureId && x.SessionType == sessionType);
             if(userSession == null) {
                 userSession = CreateUserSessionByStructureIdAndSessionType(
                     structureId, 
@@ -345,6 +345,7 @@ namespace BrineTor.Services {
                         if(specialWineItemRequirementItem.ItemId
                             == specialWineItemRequirement.ItemId) {
                             count++;
+                            break;
                         }
                     }
                     if(count == dict[specialWineItemRequirement.SpecialWineItemId]
