@@ -126,7 +126,8 @@ namespace BrineTor.Controllers {
         }
 
         private IEnumerator AnimationCoroutine(Animator animator, string animationName, Action callBack) {
-            if (animator.GetCurrentAnimatorStateInfo(0).IsName(animationName)) {
+            yield return null;
+            while (animator.GetCurrentAnimatorStateInfo(0).IsName(animationName)) {
                 yield return null;
             }
             if(callBack != null) {
