@@ -65,8 +65,9 @@ public class FactorySlotView : BaseItemElementView
 
     void OnIsShowSlotChanged()
     {
-        this.SlotContainer.SetActive(this.ViewModel.IsDisplay);
-        this.LockContainer.SetActive(this.ViewModel.IsDisplay);
+        var state = this.ViewModel.UserFactorySlotObject.State;
+        this.SlotContainer.SetActive(this.ViewModel.IsDisplay && (state == "wait" || state == "empty"));
+        this.LockContainer.SetActive(this.ViewModel.IsDisplay && state == "lock");
     }
 
     void OnUserFactorySlotObjectChanged()
