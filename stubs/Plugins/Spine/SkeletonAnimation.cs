@@ -39,6 +39,8 @@ namespace Spine
             return entry;
         }
 
+        public void ClearTrack(int trackIndex) { tracks.Remove(trackIndex); }
+
         internal void Update()
         {
             foreach (var track in new List<KeyValuePair<int, TrackEntry>>(tracks))

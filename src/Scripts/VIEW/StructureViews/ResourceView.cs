@@ -124,7 +124,7 @@ public class ResourceView : StructureView
 	{
 		foreach(string name in AnimationNameList)
 		{			
-			SetStructureAnimation ("animationName", false);
+			SetStructureAnimation (name, false);
 		}
 	}
 
@@ -132,6 +132,11 @@ public class ResourceView : StructureView
 	{
 		if (StructureAnimation == null)
 			return;
+
+		if (!enable) {
+			StructureAnimation.state.ClearTrack (1);
+			return;
+		}
 
 		if (StructureAnimation.Skeleton.Data.FindSkin (name) != null) {
 			StructureAnimation.Skeleton.SetSkin (name);
