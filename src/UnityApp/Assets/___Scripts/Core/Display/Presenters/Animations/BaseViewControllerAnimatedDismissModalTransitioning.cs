@@ -39,6 +39,7 @@ public class BaseViewControllerAnimatedDismissModalTransitioning : UIViewControl
 		UIPanel shieldPanel = shieldView.GetComponent<UIPanel> ();
 
 		Sequence mySequence = DOTween.Sequence();
+		mySequence.SetUpdate(true);
 
 		mySequence.OnStart(delegate {
 			
