@@ -39,6 +39,9 @@ public class AchievementPopupPanelView : BaseCollectionViewController<Achievemen
 
 		AddDisposable(ViewModel.WeakSubscribe(()=>ViewModel.UserAchievementObject, (a,c)=>OnUserAchievementObjectUpdated()));
 
+		if (ViewModel.UserAchievementObject != null)
+			OnUserAchievementObjectUpdated();
+
 	}
 
 	public void OnUserAchievementObjectUpdated(){
