@@ -134,6 +134,8 @@ public class FacilityView : StructureView
 		if (ViewModel.UserStructureObject.FacilityEventObject != null
 			&& _currentEventPrefab == null) {
 			eventPrefab = ViewModel.UserStructureObject.FacilityEventObject.EventName.Replace (" ", string.Empty);
+		} else if (ViewModel.UserStructureObject.FacilityEventObject != null) {
+			return;
 		}
 
 		var prefab = Resources.Load ("Event/" + eventPrefab) as GameObject;
