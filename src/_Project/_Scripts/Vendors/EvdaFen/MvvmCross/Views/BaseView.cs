@@ -23,7 +23,11 @@ namespace EvdaFen.MvvmCross.Binding.Unity.Views
 		public object DataContext
 		{
 			get { return BindingContext.DataContext; }
-			set { BindingContext.DataContext = value; }
+			set
+			{
+				ClearDisposables();
+				BindingContext.DataContext = value;
+			}
 		}
 
 		protected virtual void Awake()
