@@ -66,7 +66,12 @@ namespace UIKit
 		
 		public void SetViewControllers(List<UIViewController> viewControllers, bool animated)
 		{
+			if (_selectedViewController != null)
+			{
+				_selectedViewController.View.RemoveFromParentView();
+			}
 			_selectedViewController = null;
+			_selectedIndex = -1;
 
 			if (_viewControllers != null)
 			{
