@@ -222,9 +222,9 @@ namespace UIKit
             {
                 var viewView = UIView.Create();
 
-                for (int i = 0; i < cachedTransform.childCount; i++)
+                for (int i = cachedTransform.childCount; i > 0; i--)
                 {
-                    var child = cachedTransform.GetChild(i);
+                    var child = cachedTransform.GetChild(0);
                     child.parent = viewView.transform;
                 }
 
@@ -304,7 +304,7 @@ namespace UIKit
 
         public virtual void PresentViewController(UIViewController childController, bool animated, Action completionHandler = null)
         {
-            if (PresentingViewController)
+            if (PresentedViewController)
             {
                 throw new Exception(string.Format("UIViewController {0} cannot present more than one controller at once", this));
             }
@@ -315,7 +315,7 @@ namespace UIKit
                     _currentAnimationContext = null;
 
                     // remove the hidden flag
-                    childController.IsBeingDismissed = false;
+                    childController.IsBeingPresented = false;
                     childController.IsMovingToParentViewController = false;
 
                     _presentedViewController = childController;
