@@ -51,7 +51,7 @@ namespace BrineTor.AI.Actions
                     int spotIndex = spot.Spot - 1;
                     UserStructureObject structure = _userDataService.GetUserStructureObject(spot.UserStructureId, 0);
                     
-                    if (Harness.GuestHarnessDictionary.ContainsKey(structure))
+                    if (structure != null && Harness.GuestHarnessDictionary.ContainsKey(structure))
                     {
                         Harness harness = Harness.GuestHarnessDictionary[structure];
 
