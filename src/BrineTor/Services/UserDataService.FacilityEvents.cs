@@ -303,7 +303,6 @@ namespace BrineTor.Services
 				{
 					return GetItem(dropSequence.ItemId);
 				}
-				UserData.Save();
 			}
 			return null;
 		}

@@ -461,10 +461,6 @@ namespace BrineTor.Services
                             gemBonus = true;
                         }
                         levelConfig = GetLevelConfig(UserData.UserLevel);
-                        if (UserData.UserLevel < LevelConfigList.Count())
-                        {
-                            levelConfig = GetLevelConfig(UserData.UserLevel);
-                        }
 
                         updated = true;
                     }
