@@ -441,18 +441,18 @@ namespace BrineTor.Services
             return fetcherItemObject;
         }
 
-        public bool IsAllFetcherSlotLocked()
+        public bool IsAllFetcherSlotLocked(int userFetcherId)
         {
             int count = 0;
             foreach (var userFetcherSlot in UserFetcherSlotList)
             {
-                if (userFetcherSlot.State == "locked")
+                if (userFetcherSlot.UserFetcherId == userFetcherId && userFetcherSlot.State == "locked")
                 {
                     count++;
                 }
             }
 
-            if (count == UserFetcherSlotList.Count)
+            if (count == UserFetcherSlotList.Count(x => x.UserFetcherId == userFetcherId))
             {
                 return true;
             }
@@ -471,7 +471,7 @@ namespace BrineTor.Services
             _loadedCart = 0;
             _rewardCollectedCart = 0;
 
-            if (UserFetcherSlotList.Where(x => x.UserFetcherId == userFetcherId).All(x => x.State == "locked"))
+            if (IsAllFetcherSlotLocked(userFetcherId))
             {
                 return CreateFetcherRequestItemObjectList(structureId);
             }
