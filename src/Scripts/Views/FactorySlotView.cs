@@ -65,9 +65,7 @@ public class FactorySlotView : BaseItemElementView
 
     void OnIsShowSlotChanged()
     {
-        var state = this.ViewModel.UserFactorySlotObject.State;
-        this.SlotContainer.SetActive(this.ViewModel.IsDisplay && (state == "wait" || state == "empty"));
-        this.LockContainer.SetActive(this.ViewModel.IsDisplay && state == "lock");
+        OnUserFactorySlotObjectChanged();
     }
 
     void OnUserFactorySlotObjectChanged()
