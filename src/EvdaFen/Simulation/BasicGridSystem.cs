@@ -103,13 +103,13 @@ namespace EvdaFen.Simulation
 
 			foreach (int[] cell in cells)
 			{
-				if (CanOccupy(cell[0], cell[1], tileTypeMask))
+				if (!CanOccupy(cell[0], cell[1], tileTypeMask))
 				{
-					return true;
+					return false;
 				}
 			}
 
-			return false;
+			return true;
 		}
 
 		public virtual bool CanOccupy (int x, int z, int tileTypeMask)
