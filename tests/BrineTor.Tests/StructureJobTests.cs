@@ -252,6 +252,37 @@ namespace BrineTor.Tests
 				Assert.False(grid.IsOccupied(new Vector3(38f, 0f, 24f), bushSize));
 				grid.SetOccupied(new Vector3(36f, 0f, 24f), bushSize, false);
 				Assert.False(grid.IsOccupied(new Vector3(37f, 0f, 25f), bushSize));
+
+				// An object on a layer of its own takes its place on that layer.
+				var placed = new GameObject("Placed").AddComponent<GridController>();
+				placed.GridLayer = 1;
+				placed.Size = bushSize;
+				placed.Position = new Vector3(36f, 0f, 24f);
+				placed.Register();
+				Assert.True(grid.IsOccupied(placed.Position, bushSize, 1));
+				Assert.False(grid.IsOccupied(placed.Position, bushSize));
+			}
+		}
+
+		[Fact]
+		public void TileTypesAllowAPlaceOnlyWhereEachOfItsCellsAllowsThem()
+		{
+			using (new GameRunner())
+			{
+				var holder = new GameObject("Grid");
+				holder.SetActive(false);
+				var grid = holder.AddComponent<BasicGridSystem>();
+				grid.Grid = holder.AddComponent<GFRectGrid>();
+				grid.TileTypeNames = new System.Collections.Generic.List<string> { "sand", "water" };
+				grid.TileTypeMatrix = new GameObject("Tile types").AddComponent<Rotorz.Tile.TileSystem>();
+				grid.TileTypeMatrix.RowCount = grid.TileTypeMatrix.ColumnCount = 64;
+				holder.SetActive(true);
+				var bushSize = new Vector3(2f, 1f, 2f);
+				var shore = grid.BreakUpObstacle(new Vector3(36f, 0f, 24f), bushSize).Last();
+				new Rotorz.Tile.Brush { name = "water" }.Paint(grid.TileTypeMatrix, shore[0], shore[1]);
+
+				Assert.True(grid.CanOccupy(new Vector3(32f, 0f, 24f), bushSize, 1));
+				Assert.False(grid.CanOccupy(new Vector3(36f, 0f, 24f), bushSize, 1));
 			}
 		}
 

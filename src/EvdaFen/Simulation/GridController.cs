@@ -357,7 +357,7 @@ namespace EvdaFen.Simulation
 
             if(bcm != null)
             {
-                bcm.SetOccupied(Position, Scale, true, OccupiedType);
+                bcm.SetOccupied(Position, Scale, GridLayer, true, OccupiedType);
             }
         }
 
@@ -367,7 +367,7 @@ namespace EvdaFen.Simulation
 
             if(bcm != null)
             {
-                bcm.SetOccupied(Position, Scale, false, OccupiedType);
+                bcm.SetOccupied(Position, Scale, GridLayer, false, OccupiedType);
             }
         }
 
