@@ -134,8 +134,11 @@ namespace BrineTor.Tests
 				house.BuildCommand.Execute(false);
 				game.Tick(house.UserStructureObject.RemainActionTime, LongFrame);
 				house.PerformActionCommand.Execute(null);
-				hud.BuildPanelViewModel.List.Single(x => x.CharacterStatusObject != null).BuyCommand.Execute(null);
+				var petElement = hud.BuildPanelViewModel.List.Single(x => x.CharacterStatusObject != null);
+				petElement.BuyCommand.Execute(null);
 				Engine.Step(0.1f);
+				// The berries it costs are spent: its element no longer has all its items.
+				Assert.False(petElement.IsAllItemBought);
 
 				var pet = game.Loaded<UserCharacterListViewModel>().List.OfType<PetViewModel>().Single();
 				Assert.Equal("present", pet.UserCharacterObject.DesireServingSpotState);

@@ -289,7 +289,7 @@ public class BuildPanelViewModel : BaseUserDataPanelViewModel
         {
             if (buildElementViewModel.ItemRequirementList.Any(x => x.UserItemObject.ItemId == e.UserItemObject.ItemId))
             {
-                buildElementViewModel.IsAllItemBought = true;
+                buildElementViewModel.IsAllItemBought = buildElementViewModel.ItemRequirementList.All(x => x.UserItemObject.Quantity >= x.RequireQuantity);
             }
         }
     }
