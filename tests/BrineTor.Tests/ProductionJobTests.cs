@@ -257,8 +257,23 @@ namespace BrineTor.Tests
 					Assert.DoesNotContain(order, panel.OrderBoardSpotList);
 				}
 				Assert.Equal(3, panel.OrderBoardSpotList.Count);
+
+				// Each item of a double order is drawn by its own chance: with every draw at the top, each takes the last on its list.
+				hud.XpButtonCommand.Execute(null);
+				var pair = panel.OrderBoardSpotList.Single(x => hud.UserDataService.GetUserOrderBoardItemObjectList(x).Count() == 2);
+				panel.UpdateSelectedRequirmentCommand.Execute(pair);
+				panel.RemoveCommand.Execute(null);
+				hud.UserDataService.Random = new TopDraws();
+				panel.RushCommand.Execute(null);
+				// The crafted list is Parfait, Coconut Dessert, Flour: Flour, then Coconut Dessert of the two left.
+				Assert.Equal(new[] { 12, 4 }, hud.UserDataService.GetUserOrderBoardItemObjectList(pair).Select(x => x.ItemRequirementObject.UserItemObject.ItemId));
 			}
 			Assert.Equal(3, game.Saved<int>("SELECT count(*) FROM user_order_board_record"));
+		}
+
+		private class TopDraws : System.Random
+		{
+			protected override double Sample() { return 0.99; }
 		}
 
 		[Fact]

@@ -193,12 +193,12 @@ namespace BrineTor.Services
 
             //取得 Session
             UserSession userSession = GetUserSessionByType("order_board");
-            double random = Random.NextDouble();
-            int count = 1;
             Item lastItem = new Item();
 
             for (int i = 0; i < createMultiple; i++)
             {
+                double random = Random.NextDouble();
+                int count = 1;
 
                 //-----tutorial-2-item-sequences-----
                 Item item = GetNextItemOrderSequenceItem("order_board");
