@@ -129,6 +129,12 @@ namespace BrineTor.Tests
 				Assert.True(camera.AllowUserInput);
 				Assert.True((target - camera.TargetPosition).magnitude < 0.1f);
 				Assert.Equal(camera.MaxDistance, (Camera.main.transform.position - target).magnitude, 0);
+
+				// A move area turned a quarter round still lets the camera anywhere inside it.
+				camera.MoveArea.size = new Vector3(200f, 1f, 200f);
+				camera.MoveArea.transform.eulerAngles = new Vector3(0f, 90f, 0f);
+				camera.MoveArea.enabled = true;
+				Assert.True((target - camera.ConstrainToMoveArea(target)).magnitude < 0.1f);
 			}
 		}
 

@@ -783,7 +783,7 @@ namespace EvdaFen.Simulation
 				p = Quaternion.AngleAxis(rotationDegree, Vector3.up) * p;
 				
 				var moveAreaRotationY = Quaternion.AngleAxis(rotationDegree, Vector3.up) * MoveArea.bounds.center;
-				Vector3 b = MoveArea.bounds.extents * Mathf.Cos(rotationDegree * Mathf.Deg2Rad);
+				Vector3 b = Vector3.Scale(MoveArea.size, MoveArea.transform.lossyScale) * 0.5f;
 				
 				p.x = Mathf.Clamp(p.x, moveAreaRotationY.x - b.x, moveAreaRotationY.x + b.x);
 				p.z = Mathf.Clamp(p.z, moveAreaRotationY.z - b.z, moveAreaRotationY.z + b.z);
