@@ -490,6 +490,7 @@ namespace EvdaFen.Simulation
 			{
 				if (AllowPitching)
 				{
+					_isPitching = gesture.Phase != ContinuousGesturePhase.Ended;
 					IdealPitch = IdealPitch - gesture.DeltaMove.y.Centimeters() * PitchSensitivity;
 				}
 			}
